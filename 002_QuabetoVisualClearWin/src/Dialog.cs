@@ -1,0 +1,853 @@
+namespace Quabeto.VisualClearWin
+{
+	using System;
+	using System.Collections;
+	using System.ComponentModel;
+	using System.Diagnostics;
+	using System.Drawing;
+	using System.Reflection;
+	using System.Threading;
+	using System.Windows.Forms;
+
+	public partial class Dialog
+	{
+		internal Form form;
+		private CancelEventHandler creatingHandler = null;
+		private CancelEventHandler openingHandler = null;
+		private CancelEventHandler savingHandler = null;
+		public const int rfBase = 0x3e8;
+		public const int fpBase = 0x7d0;
+		private string assemblyName;
+		private ArrayList fpList = new ArrayList();
+		private ArrayList cList = new ArrayList();
+		private ArrayList mList = new ArrayList();
+		private ArrayList rList = new ArrayList();
+		private ArrayList dList = new ArrayList();
+		private ArrayList iaList = new ArrayList();
+		private ArrayList ctList = new ArrayList();
+		internal ArrayList pList = null;
+		private ArrayList mnList = new ArrayList();
+		private ArrayList uList = new ArrayList();
+		private ArrayList tmpList = null;
+		private MenuItem rfItem = null;
+		internal MenuItem svItem = null;
+		private MenuItem wnItem = null;
+		private int dlgResult = 0;
+		private IContainer components = null;
+		private static bool Final;
+		private int newFileCount = 0;
+		private ToolBar mdiToolBar = null;
+		private bool isLoaded = false;
+		private int imageIndex = -1;
+		private int rfMax;
+		private int selectedImageIndex = -1;
+		private Type systemType;
+		private FieldInfo[] fieldInfo;
+		private Hashtable hashTable = new Hashtable();
+		internal bool isTabMdiContainer = false;
+		internal Tab_Control tabMdiControl = null;
+		internal bool isTabMdiChild = false;
+		internal Dialog tabMdiParent = null;
+		private MainMenu defaultTabMdiMenu = null;
+		private static TabPage TabPageToAdd = null;
+
+		/// <summary>
+		/// The compare-exchange loop retries whenever another thread changed the handler list
+		/// between the read and the swap, so no subscription is lost.
+		/// </summary>
+		public event CancelEventHandler Creating
+		{
+			add
+			{
+				CancelEventHandler handler2;
+				CancelEventHandler creating = this.creatingHandler;
+				do
+				{
+					handler2 = creating;
+					CancelEventHandler handler3 = (CancelEventHandler) Delegate.Combine(handler2, value);
+					creating = Interlocked.CompareExchange<CancelEventHandler>(ref this.creatingHandler, handler3, handler2);
+				}
+				while (creating != handler2);
+			}
+			remove
+			{
+				CancelEventHandler handler2;
+				CancelEventHandler creating = this.creatingHandler;
+				do
+				{
+					handler2 = creating;
+					CancelEventHandler handler3 = (CancelEventHandler) Delegate.Remove(handler2, value);
+					creating = Interlocked.CompareExchange<CancelEventHandler>(ref this.creatingHandler, handler3, handler2);
+				}
+				while (creating != handler2);
+			}
+		}
+
+		public event CancelEventHandler Opening
+		{
+			add
+			{
+				CancelEventHandler handler2;
+				CancelEventHandler opening = this.openingHandler;
+				do
+				{
+					handler2 = opening;
+					CancelEventHandler handler3 = (CancelEventHandler) Delegate.Combine(handler2, value);
+					opening = Interlocked.CompareExchange<CancelEventHandler>(ref this.openingHandler, handler3, handler2);
+				}
+				while (opening != handler2);
+			}
+			remove
+			{
+				CancelEventHandler handler2;
+				CancelEventHandler opening = this.openingHandler;
+				do
+				{
+					handler2 = opening;
+					CancelEventHandler handler3 = (CancelEventHandler) Delegate.Remove(handler2, value);
+					opening = Interlocked.CompareExchange<CancelEventHandler>(ref this.openingHandler, handler3, handler2);
+				}
+				while (opening != handler2);
+			}
+		}
+
+		public event CancelEventHandler Saving
+		{
+			add
+			{
+				CancelEventHandler handler2;
+				CancelEventHandler saving = this.savingHandler;
+				do
+				{
+					handler2 = saving;
+					CancelEventHandler handler3 = (CancelEventHandler) Delegate.Combine(handler2, value);
+					saving = Interlocked.CompareExchange<CancelEventHandler>(ref this.savingHandler, handler3, handler2);
+				}
+				while (saving != handler2);
+			}
+			remove
+			{
+				CancelEventHandler handler2;
+				CancelEventHandler saving = this.savingHandler;
+				do
+				{
+					handler2 = saving;
+					CancelEventHandler handler3 = (CancelEventHandler) Delegate.Remove(handler2, value);
+					saving = Interlocked.CompareExchange<CancelEventHandler>(ref this.savingHandler, handler3, handler2);
+				}
+				while (saving != handler2);
+			}
+		}
+
+		public Dialog(Form f)
+		{
+			this.form = f;
+			f.Closing += new CancelEventHandler(this.FormClosing);
+			// Drag handlers are attached only if AllowDrop is already true when the Dialog is
+			// built.
+			if (f.AllowDrop)
+			{
+				this.form.DragEnter += new DragEventHandler(this.FormDragEnter);
+				this.form.DragDrop += new DragEventHandler(this.FormDragDrop);
+			}
+			Type[] types = f.GetType().Module.GetTypes();
+			int length = types.GetLength(0);
+			for (int i = 0; i < length; i++)
+			{
+				// The match is on the form's Name property, not its class. If no type in the
+				// module matches, systemType and fieldInfo stay null.
+				if (types[i].Name == f.Name)
+				{
+					this.systemType = types[i];
+					this.fieldInfo = this.systemType.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+					break;
+				}
+			}
+			if (f.IsMdiContainer)
+			{
+				// Toolbar switching on child activation is hooked only for MDI containers that
+				// have a toolbar.
+				this.mdiToolBar = this.GetToolBar();
+				if (this.mdiToolBar != null)
+				{
+					f.MdiChildActivate += new EventHandler(this.MdiChildActivate);
+				}
+			}
+			this.CheckToolbarCallbacks();
+			this.CheckMenus(false);
+		}
+
+		private void Dispose()
+		{
+			if (this.components != null)
+			{
+				this.components.Dispose();
+			}
+			// This disposes the form as well as the components.
+			this.form.Dispose();
+		}
+
+		public static Dialog CreateDialog(Dialog owner, string className)
+		{
+			Dialog dialog = CreateDialog(className);
+			dialog.form.Owner = owner.form;
+			return dialog;
+		}
+
+		public static Dialog CreateDialog(string className)
+		{
+			// The class name must have the form "Library.Type". The first part names a DLL in the
+			// entry assembly's folder. The second part is matched against each type's simple name,
+			// and the first match wins. Anything after a second dot is ignored, and a name with no
+			// dot throws before any lookup.
+			string[] strArray = className.Split(new char[] { '.' });
+			string codeBase = Assembly.GetEntryAssembly().CodeBase;
+			int startIndex = codeBase.LastIndexOf("/");
+			codeBase = codeBase.Remove(startIndex + 1, codeBase.Length - (startIndex + 1));
+			Assembly assembly = Assembly.LoadFrom(codeBase + strArray[0] + ".dll");
+			foreach (Type type in assembly.GetTypes())
+			{
+				if (type.Name == strArray[1])
+				{
+					// Only a public parameterless constructor is found here. The FormInvoke flag
+					// is raised just for the duration of the call and is left raised if the
+					// constructor throws.
+					ConstructorInfo constructor = type.GetConstructor(Type.EmptyTypes);
+					FormInvoke = true;
+					Form f = (Form) constructor.Invoke(null);
+					FormInvoke = false;
+					// callingFunction lets a public caller put its own name in the error message
+					// below. It is cleared only on success, so after a failed lookup it keeps the
+					// caller's name.
+					callingFunction = null;
+					return new Dialog(f) { assemblyName = strArray[0] };
+				}
+			}
+			if (callingFunction == null)
+			{
+				callingFunction = "CreateDialog";
+			}
+			throw new Exception(callingFunction + " could not find " + strArray[1] + ".");
+		}
+
+		private Dialog CreateTabbedMdiChild(string className)
+		{
+			callingFunction = "CreateMdiChild";
+			Dialog dialog = CreateDialog(className);
+			dialog.GetFirstComponent("Tab_Control", "<NoFail>", out string str, out object obj2);
+			if (obj2 != null)
+			{
+				Tab_Control control_ = (Tab_Control)obj2;
+				if (control_.TabCount == 0)
+				{
+					throw new Exception("CreateMdiChild:Child form Tab_Control does not have  a TabPage.");
+				}
+				// Only the child's first tab page is taken, and it is held in a static field
+				// shared by all instances.
+				TabPageToAdd = control_.TabPages[0];
+			}
+			else
+			{
+				dialog.GetFirstComponent("TabControl", "CreateMdiChild", out str, out obj2);
+				TabControl control = (TabControl)obj2;
+				if (control.TabCount == 0)
+				{
+					throw new Exception("CreateMdiChild:Child form TabControl does not have a TabPage.");
+				}
+				TabPageToAdd = control.TabPages[0];
+			}
+			// The page's Tag maps the tab back to its Dialog, for GetActiveMdiChild and the
+			// duplicate-file search.
+			TabPageToAdd.Tag = dialog;
+			dialog.tabMdiParent = this;
+			dialog.isTabMdiChild = true;
+			mdiChild = dialog;
+			// The child's toolbar is moved onto the parent form and hidden there.
+			if (dialog.GetToolBar() != null)
+			{
+				dialog.GetToolBar().Parent = this.form;
+				dialog.GetToolBar().Hide();
+			}
+			return dialog;
+		}
+
+		public Dialog CreateMdiChild(string className)
+		{
+			if (this.isTabMdiContainer)
+			{
+				return this.CreateTabbedMdiChild(className);
+			}
+			if (!this.form.IsMdiContainer)
+			{
+				throw new Exception("CreateMdiChild:This Form is not a MDI parent.");
+			}
+			callingFunction = "CreateMdiChild";
+			Dialog dialog = CreateDialog(className);
+			dialog.form.MdiParent = this.form;
+			// Both form Tags must hold their Dialog. GetActiveMdiChild and DoMdiOpen cast Tag back
+			// to Dialog.
+			dialog.form.Tag = dialog;
+			this.form.Tag = this;
+			dialog.form.Closed += new EventHandler(this.FormClosed);
+			mdiChild = dialog;
+			if (dialog.GetToolBar() != null)
+			{
+				dialog.GetToolBar().Parent = this.form;
+				dialog.GetToolBar().Hide();
+			}
+			return dialog;
+		}
+
+		public Form GetForm()
+		{
+			return this.form;
+		}
+
+		public Dialog GetActiveMdiChild()
+		{
+			TabPage selectedTab;
+			if (this.isTabMdiContainer)
+			{
+				selectedTab = this.tabMdiControl.SelectedTab;
+				if (selectedTab != null)
+				{
+					return (Dialog)selectedTab.Tag;
+				}
+				return null;
+			}
+			Form activeMdiChild = this.form.ActiveMdiChild;
+			if (activeMdiChild != null)
+			{
+				return (Dialog)activeMdiChild.Tag;
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Nothing is called, and 0 is returned, before loading completes or for code 0. After each
+		/// real callback all controls are refreshed.
+		/// </summary>
+		internal unsafe int handleCallback(int n)
+		{
+			int num = 0;
+			if (this.isLoaded && (n != 0))
+			{
+				num = Quabeto.Fortran.RTLibrary1.CALL_CALLBACK(&n);
+				this.RefreshAll();
+			}
+			return num;
+		}
+
+		private void DoMdiOpen(string fileName)
+		{
+			// Child windows forward the request to their container, so duplicate checks and child
+			// creation always happen at the top level.
+			if (this.form.IsMdiChild)
+			{
+				Dialog tag = (Dialog)this.form.MdiParent.Tag;
+				tag.DoMdiOpen(fileName);
+			}
+			else if (this.isTabMdiChild)
+			{
+				this.tabMdiParent.DoMdiOpen(fileName);
+			}
+			else
+			{
+				if (this.form.IsMdiContainer)
+				{
+					int length = this.form.MdiChildren.Length;
+					for (int i = 0; i < length; i++)
+					{
+						Dialog dialog2 = (Dialog)this.form.MdiChildren[i].Tag;
+						string stringData = dialog2.GetStringData("#FileName");
+						// The name comparison ignores case, so reopening a file that is already
+						// open activates its window instead of creating a second one.
+						if ((stringData != null) && (fileName.ToLower() == stringData.ToLower()))
+						{
+							dialog2.form.Activate();
+							return;
+						}
+					}
+				}
+				else if (this.isTabMdiContainer)
+				{
+					foreach (TabPage page in this.tabMdiControl.TabPages)
+					{
+						Dialog tag = page.Tag as Dialog;
+						if (tag != null)
+						{
+							string str2 = tag.GetStringData("#FileName");
+							if ((str2 != null) && (fileName.ToLower() == str2.ToLower()))
+							{
+								this.tabMdiControl.SelectedTab = page;
+								return;
+							}
+						}
+					}
+				}
+				// #FileName and #FileType are visible only while the Creating handlers run, and
+				// are cleared before Opening.
+				this.setStringData("#FileName", fileName);
+				// The extension comes from the last dot anywhere in the path. "C:\runs\model.DAT"
+				// gives "dat". "notes" and ".cfg" both give "[None]", because a dot at position 0
+				// does not count.
+				int num2 = fileName.LastIndexOf(".");
+				string data = "[None]";
+				if (num2 > 0)
+				{
+					data = fileName.Remove(0, num2 + 1).ToLower();
+				}
+				this.setStringData("#FileType", data);
+				CancelEventArgs e = new CancelEventArgs();
+				this.OnCreating(e);
+				this.setStringData("#FileName", null);
+				this.setStringData("#FileType", null);
+				// The Creating handler is expected to call CreateMdiChild, which leaves the new
+				// child in the static mdiChild. A form that is not a container opens the file into
+				// itself, and it is not closed if Opening cancels.
+				if (!e.Cancel)
+				{
+					bool flag = true;
+					if (mdiChild == null)
+					{
+						if (this.form.IsMdiContainer || this.isTabMdiContainer)
+						{
+							throw new Exception("You must call CreateMdiChild in a CreateChild callback");
+						}
+						mdiChild = this;
+						flag = false;
+					}
+					mdiChild.setStringData("#FileName", fileName);
+					mdiChild.OnOpening(e);
+					// #Modified is reset and the caption set even when Opening cancels. Only a
+					// newly created child is closed in that case.
+					mdiChild.setIntegerData("#Modified", 0);
+					mdiChild.SetShortCaption(fileName);
+					if (flag && e.Cancel)
+					{
+						mdiChild.CloseDialog();
+					}
+					// Cleared so the next open cannot reuse this child and must create a new one.
+					mdiChild = null;
+				}
+			}
+		}
+
+		protected virtual void OnCreating(CancelEventArgs e)
+		{
+			if (this.creatingHandler != null)
+			{
+				this.creatingHandler(this, e);
+			}
+		}
+
+		protected virtual void OnOpening(CancelEventArgs e)
+		{
+			if (this.openingHandler != null)
+			{
+				this.openingHandler(this, e);
+			}
+		}
+
+		protected virtual void OnSaving(CancelEventArgs e)
+		{
+			if (this.savingHandler != null)
+			{
+				this.savingHandler(this, e);
+			}
+		}
+
+		public static void ShowMessageBox(string className)
+		{
+			callingFunction = "ShowMessageBox";
+			CreateDialog(className).ShowDialog();
+		}
+
+		public static void ShowMessageBox(object obj, int style)
+		{
+			MessageBoxShow(obj, style);
+		}
+
+		public static void ShowMessageBox(object obj, string caption, int style)
+		{
+			MessageBoxShow(obj, caption, style);
+		}
+
+		public static void StartProcess(string fileName)
+		{
+			Process process = new Process();
+			// A second character of ':' marks an absolute path. Anything else is taken as relative
+			// to the executable's folder. The name needs at least two characters.
+			if (fileName[1] != ':')
+			{
+				string codeBase = Assembly.GetEntryAssembly().CodeBase;
+				int startIndex = codeBase.LastIndexOf("/");
+				codeBase = codeBase.Remove(startIndex + 1, codeBase.Length - (startIndex + 1));
+				fileName = codeBase + fileName;
+			}
+			process.StartInfo.FileName = fileName;
+			process.Start();
+		}
+
+		private void TextOp(string op)
+		{
+			// A plain text box takes priority, and rich text boxes are searched only if none
+			// exists.
+			this.GetFirstComponent("TextBox", "<NoFail>", out string str, out object obj2);
+			if (obj2 == null)
+			{
+				this.GetFirstComponent("Text_Box", "<NoFail>", out str, out obj2);
+			}
+			if (obj2 != null)
+			{
+				TextBox textBox = (TextBox)obj2;
+				switch (op)
+				{
+					case "Delete":
+						textBox.SelectedText = "";
+						break;
+					case "SelectAll":
+						textBox.SelectAll();
+						break;
+					case "WordWrap":
+						textBox.WordWrap = !textBox.WordWrap;
+						break;
+					case "Font":
+						this.ChooseFont(str);
+						break;
+				}
+				return;
+			}
+			this.GetFirstComponent("RichTextBox", "<NoFail>", out str, out obj2);
+			if (obj2 == null)
+			{
+				this.GetFirstComponent("RichText_Box", "<NoFail>", out str, out obj2);
+			}
+			if (obj2 == null)
+			{
+				throw new Exception(op + " could not find a TextBox or RichTextBox.");
+			}
+			RichTextBox box2 = (RichTextBox)obj2;
+			switch (op)
+			{
+				case "Delete":
+					box2.SelectedText = "";
+					break;
+				case "SelectAll":
+					box2.SelectAll();
+					break;
+				case "WordWrap":
+					box2.WordWrap = !box2.WordWrap;
+					break;
+				case "Font":
+					this.ChooseFont(str);
+					break;
+			}
+		}
+
+		/// <summary>
+		/// ASCII letters, digits, '_', '$', '@' and every character above 0x7F count as part of a
+		/// word.
+		/// </summary>
+		internal static bool IsWordChar(char c)
+		{
+			return (((((c >= 'a') && (c <= 'z')) || ((c >= 'A') && (c <= 'Z'))) || ((c >= '0') && (c <= '9'))) || ((((c == '_') || (c == '$')) || (c == '@')) || (c > '\x007f')));
+		}
+
+		/// <summary>
+		/// With no selection, the selection grows both ways from the caret to word boundaries. In
+		/// "x = alpha_1 + y" with the caret at offset 6, it grows to offsets 4 and 11 and selects
+		/// "alpha_1". A caret between non-word characters leaves an empty selection.
+		/// </summary>
+		private static void SelectWord(RichTextBox textBox)
+		{
+			if (textBox.SelectionLength == 0)
+			{
+				int selectionStart = textBox.SelectionStart;
+				int lineFromCharIndex = textBox.GetLineFromCharIndex(selectionStart);
+				string str = textBox.Lines[lineFromCharIndex];
+				int start = textBox.GetFirstCharIndexFromLine(lineFromCharIndex);
+				int num4 = selectionStart - start;
+				int index = num4;
+				while (index < str.Length)
+				{
+					if (!IsWordChar(str[index]))
+					{
+						break;
+					}
+					index++;
+				}
+				while (num4 > 0)
+				{
+					if (!IsWordChar(str[num4 - 1]))
+					{
+						break;
+					}
+					num4--;
+				}
+				textBox.Select(start + num4, index - num4);
+			}
+		}
+
+		private void RichTextOp(string sender, string op)
+		{
+			this.GetFirstComponent("RichTextBox", "<NoFail>", out string str, out object obj2);
+			if (obj2 == null)
+			{
+				this.GetFirstComponent("RichText_Box", op, out str, out obj2);
+			}
+			RichTextBox textBox = (RichTextBox)obj2;
+			SelectWord(textBox);
+			Font selectionFont = textBox.SelectionFont;
+			FontStyle regular = selectionFont.Style;
+			string str2 = op;
+			if (str2 != null)
+			{
+				if (str2 != "Bold")
+				{
+					if (str2 != "Italic")
+					{
+						if (str2 == "Underline")
+						{
+							// XOR toggles the style, so applying the same operation twice restores
+							// the original.
+							regular ^= FontStyle.Underline;
+						}
+						else if (str2 == "Strikeout")
+						{
+							regular ^= FontStyle.Strikeout;
+						}
+					}
+					else
+					{
+						regular ^= FontStyle.Italic;
+					}
+				}
+				else
+				{
+					regular ^= FontStyle.Bold;
+				}
+			}
+			textBox.SelectionFont = new Font(selectionFont.FontFamily, selectionFont.Size, regular);
+			// The replaced font is disposed only after the new one has been assigned.
+			selectionFont.Dispose();
+			this.GetObject(sender, null, out string str3, out object obj3);
+			// Pushed state is synced only when the command came from a toolbar button.
+			if ((obj3 != null) && (str3 == "ToolBarButton"))
+			{
+				this.SetPushed(sender, this.GetObjectName(obj2), op);
+			}
+		}
+
+		private RichTextBox GetRichTextBox(string method, string name)
+		{
+			Control control = this.GetControl(name);
+			string typeName = control.GetType().Name;
+			string str2 = typeName;
+			if ((str2 != "RichTextBox") && (str2 != "RichText_Box"))
+			{
+				throw new Exception("The class " + typeName + " is not supported in " + method);
+			}
+			return (RichTextBox)control;
+		}
+
+		public bool IsTextState(string name, string attribute)
+		{
+			// A name set by the caller is kept for the error message. It is cleared only after a
+			// recognised attribute.
+			if (callingFunction == null)
+			{
+				callingFunction = "IsTextState";
+			}
+			RichTextBox richTextBox = this.GetRichTextBox(callingFunction, name);
+			bool bold;
+			switch (attribute)
+			{
+				case "Bold":
+					bold = richTextBox.SelectionFont.Bold;
+					break;
+				case "Italic":
+					bold = richTextBox.SelectionFont.Italic;
+					break;
+				case "Underline":
+					bold = richTextBox.SelectionFont.Underline;
+					break;
+				case "Strikeout":
+					bold = richTextBox.SelectionFont.Strikeout;
+					break;
+				default:
+					throw new Exception(callingFunction + " does not recognise the state " + name + ".");
+			}
+			callingFunction = null;
+			return bold;
+		}
+
+		public float GetTextSize(string name)
+		{
+			RichTextBox richTextBox = this.GetRichTextBox("GetTextSize", name);
+			return richTextBox.SelectionFont.Size;
+		}
+
+		public string GetTextFontFamily(string name)
+		{
+			RichTextBox richTextBox = this.GetRichTextBox("GetTextFontFamily", name);
+			return richTextBox.SelectionFont.FontFamily.Name;
+		}
+
+		public void ToggleTextState(string name, string attribute)
+		{
+			RichTextBox richTextBox = this.GetRichTextBox("SetTextState", name);
+			Font selectionFont = richTextBox.SelectionFont;
+			FontStyle regular = selectionFont.Style;
+			switch (attribute)
+			{
+				case "Bold":
+					regular ^= FontStyle.Bold;
+					break;
+				case "Italic":
+					regular ^= FontStyle.Italic;
+					break;
+				case "Underline":
+					regular ^= FontStyle.Underline;
+					break;
+				case "Strikeout":
+					regular ^= FontStyle.Strikeout;
+					break;
+				default:
+					throw new Exception("SetTextState does not recognise the state " + attribute + ".");
+			}
+			richTextBox.SelectionFont = new Font(selectionFont.FontFamily, selectionFont.Size, regular);
+			selectionFont.Dispose();
+		}
+
+		public void SetTextSize(string name, float size)
+		{
+			RichTextBox richTextBox = this.GetRichTextBox("SetTextSize", name);
+			Font selectionFont = richTextBox.SelectionFont;
+			richTextBox.SelectionFont = new Font(selectionFont.FontFamily, size, selectionFont.Style);
+			selectionFont.Dispose();
+		}
+
+		public void SetTextFontFamily(string name, string fontFamily)
+		{
+			RichTextBox richTextBox = this.GetRichTextBox("SetTextFontFamily", name);
+			Font selectionFont = richTextBox.SelectionFont;
+			richTextBox.SelectionFont = new Font(fontFamily, selectionFont.Size, selectionFont.Style);
+			selectionFont.Dispose();
+		}
+
+		private void ListViewOp(System.Windows.Forms.View view)
+		{
+			this.GetFirstComponent("ListView", "<NoFail>", out string str, out object obj2);
+			if (obj2 == null)
+			{
+				this.GetFirstComponent("List_View", "StandardCallback", out str, out obj2);
+			}
+			ListView listView = (ListView)obj2;
+			listView.View = view;
+		}
+
+		private void TreeViewOp(string Event)
+		{
+			this.GetFirstComponent("TreeView", "<NoFail>", out string str, out object obj2);
+			if (obj2 == null)
+			{
+				this.GetFirstComponent("Tree_View", "StandardCallback", out str, out obj2);
+			}
+			TreeView view = (TreeView)obj2;
+			switch (Event)
+			{
+				case "ExpandAll":
+					view.ExpandAll();
+					break;
+				case "CollapseAll":
+					view.CollapseAll();
+					break;
+				default:
+					this.MoveNode(str, Event);
+					break;
+			}
+		}
+
+		private void DrawingOp(string Event)
+		{
+			this.GetFirstComponent("Drawing_Panel", "StandardCallback", out string str, out object obj2);
+			// The first seven characters of Event are dropped, so Event must be at least seven
+			// characters long.
+			this.GraphicsSelection(str, Event.Remove(0, 7));
+		}
+
+		private void BrowserOp(string Event)
+		{
+			this.GetFirstComponent("Explorer_Box", "StandardCallback", out string str, out object obj2);
+			this.WebCommand(str, Event);
+		}
+
+		public static int MessageBoxShow(object obj, int style)
+		{
+			return MessageBoxShow(obj, "Visual ClearWin", style);
+		}
+
+		public static int MessageBoxShow(object obj, string caption, int style)
+		{
+			// The low three bits choose the buttons and bits 4 to 7 choose the icon. For example,
+			// 0x24 gives YesNo with the Question icon. The return value is the DialogResult
+			// number, such as 6 for Yes and 7 for No.
+			MessageBoxButtons buttons = (MessageBoxButtons)(style & 7);
+			MessageBoxIcon icon = (MessageBoxIcon)(style & 240);
+			return (int)MessageBox.Show(obj.ToString(), caption, buttons, icon);
+		}
+
+		public static int LastError()
+		{
+			return VCWerror;
+		}
+
+		public void SetState(string name, string state)
+		{
+			Control control = this.GetControl(name);
+			string typeName = control.GetType().Name;
+			string str2 = typeName;
+			if ((str2 != "ListView") && (str2 != "List_View"))
+			{
+				throw new Exception("The class " + typeName + " is not supported in SetState.");
+			}
+			ListView listView = (ListView)control;
+			string str3 = state;
+			if (str3 == null)
+			{
+				throw new Exception("SetState does not recognise the state " + state + ".");
+			}
+			// The names are matched exactly, including case.
+			System.Windows.Forms.View details = System.Windows.Forms.View.Details;
+			if (str3 != "Details")
+			{
+				details = System.Windows.Forms.View.LargeIcon;
+				if (str3 != "LargeIcon")
+				{
+					details = System.Windows.Forms.View.List;
+					if (str3 != "List")
+					{
+						details = System.Windows.Forms.View.SmallIcon;
+						if (str3 != "SmallIcon")
+						{
+							throw new Exception("SetState does not recognise the state " + state + ".");
+						}
+					}
+				}
+			}
+			listView.View = details;
+		}
+
+		public void StandardCallback(string Event)
+		{
+			this.StandardCallback(Event, "User");
+		}
+
+		private ToolBar GetToolBar()
+		{
+			this.GetFirstComponent("ToolBar", "<NoFail>", out string str, out object obj2);
+			return (ToolBar)obj2;
+		}
+	}
+}
