@@ -20,12 +20,24 @@ namespace Quabeto.Fortran.VSHelper
 	[Guid("0004BD17-0000-0000-0087-ACC295524204")]
 	public class NamespaceInfo : INamespaceInfo
 	{
-		public struct ClassMethodInfo
+		public struct ClassMethodInfo : IComparable
 		{
 			public String strClassName;
 			public String strNamespace;
 			public int nType;
 			public ArrayList listMethods;
+
+			/// <summary>
+			/// Entries sort by namespace, then by name.
+			/// </summary>
+			public int CompareTo(object obj)
+			{
+				ClassMethodInfo other = (ClassMethodInfo)obj;
+				int result = String.CompareOrdinal(strNamespace, other.strNamespace);
+				if ( result == 0 )
+					result = String.CompareOrdinal(strClassName, other.strClassName);
+				return result;
+			}
 		};
 		/// <summary>
 		/// DeclaredOnly makes each reflection call return only the members declared at that level,
@@ -183,6 +195,8 @@ namespace Quabeto.Fortran.VSHelper
 							cmi.nType = ENTITYTYPE_NAMESPACE;
 							cmi.listMethods = null;
 							AddToNamespaceList(strNamespace);
+							wholeArrayList.Add(cmi);
+							cmi = new ClassMethodInfo();
 						}
 						else
 						{

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Printing;
-using ftn95;
 
 namespace Quabeto.VisualClearWin {
     public partial class Dialog {

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Ftn95;
 using Microsoft.Win32;
 
 namespace Quabeto.VisualClearWin

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Data;
-using Ftn95;
 using Microsoft.Win32;
 
 namespace Quabeto.VisualClearWin

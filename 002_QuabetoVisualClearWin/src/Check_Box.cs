@@ -1,0 +1,15 @@
+namespace Quabeto.VisualClearWin
+{
+	using System;
+	using System.Drawing;
+	using System.Windows.Forms;
+
+	public class Check_Box : CheckBox
+	{
+		internal Dialog Dlg = null;
+		internal bool autoRefresh;
+		public Pivot Pivoting { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
+		internal void RegistryTransfer(bool load) { throw new NotImplementedException(); }
+		unsafe internal int* pValue = null;
+	}
+}
