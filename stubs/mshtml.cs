@@ -2,7 +2,30 @@
 // the library names. The browser stand-in has no document, so nothing implements them here.
 namespace mshtml
 {
-	public interface IHTMLEditDesigner { }
+	// The methods return their HRESULT, as the COM interface does: S_FALSE lets the document
+	// handle the event as usual.
+	public interface IHTMLEditDesigner
+	{
+		int PreHandleEvent(int inEvtDispId, IHTMLEventObj pIEventObj);
+		int PostHandleEvent(int inEvtDispId, IHTMLEventObj pIEventObj);
+		int TranslateAccelerator(int inEvtDispId, IHTMLEventObj pIEventObj);
+		int PostEditorEventNotify(int inEvtDispId, IHTMLEventObj pIEventObj);
+	}
+
+	public interface IHTMLDocument2
+	{
+		IHTMLSelectionObject selection { get; }
+	}
+
+	public interface IHTMLSelectionObject
+	{
+		object createRange();
+	}
+
+	public interface IHTMLTxtRange
+	{
+		void pasteHTML(string html);
+	}
 
 	public interface IMarkupContainer { }
 
