@@ -1,12 +1,23 @@
 namespace Quabeto.VisualClearWin
 {
-	using System;
 	using System.Drawing;
-	using System.Windows.Forms;
 
+	/// <summary>
+	/// Holds the colour that Color_Picker's property grid edits with its colour editor.
+	/// </summary>
 	public class ColorPicker : System.ComponentModel.Component
 	{
-		public ColorPicker(System.ComponentModel.IContainer container) { container.Add(this); }
-		public Color Colour { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
+		private Color colour;
+
+		public ColorPicker(System.ComponentModel.IContainer container)
+		{
+			container.Add(this);
+		}
+
+		public Color Colour
+		{
+			get { return colour; }
+			set { colour = value; }
+		}
 	}
 }

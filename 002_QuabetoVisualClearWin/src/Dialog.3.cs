@@ -741,6 +741,9 @@ namespace Quabeto.VisualClearWin
 		void TestMenuItem(MenuItem item, int extMenu, MenuItem parent)
 		{
 			string name = GetMenuObjectName(item);
+			// A menu that no field names, such as the Reset/Description menu that Mono's
+			// PropertyGrid gives itself, is not the form's, so it is left alone.
+			if (name == null) return;
 			int start = name.LastIndexOf("_");
 			// The suffix test only counts when the last '_' starts "_RecentFiles" or "_Windows",
 			// so for example "File_RecentFiles8" matches while "A_RecentFiles_B" does not.

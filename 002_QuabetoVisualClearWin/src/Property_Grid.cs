@@ -133,6 +133,9 @@ namespace Quabeto.VisualClearWin
 					{
 					}
 				}
+				// The grid read the table's properties when it was given the table, before these
+				// specs were added, so it reads them again.
+				Refresh();
 			}
 		}
 
@@ -186,9 +189,10 @@ namespace Quabeto.VisualClearWin
 			///////////////////////////////////////
 			foreach (PropertySpec p in table.Properties)
 			{
-				// Looks for the property linked to this native address. The first match wins.
+				// Looks for the property linked to this native address. The first match wins. A
+				// property that was never linked has no item.
 				HashTableItem item = (HashTableItem)hashTable[p.Name];
-				if(item.pointer == pointer)
+				if(item != null && item.pointer == pointer)
 				{
 					///////////////////////////////////////
 					// if no value provided then
