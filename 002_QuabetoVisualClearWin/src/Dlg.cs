@@ -254,14 +254,14 @@ namespace Quabeto.VisualClearWin
 	  ctrl.Name=name;
 	  ctrl.Location=new Point(x,y);
 	  ctrl.Size=new Size(w,h);
-	  // The control is only recorded here; it is not added to the form's control collection in
-	  // this method.
+	  // The control is recorded in ctList and put on the form.
 	  ctList.Add(ctrl);
+	  form.Controls.Add(ctrl);
 	}
 	public void RemoveControl(string name)
 	{ Control	ctrl=GetControl(name,false);
 	  // Only controls made by AddControl can be removed this way.
-	  if (ctrl!=null) ctList.Remove(ctrl);
+	  if (ctrl!=null) { ctList.Remove(ctrl); form.Controls.Remove(ctrl); }
 	  else throw new Exception("RemoveControl "+name+
 	  " does not match a previous call to AddControl.");
 	}

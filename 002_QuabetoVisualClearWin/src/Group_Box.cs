@@ -1,11 +1,19 @@
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
 namespace Quabeto.VisualClearWin
 {
-	using System;
-	using System.Drawing;
-	using System.Windows.Forms;
-
-	public class Group_Box : GroupBox
+	[ToolboxBitmap(typeof(GroupBox))]
+	public class Group_Box : System.Windows.Forms.GroupBox
 	{
-		public Pivot Pivoting { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
+		private Pivot pivoted = Pivot.None;
+
+		[Category("Data"), Description("Set to Full, Horizontal or Vertical for automatic resizing when the parent is resized."), DefaultValue(Pivot.None)]
+		public Pivot Pivoting
+		{
+			get { return pivoted; }
+			set { pivoted = value; }
+		}
 	}
 }

@@ -1,18 +1,101 @@
+using System.ComponentModel;
+using System.Drawing;
+using System.Windows.Forms;
+
 namespace Quabeto.VisualClearWin
 {
-	using System;
-	using System.Drawing;
-	using System.Windows.Forms;
-
-	public class List_Box : ListBox
+	/// <summary>
+	/// With SelectionMode One, pValue is the selected index (-1 for none). With a multiple
+	/// SelectionMode, pValue is an array with one entry per item, non-zero where it is selected.
+	/// </summary>
+	[ToolboxBitmap(typeof(System.Windows.Forms.ListBox))]
+	public class List_Box : System.Windows.Forms.ListBox
 	{
+		private System.ComponentModel.Container components = null;
+
 		internal Dialog Dlg = null;
 		internal bool autoRefresh;
-		public Pivot Pivoting { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
-		internal void RegistryTransfer(bool load) { throw new NotImplementedException(); }
-		unsafe internal int* pValue = null;
-		public int Val { get { throw new NotImplementedException(); } set { throw new NotImplementedException(); } }
-		unsafe internal void SetArray(int* p) { throw new NotImplementedException(); }
-		unsafe internal void GetArray(int* p) { throw new NotImplementedException(); }
+unsafe internal int* pValue = null;
+
+		private Pivot pivoted = Pivot.None;
+
+		public List_Box()
+		{
+			InitializeComponent();
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if(disposing)
+			{
+				if(components != null)
+				{
+				    components.Dispose();
+				}
+			}
+
+			base.Dispose(disposing);
+		}
+
+		private void InitializeComponent()
+		{
+			this.SelectedIndexChanged += new System.EventHandler(this.ControlSelectedIndexChanged);
+		}
+
+		private void ControlSelectedIndexChanged(object sender, System.EventArgs e)
+		{
+			Link();
+		}
+
+		private unsafe void Link()
+		{
+			if ((int) pValue != 0)
+			{
+				if (SelectionMode == SelectionMode.One)
+				{
+					*pValue = SelectedIndex;
+					Dlg.RefreshInteger(pValue);
+				}
+				else
+				{
+					GetArray(pValue);
+					Dlg.RefreshIntegerArray(pValue);
+				}
+			}
+		}
+
+		internal int Val
+		{
+			set {
+				// An index out of range clears the selection, and the variable then gets -1.
+				if (value >= Items.Count || value < 0) SelectedIndex = -1;
+				else SelectedIndex = value;
+				Link();
+			}
+		}
+
+		/// <summary>
+		/// Selects each item whose entry in p is non-zero; null takes the linked array. The entries
+		/// are read first, because each change in the selection writes the linked array.
+		/// </summary>
+		internal unsafe void SetArray(int* p)
+		{
+			if (p == null) p = pValue;
+			bool[] selected = new bool[Items.Count];
+			for (int i = 0; i < selected.Length; i++) selected[i] = p[i] != 0;
+			for (int i = 0; i < selected.Length; i++) if (GetSelected(i) != selected[i]) SetSelected(i, selected[i]);
+		}
+
+		internal unsafe void GetArray(int* p)
+		{
+			for (int i = 0; i < Items.Count; i++) p[i] = GetSelected(i) ? 1 : 0;
+		}
+
+		[Category("Data"), Description("Set to Full, Horizontal or Vertical for automatic resizing when the parent is resized."), DefaultValue(Pivot.None)]
+		public Pivot Pivoting
+		{
+			get { return pivoted; }
+			set { pivoted = value; }
+		}
 	}
 }
