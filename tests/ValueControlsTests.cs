@@ -56,5 +56,131 @@ namespace Quabeto.Tests
 			Assert.Equal(new object[] { 8, false, "x", 1, 1, 5m, 6.5 }, new object[] { f.Int_Box.Value, f.Chk_Box.Checked, f.Combo.Text, f.List1.SelectedIndex, f.View1.SelectedIndices[0], f.Dec_UpDown.Value, f.Dbl_Box.Value });
 			dlg.CloseDialog();
 		}
+	
+		static int[] Picked(ValueControlsForm f)
+		{
+			return new[] { f.ListN.SelectedIndices, (System.Collections.IList)f.CList.CheckedIndices, f.ViewN.SelectedIndices }
+				.SelectMany(c => Enumerable.Range(0, 3).Select(i => c.Contains(i) ? 1 : 0)).ToArray();
+		}
+
+		[Fact]
+		public void IntArrayLinksGoBothWays()
+		{
+			Dialog dlg = Open(out ValueControlsForm f);
+			int* a = stackalloc int[9]; int* b = stackalloc int[3]; double* d = stackalloc double[1];
+			Set(a, 1, 0, 1, 0, 1, 1, 1, 1, 0); d[0] = 2.5;
+			string[] names = { "ListN", "CList", "ViewN" };
+			for (int i = 0; i < 3; i++) dlg.LinkIntegerArray(names[i], a + 3 * i, true);
+			dlg.LinkDouble("Dec_UpDown", d);
+			dlg.Show();
+			Assert.Equal(Ints(a, 9), Picked(f));
+			Assert.Equal(2.5m, f.Dec_UpDown.Value);
+
+			f.ListN.SetSelected(1, true); f.CList.SetItemChecked(0, true); f.ViewN.Items[2].Selected = true; f.Dec_UpDown.Value = 3.5m;
+			Assert.Equal(new[] { 1, 1, 1, 1, 1, 1, 1, 1, 1 }, Ints(a, 9));
+			Assert.Equal(3.5, d[0]);
+
+			Set(a, 0, 1, 0, 0, 0, 1, 1, 0, 0);
+			for (int i = 0; i < 3; i++) dlg.RefreshIntegerArray(a + 3 * i);
+			Assert.Equal(Ints(a, 9), Picked(f));
+
+			RTLibrary1.Register(402, () => { Set(a, 1, 0, 0, 1, 0, 0, 0, 0, 1); return 0; });
+			dlg.OnClick("Go_Button", 402);
+			f.Go_Button.PerformClick();
+			Assert.Equal(new[] { 1, 0, 0, 1, 0, 0, 0, 0, 1 }, Picked(f));
+
+			// SetIntegerArray also writes the linked array; GetIntegerArray reads the control
+			for (int i = 0; i < 3; i++)
+			{
+				Set(b, 0, 1, 1); dlg.SetIntegerArray(names[i], b);
+				Set(b, 0, 0, 0); dlg.GetIntegerArray(names[i], b);
+				Assert.Equal(new[] { 0, 1, 1 }, Ints(b, 3));
+				Assert.Equal(new[] { 0, 1, 1 }, Ints(a + 3 * i, 3));
+			}
+			dlg.CloseDialog();
+		}
+
+		[Fact]
+		public void NumberBoxesTakeOnlyNumbersInRange()
+		{
+			Dialog dlg = Open(out ValueControlsForm f);
+			int v = 50; double d = 0.5;
+			dlg.SetRange("Int_Box", 0, 100); dlg.SetRange("Dbl_Box", -1.0, 1.0);
+			dlg.LinkInteger("Int_Box", &v); dlg.LinkDouble("Dbl_Box", &d);
+			dlg.Show();
+			foreach (string s in new[] { "", "x", "101", "-1", "5.5" }) f.Int_Box.Text = s;
+			foreach (string s in new[] { "", "x", "1.5", "-1.01" }) f.Dbl_Box.Text = s;
+			Assert.Equal(50, v); Assert.Equal(0.5, d);
+			f.Int_Box.Text = "100"; f.Dbl_Box.Text = "-1";
+			Assert.Equal(100, v); Assert.Equal(-1, d);
+			dlg.SetInteger("Int_Box", 500);
+			Assert.Equal(100, dlg.GetInteger("Int_Box"));
+			dlg.CloseDialog();
+		}
+
+		[Fact]
+		public void SetIntegerAndSetCheckedBeforeShowAreReplayed()
+		{
+			Dialog dlg = Open(out ValueControlsForm f);
+			int* v = stackalloc int[2];
+			dlg.SetInteger("Int_Box", 5); dlg.SetChecked("Chk_Box", true);
+			// Linking sets the controls back from the variables, which are 0
+			dlg.LinkInteger("Int_Box", v); dlg.LinkInteger("Chk_Box", v + 1);
+			dlg.Show();
+			Assert.Equal(new[] { 5, 1 }, Ints(v, 2));
+			dlg.CloseDialog();
+		}
+
+		[Fact]
+		public void ListsInsertRemoveClearAndGetText()
+		{
+			Dialog dlg = Open(out ValueControlsForm f);
+			dlg.Show();
+			foreach (string n in new[] { "Combo", "List1", "CList" })
+			{
+				dlg.Clear(n);
+				Assert.Equal(0, dlg.Insert(n, "b", -1));
+				Assert.Equal(0, dlg.Insert(n, "a", 0));
+				Assert.Equal(2, dlg.Insert(n, "A", 9, 1));
+				dlg.Remove(n, 0);
+				dlg.SetText(n, "c", 1);
+				Assert.Equal("b|c", dlg.GetText(n, 0) + "|" + dlg.GetText(n, 1));
+			}
+			Assert.Equal(1, dlg.Insert("Combo", "C", -1, 0));
+			Assert.Equal(0, dlg.Insert("List1", "b", -1, 1));
+			Assert.Equal(2, dlg.Insert("List1", "B", -1, 1));
+			dlg.Clear("View1");
+			dlg.Insert("View1", "r1|s1", -1); dlg.Insert("View1", "r0|s0", 0); dlg.Insert("View1", "r2|s2", 2);
+			dlg.Remove("View1", 1);
+			Assert.Equal("r0 s0 r2 s2", string.Join(" ", dlg.GetText("View1", 0), dlg.GetText("View1", 0, 1), dlg.GetText("View1", 1), dlg.GetText("View1", 1, 1)));
+			dlg.CloseDialog();
+		}
+
+		[Fact]
+		public void PersistsValuesComeBackWhenTheFormLoads()
+		{
+			int n = (Environment.TickCount & 0xffff) % 100;
+			Dialog dlg = Open(out ValueControlsForm f);
+			dlg.Show();
+			dlg.SetInteger("P_Int", n); dlg.SetDouble("P_Dbl", n + 0.5); dlg.SetDouble("P_Dec", n); dlg.SetChecked("P_Chk", n % 2 == 0); dlg.SetText("P_Combo", "t" + n);
+			dlg.CloseDialog();
+			dlg = Open(out f);
+			dlg.Show();
+			Assert.Equal(new object[] { n, n + 0.5, n, n % 2 == 0, "t" + n }, new object[] { dlg.GetInteger("P_Int"), dlg.GetDouble("P_Dbl"), dlg.GetInteger("P_Dec"), dlg.IsChecked("P_Chk"), dlg.GetText("P_Combo") });
+			dlg.CloseDialog();
+		}
+
+		[Fact]
+		public void AddControlPutsTheControlOnTheForm()
+		{
+			Dialog dlg = Open(out ValueControlsForm f);
+			dlg.AddControl("Int32_Box", "Added", 200, 10, 50, 20);
+			dlg.Show();
+			var c = dlg.GetControl("Added");
+			Assert.True(c.Parent == f && c.Visible);
+			dlg.RemoveControl("Added");
+			Assert.Null(c.Parent);
+			dlg.CloseDialog();
+		}
 	}
 }

@@ -15,7 +15,7 @@ namespace Quabeto.VisualClearWin
 		internal Dialog Dlg = null;
 		internal bool autoRefresh;
 unsafe internal int* pValue = null;
-		private bool linking = false;
+		private bool busy = false;
 
 		private Pivot pivoted = Pivot.None;
 
@@ -44,36 +44,37 @@ unsafe internal int* pValue = null;
 
 		private void ControlItemCheck(object sender, ItemCheckEventArgs e)
 		{
-			Link(e);
+			if (! busy) Link(e.Index, e.NewValue != CheckState.Unchecked);
 		}
 
 		/// <summary>
-		/// ItemCheck comes before the item changes, so its new state is taken from the event, and
-		/// SetArray leaves this box alone while the refresh that follows runs.
+		/// ItemCheck comes before the item changes, so the new state of item index is passed in
+		/// (index -1 for none). SetArray leaves this box alone while the refresh runs.
 		/// </summary>
-		private unsafe void Link(ItemCheckEventArgs e)
+		private unsafe void Link(int index, bool check)
 		{
 			if ((int) pValue != 0)
 			{
 				GetArray(pValue);
-				pValue[e.Index] = e.NewValue == CheckState.Unchecked ? 0 : 1;
-				linking = true;
+				if (index >= 0) pValue[index] = check ? 1 : 0;
+				busy = true;
 				Dlg.RefreshIntegerArray(pValue);
-				linking = false;
+				busy = false;
 			}
 		}
 
 		/// <summary>
-		/// Checks each item whose entry in p is non-zero; null takes the linked array. The entries
-		/// are read first, because each change in the checks writes the linked array.
+		/// Checks each item whose entry in p is non-zero; null takes the linked array. An array
+		/// other than the linked one is then written to the linked one.
 		/// </summary>
 		internal unsafe void SetArray(int* p)
 		{
-			if (linking) return;
+			if (busy) return;
 			if (p == null) p = pValue;
-			bool[] check = new bool[Items.Count];
-			for (int i = 0; i < check.Length; i++) check[i] = p[i] != 0;
-			for (int i = 0; i < check.Length; i++) if (GetItemChecked(i) != check[i]) SetItemChecked(i, check[i]);
+			busy = true;
+			for (int i = 0; i < Items.Count; i++) if (GetItemChecked(i) != (p[i] != 0)) SetItemChecked(i, p[i] != 0);
+			busy = false;
+			if (p != pValue) Link(-1, false);
 		}
 
 		internal unsafe void GetArray(int* p)

@@ -562,7 +562,7 @@ namespace Quabeto.VisualClearWin
 			{
 				switch (ia.functionName)
 				{
-					case "LinkIntegerArray": LinkIntegerArray(ia.controlName, ia.pInt); break;
+					case "LinkIntegerArray": LinkIntegerArray(ia.controlName, ia.pInt, ia.Bool); break;
 					case "SetInteger": SetInteger(ia.controlName, ia.Int); break;
 					case "SetIntegerArray": SetIntegerArray(ia.controlName, ia.pInt); break;
 					case "SetDouble": SetDouble(ia.controlName, ia.Double); break;

@@ -16,6 +16,7 @@ namespace Quabeto.VisualClearWin
 		internal Dialog Dlg = null;
 		internal bool autoRefresh;
 unsafe internal int* pValue = null;
+		private bool setting = false;
 
 		private Pivot pivoted = Pivot.None;
 
@@ -49,7 +50,8 @@ unsafe internal int* pValue = null;
 
 		private unsafe void Link()
 		{
-			if ((int) pValue != 0)
+			// While SetArray or Val sets the items one by one, nothing is written.
+			if ((int) pValue != 0 && ! setting)
 			{
 				if (SelectionMode == SelectionMode.One)
 				{
@@ -75,15 +77,16 @@ unsafe internal int* pValue = null;
 		}
 
 		/// <summary>
-		/// Selects each item whose entry in p is non-zero; null takes the linked array. The entries
-		/// are read first, because each change in the selection writes the linked array.
+		/// Selects each item whose entry in p is non-zero; null takes the linked array. An array
+		/// other than the linked one is then written to the linked one.
 		/// </summary>
 		internal unsafe void SetArray(int* p)
 		{
 			if (p == null) p = pValue;
-			bool[] selected = new bool[Items.Count];
-			for (int i = 0; i < selected.Length; i++) selected[i] = p[i] != 0;
-			for (int i = 0; i < selected.Length; i++) if (GetSelected(i) != selected[i]) SetSelected(i, selected[i]);
+			setting = true;
+			for (int i = 0; i < Items.Count; i++) if (GetSelected(i) != (p[i] != 0)) SetSelected(i, p[i] != 0);
+			setting = false;
+			if (p != pValue) Link();
 		}
 
 		internal unsafe void GetArray(int* p)

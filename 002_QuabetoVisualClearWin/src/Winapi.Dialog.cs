@@ -746,10 +746,10 @@ namespace Quabeto.VisualClearWin
 		///<category>methods</category>
 		unsafe public void LinkIntegerArray(string name, int *pVal, bool refresh) 
 		{
-			// Before load the link is also queued to be run again on show, because the list
-			// contents may not exist yet; the link below still goes ahead now.
+			// Before load the link is also queued, with its refresh flag, to be run again on show,
+			// because the list contents may not exist yet; the link below still goes ahead now.
 			if (!isLoaded)
-				iaList.Add(new iaData("LinkIntegerArray", name, pVal));
+				iaList.Add(new iaData("LinkIntegerArray", name, pVal) { Bool = refresh });
 
 			Control c = GetControl(name);
 
