@@ -56,7 +56,7 @@ namespace Quabeto.Tests
 			Assert.Equal(new object[] { 8, false, "x", 1, 1, 5m, 6.5 }, new object[] { f.Int_Box.Value, f.Chk_Box.Checked, f.Combo.Text, f.List1.SelectedIndex, f.View1.SelectedIndices[0], f.Dec_UpDown.Value, f.Dbl_Box.Value });
 			dlg.CloseDialog();
 		}
-	
+
 		static int[] Picked(ValueControlsForm f)
 		{
 			return new[] { f.ListN.SelectedIndices, (System.Collections.IList)f.CList.CheckedIndices, f.ViewN.SelectedIndices }
@@ -122,7 +122,7 @@ namespace Quabeto.Tests
 		public void SetIntegerAndSetCheckedBeforeShowAreReplayed()
 		{
 			Dialog dlg = Open(out ValueControlsForm f);
-			int* v = stackalloc int[2];
+			int* v = stackalloc int[2]; Set(v, 0, 0);
 			dlg.SetInteger("Int_Box", 5); dlg.SetChecked("Chk_Box", true);
 			// Linking sets the controls back from the variables, which are 0
 			dlg.LinkInteger("Int_Box", v); dlg.LinkInteger("Chk_Box", v + 1);

@@ -50,7 +50,7 @@ unsafe internal int* pValue = null;
 
 		private unsafe void Link()
 		{
-			// While SetArray or Val sets the items one by one, nothing is written.
+			// While SetArray sets the items one by one, nothing is written.
 			if ((int) pValue != 0 && ! setting)
 			{
 				if (SelectionMode == SelectionMode.One)
