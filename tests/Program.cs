@@ -1,6 +1,9 @@
 using System;
 using System.Reflection;
 
+// Windows Forms under Mono is not safe to drive from several threads at once.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Quabeto.Tests
 {
 	/// <summary>
