@@ -55,7 +55,9 @@ namespace Quabeto.VisualClearWin
 				Sender = sender; eventArgs = e; eventArgs2 = e2; Reason = reason;
 				try
 				{
-					if (stdCallback == null) return dlg.handleCallback(fptr);
+					// A routine given later to a toolbar slot that held a standard callback
+					// (OnToolbarClick fills its fptr) runs in place of that callback.
+					if (stdCallback == null || fptr != 0) return dlg.handleCallback(fptr);
 					dlg.StandardCallback(stdCallback, dlg.GetSender());
 					return 0;
 				}

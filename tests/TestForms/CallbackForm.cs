@@ -1,24 +1,49 @@
+using System.Drawing.Printing;
 using System.Windows.Forms;
+using Quabeto.VisualClearWin;
 
 namespace TestForms
 {
 	public class CallbackForm : Form
 	{
 		public Button Go_Button;
-		public Quabeto.VisualClearWin.Text_Box Name_Box;
+		public Text_Box Name_Box;
+		public Timer Tick_Timer;
+		public ContextMenu Pop_Menu;
+		public MenuItem Go_Item;
+		public Radio_Button Pick_Radio;
+		public Track_Bar Level_Track;
+		public ToolBar Tool_Bar;
+		public ToolBarButton Edit_Cut, Edit_SelectAll;
+		public PrintDocument Print_Document;
 
 		public CallbackForm()
 		{
-			Go_Button = new Button();
-			Go_Button.Name = "Go_Button";
-			Go_Button.Text = "Go";
-			Name_Box = new Quabeto.VisualClearWin.Text_Box();
-			Name_Box.Name = "Name_Box";
-			Name_Box.Top = 40;
-			Controls.Add(Go_Button);
-			Controls.Add(Name_Box);
+			Go_Button = new Button { Name = "Go_Button", Text = "Go", Top = 40 };
+			Name_Box = new Text_Box { Name = "Name_Box", Top = 70 };
+			Tick_Timer = new Timer { Interval = 10 };
+			Go_Item = new MenuItem("Go");
+			Pop_Menu = new ContextMenu(new MenuItem[] { Go_Item });
+			Pick_Radio = new Radio_Button { Name = "Pick_Radio", Top = 100 };
+			Level_Track = new Track_Bar { Name = "Level_Track", Top = 130 };
+			Edit_Cut = new ToolBarButton("Cut");
+			Edit_SelectAll = new ToolBarButton("Select all");
+			Tool_Bar = new ToolBar { Name = "Tool_Bar" };
+			Tool_Bar.Buttons.AddRange(new ToolBarButton[] { Edit_Cut, Edit_SelectAll });
+			Print_Document = new PrintDocument();
+			Controls.AddRange(new Control[] { Tool_Bar, Go_Button, Name_Box, Pick_Radio, Level_Track });
 			Name = "CallbackForm";
 			Text = "Callbacks";
+		}
+	}
+
+	public class CallbackMdiForm : Form
+	{
+		public CallbackMdiForm()
+		{
+			IsMdiContainer = true;
+			Name = "CallbackMdiForm";
+			Text = "Frame";
 		}
 	}
 }
