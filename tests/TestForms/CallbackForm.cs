@@ -23,12 +23,14 @@ namespace TestForms
 			Name_Box = new Text_Box { Name = "Name_Box", Top = 70 };
 			Tick_Timer = new Timer { Interval = 10 };
 			Go_Item = new MenuItem("Go");
+			// Not attached to the form: the final menu pass gives attached items tips (mnData, menus issue).
 			Pop_Menu = new ContextMenu(new MenuItem[] { Go_Item });
 			Pick_Radio = new Radio_Button { Name = "Pick_Radio", Top = 100 };
 			Level_Track = new Track_Bar { Name = "Level_Track", Top = 130 };
 			Edit_Cut = new ToolBarButton("Cut");
 			Edit_SelectAll = new ToolBarButton("Select all");
 			Tool_Bar = new ToolBar { Name = "Tool_Bar" };
+			// Cut comes first, so the clicked button is found by its index in the toolbar's Tag.
 			Tool_Bar.Buttons.AddRange(new ToolBarButton[] { Edit_Cut, Edit_SelectAll });
 			Print_Document = new PrintDocument();
 			Controls.AddRange(new Control[] { Tool_Bar, Go_Button, Name_Box, Pick_Radio, Level_Track });
