@@ -443,8 +443,8 @@ namespace Quabeto.VisualClearWin {
             case "Timer": {
                 System.Windows.Forms.Timer timer = (System.Windows.Forms.Timer)obj;
                 // An interval of zero is used as the signal to stop the timer, and any other value
-                // starts it.
-                timer.Interval = val;
+                // starts it. Interval cannot be zero, so it is only set for a running timer.
+                if(val != 0) timer.Interval = val;
                 if(val == 0) timer.Enabled = false;
                 else timer.Enabled = true;
                 break;

@@ -1,0 +1,158 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Text;
+using System.Windows.Forms;
+using Quabeto.Fortran;
+using Quabeto.VisualClearWin;
+using Xunit;
+
+namespace Quabeto.Tests
+{
+	/// <summary>
+	/// The Dialog's jobs run as a Fortran program runs them, on TestForms.DialogJobsForm. Modal
+	/// dialogs are answered from a timer inside their own modal loop, as a user would.
+	/// </summary>
+	public class DialogJobsTests
+	{
+		static string Temp(string name) { return Path.Combine(Path.GetTempPath(), "i9jobs_" + name); }
+
+		static Dialog Open()
+		{
+			Program.Start(); Dialog dlg = Dialog.CreateDialog("TestForms.DialogJobsForm");
+			dlg.Show();
+			return dlg;
+		}
+
+		static Control Find(Control c, Func<Control, bool> match)
+		{
+			foreach (Control k in c.Controls) { if (match(k)) return k; Control r = Find(k, match); if (r != null) return r; }
+			return null;
+		}
+
+		static void Press(Form f, string text) { ((Button)Find(f, k => k is Button && k.Text == text)).PerformClick(); }
+
+		/// <summary>Runs answer on the next modal form once it is up; a failure closes it and is kept.</summary>
+		static Exception failure;
+		static void Answer(Action<Form> answer)
+		{
+			Timer t = new Timer { Interval = 50 };
+			t.Tick += (s, e) => {
+				Form f = Application.OpenForms[Application.OpenForms.Count - 1];
+				if (!f.Modal) return;
+				t.Stop(); t.Dispose();
+				try { answer(f); } catch (Exception ex) { failure = ex; f.Close(); }
+			};
+			t.Start();
+		}
+
+		static void FileName(Form f, string name)
+		{
+			Find(f, k => k is ComboBox && ((ComboBox)k).DropDownStyle == ComboBoxStyle.DropDown).Text = name;
+			Press(f, f.Text == "Save" ? "Save" : "Open");
+		}
+
+		[Fact]
+		public void DialogsAreCreatedShownAnsweredAndClosed()
+		{
+			failure = null;
+			Dialog main = Open();
+			main.SetCaption("Main");
+			Assert.Equal("Main", main.GetCaption());
+			main.BringToFront();
+			Dialog small = Dialog.CreateDialog(main, "TestForms.DialogJobsSmallForm");
+			Assert.Same(main.GetForm(), small.GetForm().Owner);
+			small.OnClick("Ok_Exit", "Exit");
+			Answer(f => Press(f, "OK"));
+			Assert.Equal(0, small.ShowDialog());
+			Assert.True(small.GetForm().IsDisposed);
+			small = Dialog.CreateDialog("TestForms.DialogJobsSmallForm");
+			small.OnClick("Ok_Exit", "Exit");
+			Answer(f => Press(f, "OK"));
+			small.DisplayDialog();
+			string shown = null;
+			Answer(f => { shown = f.Name; f.Close(); });
+			Dialog.ShowMessageBox("TestForms.DialogJobsSmallForm");
+			Assert.Equal("DialogJobsSmallForm", shown);
+			// 0x24 is YesNo with the Question icon; No answers 7.
+			Answer(f => { shown = f.Text; Press(f, "No"); });
+			Assert.Equal(7, Dialog.MessageBoxShow("Go on?", 0x24));
+			Assert.Equal("Visual ClearWin", shown);
+			Answer(f => { shown = f.Text; Press(f, "Cancel"); });
+			Dialog.ShowMessageBox("Stop?", "Jobs", 1);
+			Assert.Equal("Jobs", shown);
+			Assert.Null(failure);
+			// "Exit" closes a modeless dialog.
+			main.OnClick("Quit_Button", "Exit");
+			((Button)main.GetControl("Quit_Button")).PerformClick();
+			Assert.True(main.GetForm().IsDisposed);
+			Exception ex = Assert.Throws<Exception>(() => Dialog.CreateDialog("TestForms.NoSuchForm"));
+			Assert.Equal("CreateDialog could not find NoSuchForm.", ex.Message);
+			Assert.Equal(42, Dialog.ToInteger("42"));
+			Assert.Equal(0, Dialog.LastError());
+			Assert.Equal(0, Dialog.ToInteger("4x"));
+			Assert.Equal(1, Dialog.LastError());
+		}
+
+		[Fact]
+		public unsafe void ControlStatesAreSetAndRead()
+		{
+			Dialog dlg = Open();
+			foreach (string n in new[] { "Check", "Radio", "Option" })
+			{
+				dlg.SetChecked(n, true);
+				Assert.True(dlg.IsChecked(n));
+			}
+			dlg.SetEnabled("Go_Button", false);
+			Assert.False(dlg.IsEnabled("Go_Button"));
+			dlg.SetEnabled("Tool_Bold", false);
+			Assert.False(dlg.IsEnabled("Tool_Bold"));
+			dlg.SetPushed("Tool_Plain", true);
+			Assert.True(dlg.IsPushed("Tool_Plain"));
+			Assert.Equal("The class CheckBox is not supported in SetPushed.", Assert.Throws<Exception>(() => dlg.SetPushed("Check", true)).Message);
+			int ticks = 0;
+			RTLibrary1.Register(901, () => { ticks++; dlg.SetTimer("Clock", 0); return 0; });
+			dlg.OnTick("Clock", 901);
+			dlg.SetTimer("Clock", 20);
+			Assert.True(dlg.IsEnabled("Clock"));
+			for (int i = 0; i < 100 && ticks == 0; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(10); }
+			Assert.Equal(1, ticks);
+			Assert.False(dlg.IsEnabled("Clock"));
+			dlg.ShowItem("Go_Button", false);
+			Assert.False(dlg.GetControl("Go_Button").Visible);
+			dlg.Focus("Plain_Box");
+			dlg.SetCursor("List", "Hand");
+			Assert.Same(Cursors.Hand, dlg.GetControl("List").Cursor);
+			dlg.SetProperty("List", "ForeColor", Dialog.ARGB(255, 1, 2, 3));
+			dlg.SetProperty("List", "BackColor", Dialog.ARGB(255, 4, 5, 6));
+			Assert.Equal(Color.FromArgb(1, 2, 3), dlg.GetControl("List").ForeColor);
+			Assert.Equal(Color.FromArgb(4, 5, 6), dlg.GetControl("List").BackColor);
+			dlg.SetState("List", "SmallIcon");
+			Assert.Equal(View.SmallIcon, ((ListView)dlg.GetControl("List")).View);
+			Assert.Equal("The class Button is not supported in SetState.", Assert.Throws<Exception>(() => dlg.SetState("Go_Button", "List")).Message);
+			dlg.SetControlSize("List", 90, 50);
+			dlg.SetControlLocation("List", 5, 105);
+			int w, h, x, y;
+			dlg.GetControlSize("List", &w, &h);
+			dlg.GetControlLocation("List", &x, &y);
+			Assert.Equal(new[] { 90, 50, 5, 105 }, new[] { w, h, x, y });
+			// Rich_Box pivots horizontally and Tree both ways, keeping their margins.
+			Control rich = dlg.GetControl("Rich_Box"), tree = dlg.GetControl("Tree");
+			Size r = rich.Size, t = tree.Size;
+			dlg.GetForm().Size += new Size(100, 50);
+			Assert.Equal(r + new Size(100, 0), rich.Size);
+			Assert.Equal(t + new Size(100, 50), tree.Size);
+			dlg.CloseDialog();
+			// Menu items are found by their field names.
+			Dialog menu = Dialog.CreateDialog("TestForms.DialogJobsMenuForm");
+			menu.SetChecked("Edit_Item", true);
+			Assert.True(menu.IsChecked("Edit_Item"));
+			menu.SetEnabled("File_Exit", false);
+			Assert.False(menu.IsEnabled("File_Exit"));
+			menu.ShowItem("Edit_Item", false);
+			Assert.False(((MenuItem)menu.GetForm().GetType().GetField("Edit_Item").GetValue(menu.GetForm())).Visible);
+			menu.SetText("Edit_Item", "Change");
+			Assert.Equal("Change", menu.GetText("Edit_Item"));
+		}
+	}
+}
