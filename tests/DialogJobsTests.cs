@@ -154,5 +154,97 @@ namespace Quabeto.Tests
 			menu.SetText("Edit_Item", "Change");
 			Assert.Equal("Change", menu.GetText("Edit_Item"));
 		}
+	
+
+		[Fact]
+		public void TextIsSetAppendedSavedLoadedFoundAndStyled()
+		{
+			Dialog dlg = Open();
+			dlg.SetText("Plain_Box", "a");
+			dlg.AppendText("Plain_Box", "b");
+			dlg.AppendLine("Plain_Box", "c");
+			Assert.Equal("abc\r\n", dlg.GetText("Plain_Box"));
+			dlg.SetText("Status_Panel", "Busy");
+			Assert.Equal("Busy", dlg.GetText("Status_Panel"));
+			Assert.Equal("LoadText error:This Dialog does not have an associated file name.", Assert.Throws<Exception>(() => dlg.LoadText("Edit_Box")).Message);
+			// Plain text through a Text_Box, and .txt and .rtf through a RichText_Box.
+			dlg.SetText("Edit_Box", "one Two two one");
+			dlg.SaveText("Edit_Box", Temp("a.txt"));
+			Assert.Equal("one Two two one", File.ReadAllText(Temp("a.txt")));
+			dlg.SetText("Edit_Box", "");
+			dlg.LoadText("Edit_Box", Temp("a.txt"));
+			Assert.Equal("one Two two one", dlg.GetText("Edit_Box"));
+			dlg.LoadText("Rich_Box", Temp("a.txt"));
+			Assert.Equal("one Two two one", dlg.GetText("Rich_Box"));
+			dlg.SaveText("Rich_Box", Temp("a.rtf"));
+			Assert.StartsWith("{\\rtf", File.ReadAllText(Temp("a.rtf")));
+			dlg.setStringData("#FileName", Temp("a.rtf"));
+			dlg.SetText("Rich_Box", "");
+			dlg.LoadText("Rich_Box");
+			Assert.Equal("one Two two one", dlg.GetText("Rich_Box").TrimEnd('\n'));
+			dlg.LoadText("Edit_Box", Temp("missing.txt"));
+			Assert.Equal(100, Dialog.LastError());
+			// Find in a Text_Box: forward from the selection, matching case, whole words, wrapping.
+			TextBoxBase edit = (TextBoxBase)dlg.GetControl("Edit_Box");
+			edit.Select(0, 0);
+			Assert.Equal(4, dlg.FindText("Edit_Box", "two", 0));
+			Assert.Equal(8, dlg.FindText("Edit_Box", "two", 0));
+			Assert.Equal(4, dlg.FindText("Edit_Box", "two", 0));
+			Assert.Equal(1, Dialog.LastError());
+			Assert.Equal(8, dlg.FindText("Edit_Box", "two", (int)RichTextBoxFinds.MatchCase));
+			Assert.Equal(4, dlg.FindText("Edit_Box", "two", (int)RichTextBoxFinds.Reverse));
+			Assert.Equal(-1, dlg.FindText("Edit_Box", "on", (int)RichTextBoxFinds.WholeWord));
+			edit.Select(4, 3);
+			dlg.ReplaceText("Edit_Box", "2");
+			Assert.Equal("one 2 two one", dlg.GetText("Edit_Box"));
+			dlg.SetText("Plain_Box", "x y");
+			((TextBoxBase)dlg.GetControl("Plain_Box")).Select(0, 1);
+			dlg.ReplaceText("Plain_Box", "z");
+			Assert.Equal("z y", dlg.GetText("Plain_Box"));
+			// Find in a RichText_Box (Mono's RichTextBox.Find does not select the match, so the test does).
+			RichTextBox rich = (RichTextBox)dlg.GetControl("Rich_Box");
+			rich.Select(0, 0);
+			Assert.Equal(4, dlg.FindText("Rich_Box", "two", 0));
+			Assert.Equal(0, Dialog.LastError());
+			rich.Select(4, 3);
+			Assert.Equal(8, dlg.FindText("Rich_Box", "two", 0));
+			rich.Select(8, 3);
+			Assert.Equal(4, dlg.FindText("Rich_Box", "two", 0));
+			Assert.Equal(1, Dialog.LastError());
+			Assert.Equal(4, dlg.FindText("Rich_Box", "two", (int)RichTextBoxFinds.Reverse));
+			Assert.Equal(0, Dialog.LastError());
+			rich.Select(4, 3);
+			dlg.ReplaceText("Rich_Box", "2");
+			Assert.Equal("one 2 two one", dlg.GetText("Rich_Box").TrimEnd('\n'));
+			dlg.CloseDialog();
+			// Styles on the word at the caret, by name, by standard callback and by toolbar button.
+			// Mono's SelectionFont is the font the text shares, which the library disposes once it
+			// is replaced, so each style is set on a fresh dialog.
+			Func<int, int, Dialog> fresh = (at, length) => {
+				dlg = Open(); rich = (RichTextBox)dlg.GetControl("Rich_Box");
+				rich.Text = "one 2 two one"; rich.Select(at, length); return dlg;
+			};
+			fresh(6, 3).ToggleTextState("Rich_Box", "Italic");
+			Assert.True(dlg.IsTextState("Rich_Box", "Italic"));
+			fresh(6, 3).SetTextSize("Rich_Box", 14);
+			Assert.Equal(14, dlg.GetTextSize("Rich_Box"));
+			fresh(6, 3).SetTextFontFamily("Rich_Box", "DejaVu Serif");
+			Assert.Equal("DejaVu Serif", dlg.GetTextFontFamily("Rich_Box"));
+			foreach (string style in new[] { "Underline", "Strikeout" })
+			{
+				fresh(1, 0).StandardCallback(style);
+				Assert.Equal(3, rich.SelectionLength);
+				Assert.True(dlg.IsTextState("Rich_Box", style));
+			}
+			fresh(7, 0);
+			typeof(ToolBar).GetMethod("OnButtonClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+				.Invoke(dlg.GetControl("Tools"), new object[] { new ToolBarButtonClickEventArgs(((ToolBar)dlg.GetControl("Tools")).Buttons[0]) });
+			Assert.True(dlg.IsTextState("Rich_Box", "Bold"));
+			Assert.True(dlg.IsPushed("Tool_Bold"));
+			Assert.Equal("IsTextState does not recognise the state Shadow.", Assert.Throws<Exception>(() => dlg.IsTextState("Rich_Box", "Shadow")).Message);
+			dlg.IsTextState("Rich_Box", "Bold");
+			Assert.Equal("The class TextBox is not supported in SetTextSize", Assert.Throws<Exception>(() => dlg.SetTextSize("Plain_Box", 9)).Message);
+			dlg.CloseDialog();
+		}
 	}
 }

@@ -676,7 +676,7 @@ namespace Quabeto.VisualClearWin
 					bold = richTextBox.SelectionFont.Strikeout;
 					break;
 				default:
-					throw new Exception(callingFunction + " does not recognise the state " + name + ".");
+					throw new Exception(callingFunction + " does not recognise the state " + attribute + ".");
 			}
 			callingFunction = null;
 			return bold;

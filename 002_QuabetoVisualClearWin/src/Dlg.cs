@@ -723,7 +723,7 @@ namespace Quabeto.VisualClearWin
 	{ Control	c;
 		if (IsPlainText(name,"ReplaceText",out c))
 		{ // handle the plain text box interface
-			Text_Box	textBox=(Text_Box)c;
+			TextBox	textBox=(TextBox)c;
 			textBox.SelectedText=replace;
 		}
 		else

@@ -49,6 +49,7 @@ namespace TestForms
 			Edit_Box = Add(this, new Text_Box { Multiline = true }, "Edit_Box", 150, 30, 150, 60);
 			Rich_Box = Add(this, new RichText_Box(), "Rich_Box", 300, 30, 150, 60);
 			Rich_Box.Pivoting = Pivot.Horizontal;
+			Rich_Box.Font = new Font("DejaVu Sans", 10);
 			List = Add(this, new ListView(), "List", 0, 100, 100, 60);
 			Plain_Tree = Add(this, new TreeView(), "Plain_Tree", 100, 100, 100, 100);
 			Tree = Add(this, new Tree_View { ChangeImageOnExpand = false }, "Tree", 200, 100, 100, 100);
