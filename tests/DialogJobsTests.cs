@@ -246,5 +246,72 @@ namespace Quabeto.Tests
 			Assert.Equal("The class TextBox is not supported in SetTextSize", Assert.Throws<Exception>(() => dlg.SetTextSize("Plain_Box", 9)).Message);
 			dlg.CloseDialog();
 		}
+
+		[Fact]
+		public unsafe void TreesAreBuiltMovedSavedAndLoaded()
+		{
+			Program.Start(); Dialog dlg = Dialog.CreateDialog("TestForms.DialogJobsForm");
+			int item = 7;
+			dlg.LinkInteger("Tree", &item);
+			dlg.Show();
+			Assert.Equal(-1, item);
+			foreach (string n in new[] { "Plain_Tree", "Tree" })
+			{
+				dlg.AppendNode(n, "A");
+				dlg.AppendNode(n, "A1");
+				dlg.AppendNode(n, "A11");
+				dlg.SelectParentNode(n);
+				dlg.SelectParentNode(n);
+				dlg.InsertNode(n, "Z");
+				Assert.Equal("Z", dlg.GetText(n));
+				dlg.SelectNode(n, "A\\A1");
+				Assert.Equal("A\\A1", dlg.GetNodeFullPath(n));
+				dlg.SetNodeData(n, "data|1");
+				Assert.Equal("data|1", dlg.GetNodeData(n));
+				dlg.SetNodeImageIndex(n, 2, 3);
+				int image, selected;
+				dlg.GetNodeImageIndex(n, out image, out selected);
+				Assert.Equal(new[] { 2, 3 }, new[] { image, selected });
+				dlg.SetNodeState(n, "Checked");
+				Assert.True(dlg.IsNodeState(n, "Checked"));
+				dlg.ExpandAll(n, true);
+				Assert.True(dlg.IsNodeState(n, "Expanded"));
+				dlg.SaveTree(n, Temp(n));
+				string saved = File.ReadAllText(Temp(n));
+				Assert.Equal("Z|0|1|-1|-1|\nA|0|1|-1|-1|\nA1|1|7|2|3|data|1\nA11|2|1|-1|-1|\n", saved.Replace("\r", ""));
+				// Z moves down and back up, A moves under Z and back out, then A1 is removed.
+				dlg.SelectNode(n, "Z");
+				dlg.MoveNode(n, "Down");
+				Assert.Equal("A", ((TreeView)dlg.GetControl(n)).Nodes[0].Text);
+				dlg.MoveNode(n, "Up");
+				dlg.SelectNode(n, "A");
+				dlg.MoveNode(n, "Right");
+				Assert.Equal("Z\\A", dlg.GetNodeFullPath(n));
+				dlg.MoveNode(n, "Left");
+				Assert.Equal("A", dlg.GetNodeFullPath(n));
+				dlg.SelectNode(n, "A\\A1");
+				dlg.RemoveNode(n);
+				Assert.Equal(0, Dialog.LastError());
+				Assert.Null(((TreeView)dlg.GetControl(n)).SelectedNode);
+				dlg.RemoveNode(n);
+				Assert.Equal(1, Dialog.LastError());
+				// Mono's Nodes.Clear keeps a removed node selected, which LoadTree would build under.
+				dlg.SelectNode(n, "");
+				dlg.LoadTree(n, Temp(n));
+				Assert.Equal(0, Dialog.LastError());
+				Assert.Equal("A\\A1", dlg.GetNodeFullPath(n));
+				dlg.SaveTree(n, Temp(n));
+				Assert.Equal(saved, File.ReadAllText(Temp(n)));
+			}
+			// The Tree_View's link holds the pre-order number of its selection, both ways.
+			Assert.Equal(2, item);
+			item = 3;
+			dlg.RefreshInteger(&item);
+			Assert.Equal("A11", dlg.GetText("Tree"));
+			int other = 0;
+			dlg.LinkInteger("Tree", &other);
+			Assert.Equal("Z", dlg.GetText("Tree"));
+			dlg.CloseDialog();
+		}
 	}
 }

@@ -102,13 +102,16 @@ namespace Quabeto.VisualClearWin
         }
         /// <summary>
         /// Copies the selection into the host's integer, with -1 for none, then tells the dialog
-        /// that the value changed.
+        /// that the value changed. The tree is numbered anew first, because the selection may be
+        /// a node that was just added (AppendNode, InsertNode, MoveNode, LoadTree) and has no
+        /// number yet.
         /// </summary>
         private unsafe void Link()
         {
             if (pValue != null)
             {
-                *pValue = SelectedNode == null ? -1 : ((TreeNodeData)SelectedNode.Tag).Index;
+                Reset();
+                *pValue = Val;
                 Dlg.RefreshInteger(pValue);
             }
         }
