@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Quabeto.Fortran;
@@ -49,7 +50,7 @@ namespace Quabeto.Tests
 		static void FileName(Form f, string name)
 		{
 			Find(f, k => k is ComboBox && ((ComboBox)k).DropDownStyle == ComboBoxStyle.DropDown).Text = name;
-			Press(f, f.Text == "Save" ? "Save" : "Open");
+			Press(f, Find(f, k => k is Button && k.Text == "Save") != null ? "Save" : "Open");
 		}
 
 		[Fact]
@@ -312,6 +313,117 @@ namespace Quabeto.Tests
 			dlg.LinkInteger("Tree", &other);
 			Assert.Equal("Z", dlg.GetText("Tree"));
 			dlg.CloseDialog();
+		}
+	
+
+		[Fact]
+		public unsafe void FontsAndColoursAreChosen()
+		{
+			failure = null;
+			Dialog dlg = Open();
+			dlg.PopulateFontCombo("Font_Combo");
+			ComboBox combo = (ComboBox)dlg.GetControl("Font_Combo");
+			Assert.Contains("DejaVu Serif", combo.Items.Cast<string>());
+			Assert.Equal(0, combo.SelectedIndex);
+			Assert.Equal("The class TextBox is not supported in PopulateFontCombo.", Assert.Throws<Exception>(() => dlg.PopulateFontCombo("Plain_Box")).Message);
+			dlg.SetFontName("Plain_Box", "DejaVu Serif");
+			Assert.Equal("DejaVu Serif", dlg.GetFontName("Plain_Box"));
+			// SetFontName also sets a FontDialog's font, which ChooseFont and SetControlFont then give.
+			dlg.SetFontName("Font_Dialog", "DejaVu Sans Mono");
+			Answer(f => Press(f, "OK"));
+			dlg.ChooseFont("Edit_Box", "Font_Dialog");
+			Assert.Equal("DejaVu Sans Mono", dlg.GetFontName("Edit_Box"));
+			Answer(f => Press(f, "Cancel"));
+			Assert.Equal(2, dlg.ShowFontDialog());
+			dlg.SetControlFont("Go_Button");
+			Assert.Equal("DejaVu Sans Mono", dlg.GetFontName("Go_Button"));
+			int c = Dialog.ARGB(255, 18, 52, 86);
+			Assert.Equal(unchecked((int)0xFF123456), c);
+			Assert.Equal(new[] { 0x12, 0x34, 0x56 }, new[] { Dialog.RedValue(c), Dialog.GreenValue(c), Dialog.BlueValue(c) });
+			Assert.Equal(44, Dialog.RedValue(Dialog.ARGB(0, 300, 0, 0)));
+			Answer(f => Press(f, "OK"));
+			Assert.Equal(1, dlg.ShowColourDialog(&c));
+			Assert.Equal(unchecked((int)0xFF123456), c);
+			// The colour a control has goes through the dialog and back on OK, and stays on Cancel.
+			dlg.SetProperty("List", "ForeColor", c);
+			Answer(f => Press(f, "OK"));
+			dlg.ChooseColour("List");
+			Assert.Equal(c, dlg.GetControl("List").ForeColor.ToArgb());
+			Answer(f => Press(f, "Cancel"));
+			dlg.ChooseColour("List", "Colour_Dialog");
+			Assert.Equal(c, dlg.GetControl("List").ForeColor.ToArgb());
+			Assert.Null(failure);
+			dlg.CloseDialog();
+		}
+
+		[Fact]
+		public unsafe void FilesAreChosenIntoFortranStringsOrHandedToACallback()
+		{
+			failure = null;
+			Dialog dlg = Open();
+			string dir = Temp("files");
+			Directory.CreateDirectory(dir);
+			File.WriteAllText(Path.Combine(dir, "a.txt"), "a");
+			File.WriteAllText(Path.Combine(dir, "b.txt"), "b");
+			OpenFileDialog od = (OpenFileDialog)dlg.GetForm().GetType().GetField("Open_Dialog").GetValue(dlg.GetForm());
+			od.InitialDirectory = dir;
+			const int len = 40;
+			byte[] name = Encoding.ASCII.GetBytes("Open_Dialog\0"), buf = new byte[3 * len];
+			Func<string, int, string> show = (typed, slots) => {
+				for (int i = 0; i < buf.Length; i++) buf[i] = (byte)'x';
+				int size = slots;
+				Answer(f => { if (typed == null) Press(f, "Cancel"); else FileName(f, typed); });
+				fixed (byte* pn = name, pb = buf) Dialog.ShowFiles(ref dlg, pn, pb, len, &size);
+				return size + ":" + Encoding.ASCII.GetString(buf);
+			};
+			string a = Path.Combine(dir, "a.txt").PadRight(len), b = Path.Combine(dir, "b.txt").PadRight(len);
+			Assert.Equal("1:" + a + new string(' ', 2 * len), show(Path.Combine(dir, "a.txt"), 3));
+			Assert.Equal("0:" + new string('x', 3 * len), show(null, 3));
+			od.Multiselect = true;
+			Assert.Equal("2:" + a + b + new string(' ', len), show("\"a.txt\" \"b.txt\"", 3));
+			Assert.Equal("1:" + a + new string('x', 2 * len), show("\"a.txt\" \"b.txt\"", 1));
+			// ShowFilesDialog hands each file to the routine as #File, and stops at a non-zero answer.
+			string files = "";
+			RTLibrary1.Register(902, () => { files += dlg.GetStringData("#File") + ";"; return 1; });
+			Answer(f => FileName(f, "\"a.txt\" \"b.txt\""));
+			dlg.ShowFilesDialog("Open_Dialog", 902);
+			Assert.Equal(Path.Combine(dir, "a.txt") + ";", files);
+			Assert.Null(dlg.GetStringData("#File"));
+			((SaveFileDialog)dlg.GetForm().GetType().GetField("Save_Dialog").GetValue(dlg.GetForm())).InitialDirectory = dir;
+			Answer(f => FileName(f, "c.txt"));
+			dlg.ShowFilesDialog("Save_Dialog", 902);
+			Assert.Equal(Path.Combine(dir, "a.txt") + ";" + Path.Combine(dir, "c.txt") + ";", files);
+			Assert.Equal("ShowFilesDialog could not find Font_Dialog.", Assert.Throws<Exception>(() => dlg.ShowFilesDialog("Font_Dialog", 902)).Message);
+			Assert.Null(failure);
+			dlg.CloseDialog();
+		}
+
+		[Fact]
+		public void DataIsKeptByNameAndReservedNamesAreGuarded()
+		{
+			Program.Start(); Dialog dlg = Dialog.CreateDialog("TestForms.DialogJobsSmallForm");
+			dlg.SetStringData("Name", "x");
+			dlg.SetStringData("Name", "y");
+			dlg.SetIntegerData("Count", 3);
+			dlg.SetDoubleData("Rate", 2.5);
+			Assert.Equal("y", dlg.GetStringData("Name"));
+			Assert.Equal(3, dlg.GetIntegerData("Count"));
+			Assert.Equal(2.5, dlg.GetDoubleData("Rate"));
+			Assert.Null(dlg.GetStringData("Unset"));
+			Assert.Equal(0, dlg.GetIntegerData("Unset"));
+			Assert.Equal(0, dlg.GetDoubleData("Unset"));
+			dlg.SetStringData("#Caption", " - Jobs");
+			dlg.SetStringData("#FileType", "dat");
+			dlg.SetIntegerData("#Modified", 1);
+			Assert.Equal(" - Jobs", dlg.GetStringData("#Caption"));
+			Assert.Equal("dat", dlg.GetStringData("#FileType"));
+			Assert.Equal(1, dlg.GetIntegerData("#Modified"));
+			Assert.Equal("SetStringData cannot set #FileName", Assert.Throws<Exception>(() => dlg.SetStringData("#FileName", "f")).Message);
+			Assert.Equal("SetIntegerData cannot set #Item", Assert.Throws<Exception>(() => dlg.SetIntegerData("#Item", 1)).Message);
+			Assert.Equal("SetDoubleData cannot set #Rate", Assert.Throws<Exception>(() => dlg.SetDoubleData("#Rate", 1)).Message);
+			Assert.Equal("#Nope in GetStringData is not recognised.", Assert.Throws<Exception>(() => dlg.GetStringData("#Nope")).Message);
+			Assert.Equal("#Nope in GetIntegerData is not recognised.", Assert.Throws<Exception>(() => dlg.GetIntegerData("#Nope")).Message);
+			Assert.Equal("#Rate in GetDoubleData is not recognised.", Assert.Throws<Exception>(() => dlg.GetDoubleData("#Rate")).Message);
 		}
 	}
 }
