@@ -146,6 +146,8 @@ namespace Quabeto.Tests
 			Assert.False(menu.IsEnabled("File_Exit"));
 			menu.SetText("Edit_Item", "Change");
 			Assert.Equal("Change", menu.GetText("Edit_Item"));
+			menu.SetText("Choices", "b2", 1);
+			Assert.Equal("b2", menu.GetText("Choices", 1));
 		}
 
 		[Fact]

@@ -119,7 +119,7 @@ namespace Quabeto.VisualClearWin
                     break;
 
                 case "CheckedListBox":
-                case "Checked_ListBox":
+                case "CheckedList_Box":
                     CheckedListBox checkedListBox = (CheckedListBox)control;
                     if (index < checkedListBox.Items.Count)
                         return checkedListBox.Items[index].ToString();
@@ -1085,7 +1085,7 @@ namespace Quabeto.VisualClearWin
                     break;
 
                 case "CheckedListBox":
-                case "Checked_ListBox":
+                case "CheckedList_Box":
                     CheckedListBox checkedListBox = (CheckedListBox)control;
                     if (index < checkedListBox.Items.Count)
                         checkedListBox.Items[index] = text;

@@ -72,15 +72,19 @@ namespace TestForms
 		}
 	}
 
-	/// <summary>A form with a menu, whose items are found by their field names.</summary>
+	/// <summary>A form with a menu and a checked list, never shown.</summary>
 	public class DialogJobsMenuForm : Form
 	{
 		public MainMenu Menu_Bar;
 		public MenuItem File_Menu, File_Exit, Edit_Item;
+		public CheckedList_Box Choices;
 
 		public DialogJobsMenuForm()
 		{
 			Name = "DialogJobsMenuForm";
+			Choices = new CheckedList_Box { Name = "Choices" };
+			Choices.Items.AddRange(new object[] { "a", "b" });
+			Controls.Add(Choices);
 			File_Exit = new MenuItem("Exit");
 			Edit_Item = new MenuItem("Edit");
 			File_Menu = new MenuItem("File", new MenuItem[] { File_Exit, Edit_Item });
