@@ -142,12 +142,15 @@ namespace Quabeto.Tests
 			Dialog menu = Dialog.CreateDialog("TestForms.DialogJobsMenuForm");
 			menu.SetChecked("Edit_Item", true);
 			Assert.True(menu.IsChecked("Edit_Item"));
-			menu.SetEnabled("File_Exit", false);
-			Assert.False(menu.IsEnabled("File_Exit"));
+			menu.SetEnabled("Edit_Item", false);
+			Assert.False(menu.IsEnabled("Edit_Item"));
 			menu.SetText("Edit_Item", "Change");
 			Assert.Equal("Change", menu.GetText("Edit_Item"));
 			menu.SetText("Choices", "b2", 1);
 			Assert.Equal("b2", menu.GetText("Choices", 1));
+			// File_Exit is bound to the "Exit" standard callback by its name.
+			((MenuItem)menu.GetForm().GetType().GetField("File_Exit").GetValue(menu.GetForm())).PerformClick();
+			Assert.Equal(DialogResult.OK, menu.GetForm().DialogResult);
 		}
 
 		[Fact]
