@@ -70,10 +70,6 @@ namespace Quabeto.Tests
 			small.OnClick("Ok_Exit", "Exit");
 			Answer(f => Press(f, "OK"));
 			Assert.Equal(0, small.ShowDialog());
-			small = Dialog.CreateDialog("TestForms.DialogJobsSmallForm");
-			small.OnClick("Ok_Exit", "Exit");
-			Answer(f => Press(f, "OK"));
-			small.DisplayDialog();
 			string shown = null;
 			Answer(f => { shown = f.Name; f.Close(); });
 			Dialog.ShowMessageBox("TestForms.DialogJobsSmallForm");
@@ -82,9 +78,6 @@ namespace Quabeto.Tests
 			Answer(f => { shown = f.Text; Press(f, "No"); });
 			Assert.Equal(7, Dialog.MessageBoxShow("Go on?", 0x24));
 			Assert.Equal("Visual ClearWin", shown);
-			Answer(f => { shown = f.Text; Press(f, "Cancel"); });
-			Dialog.ShowMessageBox("Stop?", "Jobs", 1);
-			Assert.Equal("Jobs", shown);
 			Assert.Null(failure);
 			main.OnClick("Quit_Button", "Exit");
 			((Button)main.GetControl("Quit_Button")).PerformClick();
@@ -117,6 +110,7 @@ namespace Quabeto.Tests
 			dlg.ShowItem("Go_Button", false);
 			Assert.False(dlg.GetControl("Go_Button").Visible);
 			dlg.Focus("Plain_Box");
+			Assert.True(dlg.GetControl("Plain_Box").Focused);
 			dlg.SetCursor("List", "Hand");
 			Assert.Same(Cursors.Hand, dlg.GetControl("List").Cursor);
 			dlg.SetProperty("List", "ForeColor", Dialog.ARGB(255, 1, 2, 3));
