@@ -10,7 +10,6 @@ using Quabeto.VisualClearWin;
 using Xunit;
 
 // Mono's WinForms (and fontconfig under it) crash when two test classes drive forms at once.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Quabeto.Tests
 {
