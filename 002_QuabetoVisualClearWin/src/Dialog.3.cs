@@ -634,6 +634,7 @@ namespace Quabeto.VisualClearWin
 				case "MouseDown": args[0] = new MouseEventHandler(fp.MouseDown); break;
 				case "MouseMove": args[0] = new MouseEventHandler(fp.MouseDown); break;
 				case "MouseUp": args[0] = new MouseEventHandler(fp.MouseDown); break;
+				case "Paint": args[0] = new PaintEventHandler(fp.Paint); break;
 				case "QueryAccessibilityHelp": args[0] = new QueryAccessibilityHelpEventHandler(fp.QueryAccessibilityHelp); break;
 				case "QueryContinueDrag": args[0] = new QueryContinueDragEventHandler(fp.QueryContinueDrag); break;
 				case "Validating": args[0] = new CancelEventHandler(fp.CancelEvent); break;
