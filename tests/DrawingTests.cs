@@ -78,17 +78,19 @@ namespace Quabeto.Tests
 			d.StringRGB(255, 0, 255); d.StringFontSize(20); d.StringFontStyle(true, false, false, false); d.DrawString("W", 10, 60);
 			float w, h; d.MeasureString("W", 10, 60, out w, out h);
 			int n = 0; for (int x = 0; x < 200 - 2; x++) for (int y = 55; y < 148; y++) if (d.GetPixel(x, y) == 0xff00ff) { n++; Assert.True(x >= 10 && x < 10 + w && y >= 60 && y < 60 + h); }
-			Assert.InRange(n, 150, 1000); // a 20pt bold W; 8.25pt would give a few dozen
+			Assert.InRange(n, 150, 1000); // a 20pt bold W: regular gives about 100, 8.25pt about 20
 			int dw, dh; dlg.GetDrawingSize("Draw_Panel", &dw, &dh);
 			Assert.Equal(new[] { 197, 147 }, new[] { dw, dh });
 			dlg.CloseDialog();
 		}
 
 		[Fact]
-		public void ResetDrawingGivesAFreshDrawing()
+		public void ShowKeepsTheDrawingAndResetDrawingGivesAFreshOne()
 		{
-			Dialog dlg = Open(); Drawing d = dlg.GetDrawing("Draw_Panel");
+			Program.Start(); Dialog dlg = Dialog.CreateDialog("TestForms.DrawingForm"); Drawing d = dlg.GetDrawing("Draw_Panel");
 			d.FillRGB(0, 0, 255); d.FillRectangle(0, 0, 50, 50);
+			dlg.Show(); // loading the form keeps what was drawn before
+			Assert.Equal(new[] { Blue }, Screen(dlg.GetControl("Draw_Panel"), 10, 10));
 			Drawing r = dlg.ResetDrawing("Draw_Panel");
 			Assert.NotSame(d, r); Assert.Same(r, dlg.GetDrawing("Draw_Panel"));
 			Assert.Equal(new[] { White }, Screen(dlg.GetControl("Draw_Panel"), 10, 10));
@@ -216,7 +218,7 @@ namespace Quabeto.Tests
 			Bitmap page = new Bitmap(300, 300);
 			PrintPageEventArgs e = new PrintPageEventArgs(Graphics.FromImage(page), new Rectangle(40, 50, 200, 200), new Rectangle(0, 0, 300, 300), null);
 			e.HasMorePages = true;
-			typeof(PrintDocument).GetMethod("OnPrintPage", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(((TestForms.DrawingForm)Application.OpenForms["DrawingForm"]).Print_Document, new object[] { e });
+			typeof(PrintDocument).GetMethod("OnPrintPage", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(((TestForms.DrawingForm)dlg.GetControl("Draw_Panel").FindForm()).Print_Document, new object[] { e });
 			Assert.Equal(new[] { 0, Blue, Blue, White }, new[] { 39, 40, 49, 50 }.Select(x => page.GetPixel(x, x + 10).ToArgb() & White).ToArray());
 			Assert.False(e.HasMorePages);
 			dlg.CloseDialog();
