@@ -30,7 +30,7 @@ namespace Quabeto.Tests
 
 		static int[] Px(Drawing d, params int[] xy) { return Enumerable.Range(0, xy.Length / 2).Select(i => d.GetPixel(xy[2 * i], xy[2 * i + 1])).ToArray(); }
 
-		/// <summary>The panel as it is painted on the screen, read at client coordinates.</summary>
+		/// <summary>The panel as it is painted on the screen (Mono paints the client area at the bitmap origin).</summary>
 		static int[] Screen(Control c, params int[] xy)
 		{
 			Application.DoEvents();
