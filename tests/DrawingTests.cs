@@ -120,7 +120,7 @@ namespace Quabeto.Tests
 		}
 
 		[Fact]
-		public void AnUnbufferedPanelDrawsOnlyInItsPaintCallback()
+		public void AnUnbufferedPanelDrawsOnlyInPaintAndLoadImageBuffersItAgain()
 		{
 			Dialog dlg = Open(); Drawing d = dlg.GetDrawing("Draw_Panel");
 			d.Buffered = false;
@@ -129,6 +129,9 @@ namespace Quabeto.Tests
 			Assert.Equal(new[] { Blue, White }, Screen(dlg.GetControl("Draw_Panel"), 10, 10, 40, 40));
 			Assert.Throws<Exception>(() => d.FillRectangle(0, 0, 5, 5));
 			Assert.Throws<Exception>(() => dlg.SaveImage("Draw_Panel", Path.GetTempFileName()));
+			string f = Path.GetTempFileName() + ".png"; new Bitmap(5, 5).Save(f);
+			dlg.LoadImage("Draw_Panel", f); // buffered again
+			Assert.Equal(0, Dialog.LastError());
 			dlg.CloseDialog();
 		}
 

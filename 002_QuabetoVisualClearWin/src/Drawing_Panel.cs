@@ -103,6 +103,9 @@ namespace Quabeto.VisualClearWin
 		internal void LoadControl(bool reload)
 		{
 			if (bitmapSize.IsEmpty) bitmapSize = ClientSize;
+			// After an unbuffered Paint the drawing has no Graphics, and LoadDrawing disposes the
+			// old one, so a reload (LoadImage turns buffering back on) gets one on the bitmap first.
+			if (reload) drawing.SetGraphics(Graphics.FromImage(drawing.bitmap));
 			if (reload || !loaded) drawing.LoadDrawing(reload);
 			loaded = true;
 			SetScrollBars();
