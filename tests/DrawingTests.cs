@@ -21,10 +21,6 @@ namespace Quabeto.Tests
 		{
 			Program.Start(); Dialog dlg = Dialog.CreateDialog("TestForms.DrawingForm");
 			dlg.Show(); Application.DoEvents();
-			// xunit runs a shadow copy of the library, and Mono looks for the Windows API stand-in
-			// beside it.
-			string lib = "libquabetowinapi.so", to = Path.Combine(Path.GetDirectoryName(typeof(Drawing).Assembly.Location), lib);
-			if (!File.Exists(to)) File.Copy(Path.Combine(Path.GetDirectoryName(new Uri(typeof(Drawing).Assembly.CodeBase).LocalPath), lib), to);
 			return dlg;
 		}
 
