@@ -936,7 +936,7 @@ namespace Quabeto.VisualClearWin
 				}
 				else
 				{
-					Context_Menu conMenu = (Context_Menu)form.ContextMenu;
+					Context_Menu conMenu = (Context_Menu)menu;
 					conMenu.Load(dialog, sbName);
 				}
 			}

@@ -522,7 +522,9 @@ namespace Quabeto.VisualClearWin
 		}
 		private void LoadControls(Control.ControlCollection collection)
 		{
-			foreach (Control c in collection)
+			// A copy is walked, because a Tab_Control MDI container adds its panel and toolbar to
+			// this collection.
+			foreach (Control c in new System.Collections.ArrayList(collection))
 			{
 				switch (c.GetType().Name)
 				{

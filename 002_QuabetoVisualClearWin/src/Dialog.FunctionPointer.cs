@@ -150,9 +150,10 @@ namespace Quabeto.VisualClearWin
 				MessageBox.Show("ERROR:The menu item " + (name ?? (item != null ? item.Text : "")) + " has no callback.", "Visual ClearWin");
 			}
 
+			/// <summary>Lists the tabbed-MDI windows under the Windows item as its menu opens.</summary>
 			internal void PopupEvent(object sender, EventArgs e)
 			{
-				throw new NotImplementedException();
+				dlg.UpdateWindowList();
 			}
 		}
 	}

@@ -170,7 +170,7 @@ namespace Quabeto.VisualClearWin
 				}
 				else
 				{	//resize the width
-					GetObject(panelName,"ProgressBar",out methodName,out methodParam);
+					dlg.GetObject(panelName,"ProgressBar",out methodName,out methodParam);
 					StatusBarPanel	statusBarPanel=(StatusBarPanel)methodParam;
 					w=statusBarPanel.Width;
 				}

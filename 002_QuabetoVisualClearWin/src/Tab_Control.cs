@@ -146,7 +146,7 @@ unsafe public Tab_Control()
 
 		private void ControlSelectedIndexChanged(object sender, EventArgs e)
 		{
-			if (Dlg != null)
+			if (Dlg != null && Dlg.pList != null)
 			{
 				foreach (Dialog.PivotData d in Dlg.pList)
 				{

@@ -72,6 +72,7 @@ namespace Quabeto.VisualClearWin
 							{
 								Dialog dlg = (Dialog)form.MdiChildren[i].Tag;
 								if (!dlg.PromptToSave()) break;
+								dlg.CloseDialog();
 							}
 						}
 					}
