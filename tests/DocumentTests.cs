@@ -110,11 +110,12 @@ namespace Quabeto.Tests
 			Answer("No");
 			F<MenuItem>(dlg, "File_CloseAll").PerformClick();
 			Assert.Empty(form.MdiChildren);
+			Assert.Equal(new[] { true, false }, new[] { F<ToolBar>(dlg, "toolBar").Visible, F<ToolBar>(a, "childBar").Visible });
 			Assert.Equal(@"C:\d\a.txt", F<MenuItem>(dlg, "File_RecentFiles3").MenuItems[0].Text);
 			dlg.CloseDialog();
 		}
 
-		[Fact(Skip = "Tab_Control needs Tab_Control.resources (imageList.ImageStream), which the build lacks")]
+		[Fact(Skip = "Needs Tab_Control.resources (imageList.ImageStream) and libquabetowinapi.so found under xunit (shadowCopy off)")]
 		public void TabbedMdiSwapsMenusListsWindowsAndClosesPages()
 		{
 			Program.Start(); Dialog dlg = Dialog.CreateDialog("TestForms.TabForm");
@@ -182,7 +183,7 @@ namespace Quabeto.Tests
 			dlg.CloseDialog();
 		}
 
-		[Fact(Skip = "Tab_Control needs Tab_Control.resources (imageList.ImageStream), which the build lacks")]
+		[Fact(Skip = "Needs Tab_Control.resources (imageList.ImageStream) and libquabetowinapi.so found under xunit (shadowCopy off)")]
 		public void MainMenuItemsAreDrawnWithTheirImage()
 		{
 			Program.Start(); Dialog dlg = Dialog.CreateDialog("TestForms.TabForm");

@@ -82,12 +82,18 @@ namespace Quabeto.VisualClearWin
 			RegistryTransfer(form.Controls, false);
 		}
 
-		/// <summary>A closed MDI child's file name goes to the container's recent-file list.</summary>
+		/// <summary>
+		/// A closed MDI child's file name goes to the container's recent-file list, and its toolbar
+		/// leaves this form.
+		/// </summary>
 		private void FormClosed(object sender, EventArgs e)
 		{
 			Dialog child = (Dialog)((Form)sender).Tag;
 			setStringData("#FileName", child.GetStringData("#FileName"));
 			UpdateRecentFileList();
+			ToolBar toolBar = child.GetToolBar();
+			if (toolBar != null) toolBar.Dispose();
+			if (mdiToolBar != null) MdiChildActivate(sender, e);
 		}
 
 		/// <summary>
@@ -98,6 +104,7 @@ namespace Quabeto.VisualClearWin
 		{
 			Dialog active = GetActiveMdiChild();
 			ToolBar toolBar = active != null ? active.GetToolBar() : null;
+			if (toolBar != null && toolBar.IsDisposed) toolBar = null;
 			foreach (Form f in form.MdiChildren)
 			{
 				ToolBar t = ((Dialog)f.Tag).GetToolBar();
