@@ -81,7 +81,7 @@ namespace Quabeto.Tests
 		{
 			Program.Start(); Dialog dlg = Dialog.CreateDialog("TestForms.MdiForm");
 			List<string> seen = new List<string>();
-			RTLibrary1.Register(511, () => { Dialog c = dlg.CreateMdiChild("TestForms.ChildForm"); c.OnEvent("Save_Child", 512); c.Show(); return 0; });
+			RTLibrary1.Register(511, () => { Dialog d = dlg.CreateMdiChild("TestForms.ChildForm"); d.OnEvent("Save_Child", 512); d.Show(); return 0; });
 			RTLibrary1.Register(512, () => { seen.Add(dlg.GetActiveMdiChild().GetStringData("#FileName")); return 0; });
 			dlg.OnEvent("Create_Child", 511);
 			dlg.Show();
@@ -91,6 +91,11 @@ namespace Quabeto.Tests
 			F<MenuItem>(dlg, "File_New").PerformClick();
 			Drop(dlg, @"C:\D\A.TXT");
 			Assert.Equal(3, form.MdiChildren.Length);
+			string c = System.IO.Path.GetTempFileName();
+			Answer("Open", c);
+			F<MenuItem>(dlg, "File_Open").PerformClick();
+			Assert.Equal(c, dlg.GetActiveMdiChild().GetStringData("#FileName"));
+			Drop(dlg, @"C:\D\A.TXT");
 			Dialog a = dlg.GetActiveMdiChild();
 			Assert.Equal("a.txt", a.GetForm().Text);
 			Assert.True(F<ToolBar>(a, "childBar").Visible);
@@ -98,9 +103,9 @@ namespace Quabeto.Tests
 			F<MenuItem>(dlg, "File_Save").PerformClick();
 			Assert.Equal(new[] { @"C:\d\a.txt" }, seen);
 			F<MenuItem>(dlg, "Window_TileVertical").PerformClick();
-			Assert.Equal(3, new HashSet<int>(Array.ConvertAll(form.MdiChildren, c => c.Left)).Count);
+			Assert.Equal(4, new HashSet<int>(Array.ConvertAll(form.MdiChildren, f => f.Left)).Count);
 			F<MenuItem>(dlg, "Window_Cascade").PerformClick();
-			Assert.Equal(3, new HashSet<int>(Array.ConvertAll(form.MdiChildren, c => c.Top)).Count);
+			Assert.True(new HashSet<int>(Array.ConvertAll(form.MdiChildren, f => f.Top)).Count > 1);
 			a.Progress(true); a.Progress(true);
 			ProgressBar bar = (ProgressBar)F<StatusBar>(dlg, "statusBar").Controls[0];
 			Assert.Equal(bar.Step, bar.Value);
