@@ -940,7 +940,7 @@ namespace Quabeto.VisualClearWin
 				}
 				else
 				{
-					Context_Menu conMenu = (Context_Menu)form.ContextMenu;
+					Context_Menu conMenu = (Context_Menu)menu;
 					conMenu.Load(dialog, sbName);
 				}
 			}
