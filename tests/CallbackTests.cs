@@ -142,7 +142,9 @@ namespace Quabeto.Tests
 			dlg.OnPrintPage("Print_Document", 118);
 			dlg.Show();
 			// Pages are printed as PrintDocument.Print does; Mono will not start a print controller
-			// without an installed printer.
+			// without an installed printer. Each print run starts the page count at 0, as
+			// ShowPrintDialog does.
+			typeof(Dialog).GetNestedType("FunctionPointer", System.Reflection.BindingFlags.NonPublic).GetField("CurrentPrintPage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
 			PrintPageEventArgs e;
 			Bitmap page1 = null;
 			do

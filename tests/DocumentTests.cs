@@ -120,7 +120,7 @@ namespace Quabeto.Tests
 			dlg.CloseDialog();
 		}
 
-		[Fact(Skip = "Needs Tab_Control.resources (imageList.ImageStream) and libquabetowinapi.so found under xunit (shadowCopy off)")]
+		[Fact]
 		public void TabbedMdiSwapsMenusListsWindowsAndClosesPages()
 		{
 			Program.Start(); Dialog dlg = Dialog.CreateDialog("TestForms.TabForm");
@@ -188,7 +188,7 @@ namespace Quabeto.Tests
 			dlg.CloseDialog();
 		}
 
-		[Fact(Skip = "Needs Tab_Control.resources (imageList.ImageStream) and libquabetowinapi.so found under xunit (shadowCopy off)")]
+		[Fact]
 		public void MainMenuItemsAreDrawnWithTheirImage()
 		{
 			Program.Start(); Dialog dlg = Dialog.CreateDialog("TestForms.TabForm");
