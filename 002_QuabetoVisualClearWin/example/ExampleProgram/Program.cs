@@ -26,7 +26,7 @@ static class Program
 	}
 
 	[STAThread]
-	static unsafe int Main(string[] args)
+	static unsafe int Main()
 	{
 		RTLibrary1.Register(Add, AddStep);
 		dlg = Dialog.CreateDialog("ExampleForms.MainForm");
@@ -41,24 +41,9 @@ static class Program
 			dlg.OnClick("Add_Button", Add);
 			dlg.OnClick("AddItem", Add);
 			dlg.OnClick("AddTool", Add);
-			if (args.Length == 1) PressAdd(int.Parse(args[0]));
 			dlg.ShowDialog();
 		}
 		Console.WriteLine("count = " + count + ", message = " + Encoding.ASCII.GetString(message).TrimEnd());
 		return 0;
-	}
-
-	// With a number n on the command line, a user's clicks are played: Add n times, then File >
-	// Exit, so that the example also runs unattended under Xvfb.
-	static void PressAdd(int n)
-	{
-		ExampleForms.MainForm form = (ExampleForms.MainForm)dlg.GetForm();
-		Timer timer = new Timer { Interval = 300 };
-		timer.Tick += (s, e) =>
-		{
-			if (n-- > 0) form.Add_Button.PerformClick();
-			else { timer.Stop(); form.File_Exit.PerformClick(); }
-		};
-		timer.Start();
 	}
 }
