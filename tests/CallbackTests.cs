@@ -160,5 +160,32 @@ namespace Quabeto.Tests
 			Assert.Equal(255, page1.GetPixel(12, 22).A);
 			Assert.Equal(0, page1.GetPixel(8, 22).A);
 		}
+	
+		[Fact]
+		public void UnwiredMenuItemTellsTheUserItHasNoCallback()
+		{
+			Program.Start(); Dialog dlg = Dialog.CreateDialog("TestForms.UnwiredMenuForm");
+			dlg.Show();
+			// The user reads the message box and clicks OK.
+			Timer t = new Timer { Interval = 100 };
+			t.Tick += delegate
+			{
+				foreach (Form f in Application.OpenForms)
+					if (f.Modal)
+					{
+						t.Dispose();
+						// Mono's message box paints its text, which it keeps in a field.
+						foreach (FieldInfo fi in f.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+							if (fi.FieldType == typeof(string)) seen += fi.GetValue(f);
+						seen += "|" + f.Text;
+						foreach (Control c in f.Controls) if (c is Button) ((Button)c).PerformClick();
+						return;
+					}
+			};
+			t.Start();
+			((UnwiredMenuForm)dlg.GetForm()).Idle.PerformClick();
+			dlg.CloseDialog();
+			Assert.Equal("ERROR:The menu item Idle has no callback.|Visual ClearWin", seen);
+		}
 	}
 }

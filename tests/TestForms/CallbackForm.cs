@@ -48,4 +48,18 @@ namespace TestForms
 			Text = "Frame";
 		}
 	}
+
+	/// <summary>A main menu whose only item has no callback.</summary>
+	public class UnwiredMenuForm : Form
+	{
+		public MainMenu mainMenu = new MainMenu();
+		public MenuItem Idle = new MenuItem("Idle");
+
+		public UnwiredMenuForm()
+		{
+			mainMenu.MenuItems.Add(Idle);
+			Menu = mainMenu;
+			Name = "UnwiredMenuForm";
+		}
+	}
 }
