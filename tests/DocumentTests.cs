@@ -121,6 +121,25 @@ namespace Quabeto.Tests
 		}
 
 		[Fact]
+		public void ClosingAModifiedMdiChildAnsweredYesSavesItThenCloses()
+		{
+			Program.Start(); Dialog dlg = Dialog.CreateDialog("TestForms.MdiForm");
+			Dialog child = null;
+			string saved = null;
+			RTLibrary1.Register(515, () => { child = dlg.CreateMdiChild("TestForms.ChildForm"); child.OnEvent("Save_Child", 516); child.Show(); return 0; });
+			RTLibrary1.Register(516, () => { saved = child.GetStringData("#FileName"); return 0; });
+			dlg.OnEvent("Create_Child", 515);
+			dlg.Show();
+			Drop(dlg, @"C:\d\m.txt");
+			child.SetIntegerData("#Modified", 1);
+			Answer("Yes");
+			child.StandardCallback("Close", null);
+			Assert.Equal(@"C:\d\m.txt", saved);
+			Assert.Empty(dlg.GetForm().MdiChildren);
+			dlg.CloseDialog();
+		}
+
+		[Fact]
 		public void TabbedMdiSwapsMenusListsWindowsAndClosesPages()
 		{
 			Program.Start(); Dialog dlg = Dialog.CreateDialog("TestForms.TabForm");
