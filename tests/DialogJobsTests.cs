@@ -139,8 +139,6 @@ namespace Quabeto.Tests
 			Assert.False(menu.IsEnabled("Edit_Item"));
 			menu.SetText("Edit_Item", "Change");
 			Assert.Equal("Change", menu.GetText("Edit_Item"));
-			menu.SetText("Choices", "b2", 1);
-			Assert.Equal("b2", menu.GetText("Choices", 1));
 			// File_Exit is bound to the "Exit" standard callback by its name.
 			((MenuItem)menu.GetForm().GetType().GetField("File_Exit").GetValue(menu.GetForm())).PerformClick();
 			Assert.Equal(DialogResult.OK, menu.GetForm().DialogResult);

@@ -77,14 +77,10 @@ namespace TestForms
 	{
 		public MainMenu Menu_Bar;
 		public MenuItem File_Menu, File_Exit, Edit_Item;
-		public CheckedList_Box Choices;
 
 		public DialogJobsMenuForm()
 		{
 			Name = "DialogJobsMenuForm";
-			Choices = new CheckedList_Box { Name = "Choices" };
-			Choices.Items.AddRange(new object[] { "a", "b" });
-			Controls.Add(Choices);
 			File_Exit = new MenuItem("Exit");
 			Edit_Item = new MenuItem("Edit");
 			File_Menu = new MenuItem("File", new MenuItem[] { File_Exit, Edit_Item });
