@@ -1,8 +1,9 @@
 using Quabeto.Fortran;
 using Quabeto.VisualClearWin;
 using System;
-using System.Drawing;
-using System.Drawing.Printing;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using TestForms;
@@ -128,37 +129,32 @@ namespace Quabeto.Tests
 		}
 
 		[Fact]
-		public void PrintPageCallbackDrawsEachPageWithinTheMargins()
+		public void FilePrintPrintsTheTextBoxPagesToThePdfPrinter()
 		{
 			CallbackForm f; Dialog dlg = Open(out f, 108);
-			RTLibrary1.Register(118, () =>
-			{
-				int page = dlg.GetIntegerData("#PageNumber");
-				seen += page;
-				Dialog.GetDrawing().FillRectangle(dlg.GetIntegerData("#LeftMargin"), dlg.GetIntegerData("#TopMargin"), 5, 5);
-				Dialog.MorePages(page < 2);
-				return 0;
-			});
+			int pages = 0;
+			RTLibrary1.Register(118, () => { pages = dlg.GetIntegerData("#PageNumber"); dlg.PrintText("Name_Box"); return 0; });
 			dlg.OnPrintPage("Print_Document", 118);
 			dlg.Show();
-			// Pages are printed as PrintDocument.Print does; Mono will not start a print controller
-			// without an installed printer. Each print run starts the page count at 0, as
-			// ShowPrintDialog does.
-			typeof(Dialog).GetNestedType("FunctionPointer", System.Reflection.BindingFlags.NonPublic).GetField("CurrentPrintPage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, 0);
-			PrintPageEventArgs e;
-			Bitmap page1 = null;
-			do
-			{
-				Bitmap page = new Bitmap(100, 100);
-				if (page1 == null) page1 = page;
-				using (Graphics g = Graphics.FromImage(page))
-					Raise(f.Print_Document, "OnPrintPage", e = new PrintPageEventArgs(g, new Rectangle(10, 20, 80, 70), new Rectangle(0, 0, 100, 100), null));
-			} while (e.HasMorePages && seen.Length < 5);
-			Assert.Throws<Exception>(() => Dialog.GetDrawing());
+			f.Name_Box.Text = "First line\r\n" + string.Concat(Enumerable.Range(2, 38).Select(i => "Line " + i + "\r\n")) + "Last line";
+			// The user clicks OK in the print dialog; the PDF printer, the default one, writes the pages under ~/PDF.
+			DirectoryInfo dir = Directory.CreateDirectory(Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF"));
+			DateTime start = DateTime.Now.AddSeconds(-1);
+			Timer t = new Timer { Interval = 100 };
+			t.Tick += delegate { foreach (Form m in Application.OpenForms) if (m.Modal) { t.Dispose(); foreach (Control c in m.Controls) if (c.Text == "OK") ((Button)c).PerformClick(); return; } };
+			t.Start();
+			f.File_Print.PerformClick();
 			dlg.CloseDialog();
-			Assert.Equal("12", seen);
-			Assert.Equal(255, page1.GetPixel(12, 22).A);
-			Assert.Equal(0, page1.GetPixel(8, 22).A);
+			// CUPS prints in the background: wait for the new PDF to be written to its end.
+			FileInfo pdf = null;
+			for (int i = 0; i < 600 && pdf == null; i++, System.Threading.Thread.Sleep(100))
+				pdf = dir.GetFiles("*.pdf").FirstOrDefault(p => p.LastWriteTime > start && File.ReadAllText(p.FullName).TrimEnd().EndsWith("%%EOF"));
+			Assert.NotNull(pdf);
+			Process text = Process.Start(new ProcessStartInfo("pdftotext", "\"" + pdf.FullName + "\" -") { UseShellExecute = false, RedirectStandardOutput = true });
+			string[] read = text.StandardOutput.ReadToEnd().Split('\f');
+			Assert.Equal(pages, read.Length - 1);
+			Assert.Contains("First line", read[0]);
+			Assert.Contains("Last line", read[pages - 1]);
 		}
 	
 		[Fact]

@@ -1,3 +1,4 @@
+using System.Drawing;
 using System.Drawing.Printing;
 using System.Windows.Forms;
 using Quabeto.VisualClearWin;
@@ -16,11 +17,14 @@ namespace TestForms
 		public ToolBar Tool_Bar;
 		public ToolBarButton Edit_Cut, Edit_SelectAll;
 		public PrintDocument Print_Document;
+		public PrintDialog Print_Dialog;
+		public MenuItem File_Print;
 
 		public CallbackForm()
 		{
 			Go_Button = new Button { Name = "Go_Button", Text = "Go", Top = 40 };
-			Name_Box = new Text_Box { Name = "Name_Box", Top = 70 };
+			// At 20pt, PrintText spreads the printing test's 40 lines over two pages.
+			Name_Box = new Text_Box { Name = "Name_Box", Top = 70, Multiline = true, Font = new Font("Microsoft Sans Serif", 20) };
 			Tick_Timer = new Timer { Interval = 10 };
 			Go_Item = new MenuItem("Go");
 			// Not attached to the form: the final menu pass gives attached items tips (mnData, menus issue).
@@ -33,6 +37,9 @@ namespace TestForms
 			// Cut comes first, so the clicked button is found by its index in the toolbar's Tag.
 			Tool_Bar.Buttons.AddRange(new ToolBarButton[] { Edit_Cut, Edit_SelectAll });
 			Print_Document = new PrintDocument();
+			Print_Dialog = new PrintDialog { Document = Print_Document };
+			File_Print = new MenuItem("Print");
+			Menu = new MainMenu(new MenuItem[] { new MenuItem("File", new MenuItem[] { File_Print }) });
 			Controls.AddRange(new Control[] { Tool_Bar, Go_Button, Name_Box, Pick_Radio, Level_Track });
 			Name = "CallbackForm";
 			Text = "Callbacks";
