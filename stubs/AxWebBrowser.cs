@@ -1,8 +1,10 @@
 // Stand-in for the Internet Explorer browser control's wrapper (AxWebBrowser and the
 // DWebBrowserEvents2_*Event classes, in the shape that aximp gives them). It is compiled into
 // Quabeto.VisualClearWin, because its events take the delegates that HtmlEvents.cs declares there.
-// It renders nothing and has no document: it keeps the URLs it navigated to as its history, and
-// GoBack and GoForward move in it.
+// It renders nothing: it keeps the URLs it navigated to as its history, and GoBack and GoForward
+// move in it. Each page it goes to gets a new HTMLDocument, and a click on it goes to that
+// document. As the browser does, it raises its events from the message loop, after the call that
+// caused them has returned.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -18,11 +20,13 @@ namespace Quabeto.VisualClearWin
 
 		readonly List<string> history = new List<string>();
 		int current = -1;
+		HTMLDocument document;
+		readonly List<MethodInvoker> pending = new List<MethodInvoker>();
 
 		public event DWebBrowserEvents2_CommandStateChangeEventHandler CommandStateChange;
 		public event DWebBrowserEvents2_DocumentCompleteEventHandler DocumentComplete;
 
-		public object Document { get { return null; } }
+		public object Document { get { return document; } }
 
 		public bool Busy { get { return false; } }
 
@@ -77,13 +81,36 @@ namespace Quabeto.VisualClearWin
 		void Move(int index)
 		{
 			current = index;
-			if (CommandStateChange != null)
+			string url = history[current];
+			bool forward = current < history.Count - 1, back = current > 0;
+			document = new HTMLDocument(url);
+			MethodInvoker raise = delegate
 			{
-				CommandStateChange(this, new DWebBrowserEvents2_CommandStateChangeEvent(CSC_NAVIGATEFORWARD, current < history.Count - 1));
-				CommandStateChange(this, new DWebBrowserEvents2_CommandStateChangeEvent(CSC_NAVIGATEBACK, current > 0));
-			}
-			if (DocumentComplete != null)
-				DocumentComplete(this, new DWebBrowserEvents2_DocumentCompleteEvent(null, history[current]));
+				if (IsDisposed) return;// a closed browser raises nothing
+				if (CommandStateChange != null)
+				{
+					CommandStateChange(this, new DWebBrowserEvents2_CommandStateChangeEvent(CSC_NAVIGATEFORWARD, forward));
+					CommandStateChange(this, new DWebBrowserEvents2_CommandStateChangeEvent(CSC_NAVIGATEBACK, back));
+				}
+				if (DocumentComplete != null)
+					DocumentComplete(this, new DWebBrowserEvents2_DocumentCompleteEvent(null, url));
+			};
+			// Events of the pages gone to before the box has a window wait for it.
+			if (IsHandleCreated) BeginInvoke(raise);
+			else pending.Add(raise);
+		}
+
+		protected override void OnHandleCreated(EventArgs e)
+		{
+			base.OnHandleCreated(e);
+			foreach (MethodInvoker raise in pending) BeginInvoke(raise);
+			pending.Clear();
+		}
+
+		protected override void OnClick(EventArgs e)
+		{
+			base.OnClick(e);
+			if (document != null) document.Click();
 		}
 	}
 

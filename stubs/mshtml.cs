@@ -1,5 +1,5 @@
 // Stand-in for the mshtml interop of the Internet Explorer browser control: the interfaces that
-// the library names. The browser stand-in has no document, so nothing implements them here.
+// the library names. The browser stand-in's document (HTMLDocument.cs) implements those it uses.
 namespace mshtml
 {
 	// The methods return their HRESULT, as the COM interface does: S_FALSE lets the document

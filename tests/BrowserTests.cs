@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using Quabeto.Fortran;
 using Quabeto.VisualClearWin;
 using System.Windows.Forms;
@@ -22,7 +24,8 @@ namespace Quabeto.Tests
 		[Fact]
 		public void WebNavigateGoesToTheURLOrTheFileName()
 		{
-			Dialog dlg = Open(new List<string>());
+			var loaded = new List<string>();
+			Dialog dlg = Open(loaded);
 			dlg.WebNavigate("Web_Box", "http://a/");
 			Assert.Equal("", dlg.GetDocumentURL("Web_Box"));// kept until the dialog loads the box
 			dlg.Show();
@@ -31,7 +34,10 @@ namespace Quabeto.Tests
 			dlg.setStringData("#FileName", "/tmp/page.htm");
 			dlg.WebNavigate("Web_Box");
 			Assert.Equal("/tmp/page.htm", dlg.GetDocumentURL("Web_Box"));
+			Assert.Empty(loaded);// the browser raises its events from the message loop
+			Application.DoEvents();
 			dlg.CloseDialog();
+			Assert.Equal(new[] { "http://a/", "/tmp/page.htm" }, loaded);
 		}
 
 		[Fact]
@@ -51,8 +57,7 @@ namespace Quabeto.Tests
 			Assert.Equal(0, dlg.WebCommand("Web_Box", 2301));
 			Assert.Equal(0, dlg.WebCommand("Web_Box", 27));
 			Assert.Equal(Failed, dlg.WebCommand("Web_Box", Dialog.rfBase + 99));
-			Assert.Equal(Failed, dlg.WebCommand("Web_Box", 9999));// to the document, which there is not
-			Assert.Equal(-2147221245, dlg.WebCommand("Web_Box", 2200));// no document to put a table in
+			Application.DoEvents();
 			dlg.CloseDialog();
 			Assert.Equal(new[] { "http://a/", "http://b/", "http://a/", "http://b/", "http://b/", "http://b/" }, loaded);
 		}
@@ -75,24 +80,54 @@ namespace Quabeto.Tests
 			foreach (Button b in new[] { form.Back_Button, form.Forward_Button, form.Refresh_Button, form.Stop_Button, form.Print_Button, form.Htm_Button })
 				b.PerformClick();
 			Assert.Equal("http://a/", dlg.GetDocumentURL("Web_Box"));
+			Application.DoEvents();
 			dlg.CloseDialog();
 			Assert.Equal(new[] { "http://a/", "http://b/", "http://a/", "http://b/", "http://b/", "http://a/" }, loaded);
 		}
 
 		[Fact]
-		public void QueriesWithoutADocument()
+		public void DocumentCommandsQueriesAndTable()
 		{
 			Dialog dlg = Open(new List<string>());
 			dlg.Show();
 			dlg.WebNavigate("Web_Box", "http://a/");
 			Assert.Equal(3, dlg.WebQueryStatusWB("Web_Box", 6));// print: supported and enabled
+			Assert.Equal(3, dlg.WebQueryStatus("Web_Box", Dialog.rfBase + 6));
 			Assert.Equal(1, dlg.WebQueryStatusWB("Web_Box", 23));// not busy
 			Assert.Equal(0, dlg.WebQueryStatusWB("Web_Box", 99));
-			Assert.Equal(0, dlg.WebQueryStatus("Web_Box", 2300));
-			string s = "x";
-			Assert.Equal(Failed, dlg.WebQueryString("Web_Box", 2300, ref s));
-			Assert.Equal("", s);
 			Assert.False(dlg.IsDocumentDirty("Web_Box"));
+			Assert.Equal(0, dlg.WebCommand("Web_Box", 2000));
+			Assert.Equal(7, dlg.WebQueryStatus("Web_Box", 2000));// supported, enabled and latched
+			Assert.True(dlg.IsDocumentDirty("Web_Box"));
+			dlg.WebCommand("Web_Box", 2000);
+			Assert.Equal(3, dlg.WebQueryStatus("Web_Box", 2000));
+			string s = "x";
+			Assert.Equal(0, dlg.WebCommand("Web_Box", 18, "Arial"));
+			Assert.Equal(0, dlg.WebQueryString("Web_Box", 18, ref s));
+			Assert.Equal("Arial", s);
+			string page = Path.GetTempFileName();
+			File.WriteAllText(page, "<p>x</p>");
+			dlg.WebNavigate("Web_Box", new Uri(page).AbsoluteUri);
+			Assert.False(dlg.IsDocumentDirty("Web_Box"));
+			// The user asks for 2 rows and 3 columns.
+			Timer t = new Timer { Interval = 100 };
+			t.Tick += delegate
+			{
+				foreach (Form f in Application.OpenForms)
+					if (f.Modal)
+					{
+						t.Dispose();
+						NumericUpDown[] size = f.Controls.OfType<NumericUpDown>().ToArray();
+						size[0].Value = 2; size[1].Value = 3;
+						f.AcceptButton.PerformClick();
+						return;
+					}
+			};
+			t.Start();
+			Assert.Equal(0, dlg.WebCommand("Web_Box", 2200));
+			Assert.True(dlg.IsDocumentDirty("Web_Box"));
+			string row = "<tr><td>&nbsp;</td><td>&nbsp;</td><td>&nbsp;</td></tr>";
+			Assert.Equal("<p>x</p><table border=\"1\">" + row + row + "</table>", ((HTMLDocument)((AxWebBrowser)dlg.GetControl("Web_Box").Controls[0]).Document).html);
 			dlg.CloseDialog();
 		}
 
@@ -107,12 +142,10 @@ namespace Quabeto.Tests
 			dlg.WebNavigate("Web_Box", "http://a/");
 			dlg.WebNavigate("Web_Box", "http://b/");
 			dlg.WebCommand("Web_Box", 2282);
+			Application.DoEvents();
 			dlg.CloseDialog();
 			Assert.Equal(new[] { 10, 20, 10, 21, 11, 20 }, states);// forward = 1, back = 2
 		}
-
-		class Element : mshtml.IHTMLElement { public string id { get { return "cell"; } } public string tagName { get { return "TD"; } } }
-		class Click : mshtml.IHTMLEventObj { public string type { get { return "click"; } } public mshtml.IHTMLElement srcElement { get { return new Element(); } } }
 
 		[Fact]
 		public void HtmlEventPassesOnTheDocumentsEvent()
@@ -121,12 +154,15 @@ namespace Quabeto.Tests
 			string seen = null;
 			RTLibrary1.Register(803, () => { seen = string.Join(" ", dlg.GetStringData("#Sender"), dlg.GetStringData("#HTMLtype"), dlg.GetStringData("#HTMLid"), dlg.GetStringData("#HTMLtagName")); return 0; });
 			dlg.OnEvent("Web_Box", "HtmlEvent", 803);
+			dlg.WebNavigate("Web_Box", "http://a/");
 			dlg.Show();
-			// The document hands its events to the designers added to it.
-			var designer = (mshtml.IHTMLEditDesigner)dlg.GetControl("Web_Box");
-			Assert.Equal(1, designer.PreHandleEvent(-600, new Click()));// S_FALSE: the document handles it too
+			Application.DoEvents();// the page completes and the box adds itself to it as a designer
+			// The user clicks on the page.
+			System.Drawing.Point p = dlg.GetControl("Web_Box").PointToScreen(new System.Drawing.Point(10, 10));
+			System.Diagnostics.Process.Start("xdotool", "mousemove " + p.X + " " + p.Y + " click 1").WaitForExit();
+			for (int i = 0; i < 100 && seen == null; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(10); }
 			dlg.CloseDialog();
-			Assert.Equal("Web_Box click cell TD", seen);
+			Assert.Equal("Web_Box click  BODY", seen);
 		}
 	}
 }

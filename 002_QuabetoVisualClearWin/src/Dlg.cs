@@ -592,7 +592,7 @@ namespace Quabeto.VisualClearWin
 		OLECMD	oleCmd=new OLECMD();
 		oleCmd.cmdID = id;
 		// One OLECMD is passed by address, so its cmdf field holds the status after the call.
-		target.QueryStatus(ref guid,1u,(uint)&oleCmd,0u);
+		target.QueryStatus(ref guid,1u,(IntPtr)(&oleCmd),0u);
 		return (int)oleCmd.cmdf;
 	}//endOfMethod
 	public int WebQueryStatusWB(string name,int id)

@@ -45,7 +45,7 @@ namespace Quabeto.VisualClearWin
         int QueryStatus(
             [In, MarshalAs(UnmanagedType.Struct)] ref Guid pguidCmdGroup,
             uint cCmds2,
-            uint prgCmds,
+            IntPtr prgCmds,
             uint pCmdText);
         [PreserveSig]
         [return: MarshalAs(UnmanagedType.I4)]

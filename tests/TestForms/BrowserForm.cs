@@ -12,7 +12,7 @@ namespace TestForms
 		{
 			Web_Box = new Explorer_Box();
 			Web_Box.Name = "Web_Box";
-			Web_Box.Top = 30;
+			Web_Box.SetBounds(0, 30, 200, 100);
 			Controls.Add(Web_Box);
 			Back_Button = NewButton("Back_Button");
 			Forward_Button = NewButton("Forward_Button");
