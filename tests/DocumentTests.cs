@@ -171,6 +171,18 @@ namespace Quabeto.Tests
 			doc.MenuItems[0].PerformClick();
 			Assert.Equal(2, tabs.TabCount);
 			Assert.Equal(@"C:\d\b.txt", F<MenuItem>(dlg, "File_RecentFiles3").MenuItems[0].Text);
+			// A child with a plain menu: its tips and progress go to the container's status bar.
+			Dialog plain = dlg.CreateMdiChild("TestForms.TabPlainChildForm");
+			plain.Show();
+			F<MenuItem>(plain, "Doc_Open").PerformSelect();
+			Assert.Equal("Opens a file", F<StatusBarPanel>(dlg, "statusPanel").Text);
+			F<MenuItem>(plain, "Doc_Close").PerformSelect();
+			Assert.Equal("", F<StatusBarPanel>(dlg, "statusPanel").Text);
+			plain.Progress(true);
+			Assert.IsType<ProgressBar>(F<StatusBar>(dlg, "statusBar").Controls[0]);
+			plain.Progress(false);
+			F<MenuItem>(plain, "Doc_Close").PerformClick();
+			Assert.Equal(2, tabs.TabCount);
 			dlg.StandardCallback("CloseAll");
 			Assert.Same(home, form.Menu);
 			dlg.CloseDialog();
@@ -180,25 +192,34 @@ namespace Quabeto.Tests
 		public void MenuItemsAcceleratorsTipsAndImages()
 		{
 			Program.Start(); Dialog dlg = Dialog.CreateDialog("TestForms.SdiForm");
-			int ran = 0;
-			RTLibrary1.Register(531, () => { ran++; return 0; });
+			string seen = "";
+			RTLibrary1.Register(531, () => { seen += dlg.GetStringData("#Sender") + " "; return 0; });
+			dlg.AddAccelerator("Reload", "Ctrl+R", 531);
 			dlg.Show();
 			Form form = dlg.GetForm();
 			MenuItem file = F<MenuItem>(dlg, "File");
 			dlg.InsertMenuItem("File_Save", "File_Extra", "Extra", 531);
+			dlg.InsertMenuItem("File_Save", "File_Other", "Other", 531);
 			file.MenuItems[2].PerformClick();
+			file.MenuItems[3].PerformClick();
 			dlg.RemoveMenuItem("File_Extra");
+			dlg.RemoveMenuItem("File_Other");
 			Assert.Equal("Save", file.MenuItems[2].Text);
 			dlg.SetMenuAccelerator("File_Save", "Ctrl+S");
 			Assert.Equal(Shortcut.CtrlS, F<MenuItem>(dlg, "File_Save").Shortcut);
-			dlg.AddAccelerator("Run", "Alt+F5", 531);
-			Assert.Equal(Shortcut.AltF5, form.ContextMenu.MenuItems[0].Shortcut);
-			form.ContextMenu.MenuItems[0].PerformClick();
-			dlg.RemoveAccelerator("Run");
-			Assert.Equal(new[] { 2, 0 }, new[] { ran, form.ContextMenu.MenuItems.Count });
+			// The key press as it reaches the form.
+			typeof(Form).GetMethod("ProcessCmdKey", Any).Invoke(form, new object[] { Message.Create(form.Handle, 0x100, (IntPtr)Keys.R, IntPtr.Zero), Keys.Control | Keys.R });
+			dlg.RemoveAccelerator("Reload");
+			Assert.Equal("File_Extra File_Other Reload ", seen);
+			Assert.Empty(form.ContextMenu.MenuItems);
 			Assert.Throws<Exception>(() => dlg.MenuImage("File_Save", 0));
+			dlg.MenuTip("Tip_Panel", "File_Open", "Opens a file");
+			F<MenuItem>(dlg, "File_Open").PerformSelect();
+			Assert.Equal("Opens a file", F<StatusBarPanel>(dlg, "Tip_Panel").Text);
 			F<MenuItem>(dlg, "File_New").PerformSelect();
 			Assert.Equal("Makes a document", F<StatusBarPanel>(dlg, "statusPanel").Text);
+			F<MenuItem>(dlg, "File_Save").PerformSelect();
+			Assert.Equal("", F<StatusBarPanel>(dlg, "statusPanel").Text);
 			MenuItem copy = F<MenuItem>(dlg, "Ctx_Copy");
 			copy.PerformSelect();
 			Assert.Equal("Copies", F<StatusBarPanel>(dlg, "statusPanel").Text);

@@ -443,9 +443,9 @@ namespace Quabeto.VisualClearWin
 					item.Click += new EventHandler(fp.Event);
 
 					fpList.Add(fp);
-					// The menu handle is recorded so that TestMenuItem will later treat this item
+					// The menu item is recorded so that TestMenuItem will later treat this item
 					// as already wired and will not attach its default handlers.
-					mList.Add(item.Handle);
+					mList.Add(item);
 					return;
 
 				case "Button":
@@ -723,15 +723,16 @@ namespace Quabeto.VisualClearWin
 		{
 
 			foreach (mnData item in mnList)
-				if (item.handle.Equals(menuItem.Handle))
+				if (item.item == menuItem)
 					return;
 
 			// form.MdiParent is null if this is not an MdiChild
 			Dialog dialog =
 				form.IsMdiChild ? (Dialog)form.MdiParent.Tag : this;
-			// The tip is registered on the MDI parent's Dialog when this form is an MDI child, so
+			if (isTabMdiChild) dialog = tabMdiParent;
+			// The tip is registered on the MDI or tab parent's Dialog when this form is a child, so
 			// selection tips go to the parent window.
-			mnData mn = new mnData(dialog, null, null, menuItem.Handle);
+			mnData mn = new mnData(dialog, null, null, menuItem);
 
 			menuItem.Select += new EventHandler(mn.SelectBlank);
 			mnList.Add(mn);
@@ -835,10 +836,10 @@ namespace Quabeto.VisualClearWin
 				}
 
 
-				// Items that already have a handle in mList have a callback, so they skip the
+				// Items that are already in mList have a callback, so they skip the
 				// default Shortcut or error handlers.
-				foreach (IntPtr hItem in mList)
-					if (item.Handle == hItem)
+				foreach (MenuItem hItem in mList)
+					if (item == hItem)
 					{
 						if (!extMode) AddBlankTip(item);
 						return;
@@ -863,7 +864,7 @@ namespace Quabeto.VisualClearWin
 				if (fp != null)
 				{
 					fpList.Add(fp);
-					mList.Add(item.Handle);
+					mList.Add(item);
 				}
 
 				if (!extMode) AddBlankTip(item);
@@ -1014,7 +1015,7 @@ namespace Quabeto.VisualClearWin
 			}
 
 			dList.Add(new MenuItemPlus(newItem, newName));
-			mList.Add(newItem.Handle);
+			mList.Add(newItem);
 
 
 			// It is too complex to work out whether this is in a Main_Menu or Context_Menu.
@@ -1043,7 +1044,7 @@ namespace Quabeto.VisualClearWin
 
 			MenuItem itemPtr = (MenuItem)obj;
 
-			mList.Remove(itemPtr.Handle);
+			mList.Remove(itemPtr);
 			MenuItemPlus mip = null;
 			foreach (MenuItemPlus item in dList)
 				if (name == item.Name)

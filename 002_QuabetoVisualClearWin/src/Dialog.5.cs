@@ -55,13 +55,12 @@ namespace Quabeto.VisualClearWin
 		private string GetMenuObjectName(Object obj)
 		{
 			string name = GetObjectName(obj);
-			// Menu items that are not fields are matched by their native handle against dList.
+			// Menu items that are not fields are matched by the item itself against dList.
 			if (name == null)
 			{
 				MenuItem mi = (MenuItem)obj;
-				IntPtr hm = mi.Handle;
 				foreach (MenuItemPlus mip in dList)
-					if (mip.Item.Handle == hm) { name = mip.Name; break; }
+					if (mip.Item == mi) { name = mip.Name; break; }
 			}
 			return name;
 		}

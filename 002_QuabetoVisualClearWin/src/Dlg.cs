@@ -90,18 +90,19 @@ namespace Quabeto.VisualClearWin
 		//then find a status bar
 		Dialog	dlg=this;
 		// With no panel given, the tip goes to the first panel of the first status bar, taken from
-		// the MDI parent when this form is a child.
+		// the MDI or tab parent when this form is a child.
 		if (panelName==null)
 		{	if (form.IsMdiChild)
 			dlg=(Dialog)form.MdiParent.Tag;
+			if (isTabMdiChild) dlg=tabMdiParent;
 			dlg.GetFirstComponent("StatusBar","MenuTip",out methodName,out methodParam);
 			panelName=dlg.GetFirstPanel((StatusBar)methodParam);
 			// When the status bar has no panels, methodName still holds the status bar name from
 			// the lookup, so the tip is shown on the bar itself.
-			if (panelName!=null) methodName=panelName;
+			if (panelName==null) panelName=methodName;
 		}
-		// The item handle is stored so the tip entry can be matched to its menu item later.
-		mnData	mndata=new mnData(dlg,methodName,tip,mItem.Handle);
+		// The item is stored so the tip entry can be matched to its menu item later.
+		mnData	mndata=new mnData(dlg,panelName,tip,mItem);
 		mItem.Select+=new EventHandler(mndata.Select);
 		mnList.Add(mndata);
 	}
@@ -146,8 +147,9 @@ namespace Quabeto.VisualClearWin
 	public void Progress(bool step)
 	{	string	methodName;
 		object	methodParam;
-		// An MDI child shows progress in its parent's status bar, as MenuTip does.
+		// An MDI or tabbed child shows progress in its parent's status bar, as MenuTip does.
 		Dialog	dlg=form.IsMdiChild?(Dialog)form.MdiParent.Tag:this;
+		if (isTabMdiChild) dlg=tabMdiParent;
 		dlg.GetFirstComponent("StatusBar","ProgressBar",out methodName,out methodParam);
 		StatusBar	statusBar=(StatusBar)methodParam;
 		ProgressBar	progressBar=null;
@@ -203,14 +205,14 @@ namespace Quabeto.VisualClearWin
 	{ if (form.ContextMenu==null)
 	  form.ContextMenu=new ContextMenu();//create one
 	  FunctionPointer	fp=new FunctionPointer(this,fptr,"AcceleratorKey");
-		MenuItem	mItem=new MenuItem(null,new EventHandler(fp.Event));
+		MenuItem	mItem=new MenuItem("",new EventHandler(fp.Event));
 		// The item stays hidden so it fires only on its shortcut and does not show on the form's
 		// context menu.
 		mItem.Visible=false;// this allows form menu to work properly
 		form.ContextMenu.MenuItems.Add(mItem);
 		dList.Add(new MenuItemPlus(mItem,name));
-		// The handle list lets menu item lookups and removal find this item.
-		mList.Add(mItem.Handle);
+		// The item list lets menu item lookups and removal find this item.
+		mList.Add(mItem);
 		// Setting callingFunction here makes SetMenuAccelerator keep this name in its error
 		// messages.
 		callingFunction="AddAccelerator";

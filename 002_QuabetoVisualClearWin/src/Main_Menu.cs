@@ -64,7 +64,7 @@ namespace Quabeto.VisualClearWin
 				item.Text = a[0];
 				if (statusBarName != null && !item.IsParent)
 				{
-					mnData mn = new mnData(dlg, statusBarName, a.Length == 2 ? a[1] : null, item.Handle);
+					mnData mn = new mnData(dlg, statusBarName, a.Length == 2 ? a[1] : null, item);
 					if (a.Length == 2) item.Select += new EventHandler(mn.Select);
 					else item.Select += new EventHandler(mn.SelectBlank);
 				}

@@ -55,8 +55,8 @@ namespace Quabeto.VisualClearWin
 					mp.form.LayoutMdi(MdiLayout.ArrangeIcons);
 					return ;
 				case "Close":
-					if (isTabMdiContainer)
-						tabMdiControl.RemovePage();
+					if (isTabMdiContainer || isTabMdiChild)
+						mp.tabMdiControl.RemovePage();
 					else
 						CloseDialog() ; 
 					return;

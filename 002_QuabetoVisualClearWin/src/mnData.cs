@@ -1,6 +1,7 @@
 namespace Quabeto.VisualClearWin
 {
 	using System;
+	using System.Windows.Forms;
 
 	/// <summary>
 	/// A menu item's tip: while the item is selected the tip shows in a status-bar panel, or in the
@@ -9,17 +10,17 @@ namespace Quabeto.VisualClearWin
 	internal class mnData
 	{
 		internal static string lastPanel = null;
-		internal IntPtr handle;
+		internal MenuItem item;
 		private Dialog dlg;
 		private string panelName;
 		private string tip;
 
-		internal mnData(Dialog dlg, string panelName, string tip, IntPtr menuHandle)
+		internal mnData(Dialog dlg, string panelName, string tip, MenuItem menuItem)
 		{
 			this.dlg = dlg;
 			this.panelName = panelName;
 			this.tip = tip;
-			handle = menuHandle;
+			item = menuItem;
 		}
 
 		internal void Select(object sender, EventArgs e)

@@ -49,15 +49,15 @@ namespace TestForms
 		}
 	}
 
-	/// <summary>A main menu whose only item has no callback.</summary>
+	/// <summary>A main menu with a wired item and an item that has no callback.</summary>
 	public class UnwiredMenuForm : Form
 	{
 		public MainMenu mainMenu = new MainMenu();
-		public MenuItem Idle = new MenuItem("Idle");
+		public MenuItem File_Exit = new MenuItem("Exit"), Idle = new MenuItem("Idle");
 
 		public UnwiredMenuForm()
 		{
-			mainMenu.MenuItems.Add(Idle);
+			mainMenu.MenuItems.AddRange(new MenuItem[] { File_Exit, Idle });
 			Menu = mainMenu;
 			Name = "UnwiredMenuForm";
 		}

@@ -35,9 +35,11 @@ namespace TestForms
 		public Context_Menu contextMenu = new Context_Menu();
 		public MenuItem Ctx_Copy = new MenuItem("Copy|Copies");
 		public Text_Box textBox = new Text_Box();
+		public StatusBarPanel Tip_Panel = new StatusBarPanel();
 
 		public SdiForm()
 		{
+			statusBar.Panels.Add(Tip_Panel);
 			contextMenu.MenuItems.Add(Ctx_Copy);
 			contextMenu.SetCallback(Ctx_Copy, "SelectAll");
 			textBox.Name = "textBox";
@@ -117,6 +119,24 @@ namespace TestForms
 			tabControl.TabPages.Add(page);
 			Controls.Add(tabControl);
 			Name = "TabChildForm";
+		}
+	}
+
+	/// <summary>A tabbed child with a plain menu: a tipped item and its own Close.</summary>
+	public class TabPlainChildForm : Form
+	{
+		public MainMenu docMenu = new MainMenu();
+		public MenuItem Doc = new MenuItem("Doc"), Doc_Open = new MenuItem("Open|Opens a file"), Doc_Close = new MenuItem("Close");
+		public TabControl tabControl = new TabControl();
+
+		public TabPlainChildForm()
+		{
+			Doc.MenuItems.AddRange(new MenuItem[] { Doc_Open, Doc_Close });
+			docMenu.MenuItems.Add(Doc);
+			Menu = docMenu;
+			tabControl.TabPages.Add(new TabPage("plain"));
+			Controls.Add(tabControl);
+			Name = "TabPlainChildForm";
 		}
 	}
 }
