@@ -185,41 +185,46 @@ namespace Quabeto.Tests
 			((TextBoxBase)dlg.GetControl("Plain_Box")).Select(0, 1);
 			dlg.ReplaceText("Plain_Box", "z");
 			Assert.Equal("zbc\r\n", dlg.GetText("Plain_Box"));
-			// Find in a RichText_Box (Mono's RichTextBox.Find does not select the match, so the test does).
-			RichTextBox rich = (RichTextBox)dlg.GetControl("Rich_Box");
-			rich.Select(4, 3);
-			Assert.Equal(8, dlg.FindText("Rich_Box", "two", 0));
-			rich.Select(8, 3);
-			Assert.Equal(4, dlg.FindText("Rich_Box", "two", 0));
+			// Find in a RichText_Box selects the match, which ReplaceText then replaces.
+			dlg.SetText("Rich_Box", "red green red blue");
+			Assert.Equal(0, dlg.FindText("Rich_Box", "red", 0));
+			Assert.Equal(10, dlg.FindText("Rich_Box", "red", 0));
+			Assert.Equal(0, dlg.FindText("Rich_Box", "red", 0));
 			Assert.Equal(1, Dialog.LastError());
-			Assert.Equal(4, dlg.FindText("Rich_Box", "two", (int)RichTextBoxFinds.Reverse));
-			Assert.Equal(0, Dialog.LastError());
-			// Styles on the word at the caret, by name, by standard callback and by toolbar button.
-			// Mono's SelectionFont is the font the text shares, which the library disposes once it
-			// is replaced, so each style is set in a fresh dialog.
-			Func<int, int, Dialog> fresh = (at, length) => {
-				dlg.CloseDialog(); dlg = Open(); rich = (RichTextBox)dlg.GetControl("Rich_Box");
-				rich.Text = "one 2 two one"; rich.Select(at, length); return dlg;
-			};
-			fresh(6, 3).ToggleTextState("Rich_Box", "Italic");
-			Assert.True(dlg.IsTextState("Rich_Box", "Italic"));
-			fresh(6, 3).SetTextSize("Rich_Box", 14);
+			Assert.Equal(10, dlg.FindText("Rich_Box", "red", (int)RichTextBoxFinds.Reverse));
+			Assert.Equal(2, Dialog.LastError());
+			Assert.Equal(0, dlg.FindText("Rich_Box", "red", (int)RichTextBoxFinds.Reverse));
+			dlg.ReplaceText("Rich_Box", "BLUE");
+			Assert.Equal("BLUE green red blue", dlg.GetText("Rich_Box"));
+			// Styles on words in the box's own font, three in a row on one word, then on the word at
+			// the caret by standard callback and by toolbar button; the box still paints.
+			RichTextBox rich = (RichTextBox)dlg.GetControl("Rich_Box");
+			rich.Text = "alpha beta gamma delta";
+			rich.Select(17, 5); dlg.SetTextSize("Rich_Box", 14);
+			rich.Select(11, 5); dlg.SetTextFontFamily("Rich_Box", "DejaVu Serif");
+			rich.Select(6, 4);
+			dlg.ToggleTextState("Rich_Box", "Bold");
+			dlg.SetTextSize("Rich_Box", 14);
+			dlg.SetTextFontFamily("Rich_Box", "DejaVu Serif");
+			Assert.True(dlg.IsTextState("Rich_Box", "Bold"));
 			Assert.Equal(14, dlg.GetTextSize("Rich_Box"));
-			fresh(6, 3).SetTextFontFamily("Rich_Box", "DejaVu Serif");
 			Assert.Equal("DejaVu Serif", dlg.GetTextFontFamily("Rich_Box"));
 			foreach (string style in new[] { "Underline", "Strikeout" })
 			{
-				fresh(1, 0).StandardCallback(style);
-				Assert.Equal(3, rich.SelectionLength);
+				rich.Select(1, 0);
+				dlg.StandardCallback(style);
+				Assert.Equal(5, rich.SelectionLength);
 				Assert.True(dlg.IsTextState("Rich_Box", style));
 			}
-			ToolBar tools = (ToolBar)fresh(7, 0).GetControl("Tools");
+			rich.Select(1, 0);
+			ToolBar tools = (ToolBar)dlg.GetControl("Tools");
 			typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance)
 				.Invoke(tools, new object[] { new ToolBarButtonClickEventArgs(tools.Buttons[0]) });
 			Assert.True(dlg.IsTextState("Rich_Box", "Bold"));
 			Assert.True(dlg.IsPushed("Tool_Bold"));
 			Assert.Equal("IsTextState does not recognise the state Shadow.", Assert.Throws<Exception>(() => dlg.IsTextState("Rich_Box", "Shadow")).Message);
 			dlg.IsTextState("Rich_Box", "Bold");
+			rich.DrawToBitmap(new Bitmap(rich.Width, rich.Height), rich.ClientRectangle);
 			dlg.CloseDialog();
 		}
 

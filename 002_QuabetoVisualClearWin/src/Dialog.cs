@@ -629,8 +629,6 @@ namespace Quabeto.VisualClearWin
 				}
 			}
 			textBox.SelectionFont = new Font(selectionFont.FontFamily, selectionFont.Size, regular);
-			// The replaced font is disposed only after the new one has been assigned.
-			selectionFont.Dispose();
 			this.GetObject(sender, null, out string str3, out object obj3);
 			// Pushed state is synced only when the command came from a toolbar button.
 			if ((obj3 != null) && (str3 == "ToolBarButton"))
@@ -717,7 +715,6 @@ namespace Quabeto.VisualClearWin
 					throw new Exception("SetTextState does not recognise the state " + attribute + ".");
 			}
 			richTextBox.SelectionFont = new Font(selectionFont.FontFamily, selectionFont.Size, regular);
-			selectionFont.Dispose();
 		}
 
 		public void SetTextSize(string name, float size)
@@ -725,7 +722,6 @@ namespace Quabeto.VisualClearWin
 			RichTextBox richTextBox = this.GetRichTextBox("SetTextSize", name);
 			Font selectionFont = richTextBox.SelectionFont;
 			richTextBox.SelectionFont = new Font(selectionFont.FontFamily, size, selectionFont.Style);
-			selectionFont.Dispose();
 		}
 
 		public void SetTextFontFamily(string name, string fontFamily)
@@ -733,7 +729,6 @@ namespace Quabeto.VisualClearWin
 			RichTextBox richTextBox = this.GetRichTextBox("SetTextFontFamily", name);
 			Font selectionFont = richTextBox.SelectionFont;
 			richTextBox.SelectionFont = new Font(fontFamily, selectionFont.Size, selectionFont.Style);
-			selectionFont.Dispose();
 		}
 
 		private void ListViewOp(System.Windows.Forms.View view)

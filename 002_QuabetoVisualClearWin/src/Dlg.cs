@@ -716,6 +716,8 @@ namespace Quabeto.VisualClearWin
 		    if (reverse){ me=finish;you=-1;
 		    VCWerror=2;}
 		    res=richTextBox.Find(find,me,you,richOptions);}
+		  if (res!=-1 && (richOptions & RichTextBoxFinds.NoHighlight)==0)
+		  richTextBox.Select(res,find.Length);
 		}
 		form.Cursor=null;//restore the cursor state
 		return res;}//endOfMethod
