@@ -298,6 +298,7 @@ namespace Quabeto.Tests
 		{
 			failure = null;
 			Dialog dlg = Open();
+			int c = Dialog.ARGB(255, 18, 52, 86);
 			dlg.PopulateFontCombo("Font_Combo");
 			Assert.Contains("DejaVu Serif", ((ComboBox)dlg.GetControl("Font_Combo")).Items.Cast<string>());
 			dlg.SetFontName("Plain_Box", "DejaVu Serif");
@@ -311,7 +312,14 @@ namespace Quabeto.Tests
 			Assert.Equal(2, dlg.ShowFontDialog());
 			dlg.SetControlFont("Go_Button");
 			Assert.Equal("DejaVu Sans Mono", dlg.GetFontName("Go_Button"));
-			int c = Dialog.ARGB(255, 18, 52, 86);
+			// Each control keeps its font when the user picks another for the next one.
+			Answer(f => {
+				ListBox family = (ListBox)Find(f, k => k is ListBox && k.Text == "DejaVu Sans Mono");
+				family.SelectedIndex = family.FindStringExact("DejaVu Sans"); Press(f, "OK");
+			});
+			dlg.ChooseFont("Plain_Box");
+			Assert.Equal("DejaVu Sans", dlg.GetFontName("Plain_Box"));
+			dlg.SetProperty("Edit_Box", "ForeColor", c);
 			Assert.Equal(unchecked((int)0xFF123456), c);
 			Assert.Equal(new[] { 0x12, 0x34, 0x56 }, new[] { Dialog.RedValue(c), Dialog.GreenValue(c), Dialog.BlueValue(c) });
 			Answer(f => Press(f, "OK"));

@@ -945,7 +945,7 @@ namespace Quabeto.VisualClearWin {
             switch (type) {
             case "FontDialog":
                 System.Windows.Forms.FontDialog fd = (System.Windows.Forms.FontDialog)obj;
-                ctrl.Font = fd.Font;
+                ctrl.Font = (Font)fd.Font.Clone();
                 // The colour is copied only when the dialog offered a colour choice, so the
                 // control's ForeColor is otherwise left alone.
                 if (fd.ShowColor) ctrl.ForeColor = fd.Color;
@@ -961,7 +961,7 @@ namespace Quabeto.VisualClearWin {
             object fdObj;
             GetFirstComponent("FontDialog", "SetControlFont", out fontDlgName, out fdObj);
             System.Windows.Forms.FontDialog fd = (System.Windows.Forms.FontDialog)fdObj;
-            ctrl.Font = fd.Font;
+            ctrl.Font = (Font)fd.Font.Clone();
             if(fd.ShowColor) ctrl.ForeColor = fd.Color;
         }
         public void ChooseFont(string name, string fontDlgName) {
@@ -1043,7 +1043,7 @@ namespace Quabeto.VisualClearWin {
                     if (ShowFontDialog(type) == (int)DialogResult.OK) {
                         if (ctrl != null) {
                             fd = (System.Windows.Forms.FontDialog)obj;
-                            ctrl.Font = fd.Font;
+                            ctrl.Font = (Font)fd.Font.Clone();
                         }
                     }
                 }
