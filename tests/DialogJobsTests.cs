@@ -253,10 +253,17 @@ namespace Quabeto.Tests
 				dlg.SetNodeState(n, "Checked");
 				dlg.ExpandAll(n, true);
 				Assert.True(dlg.IsNodeState(n, "Expanded"));
-				// Mono counts a leaf as expanded after ExpandAll.
+				// Mono counts a leaf as expanded after ExpandAll; Tree shows only a node with
+				// children one image higher.
+				int image, selected;
+				dlg.SelectNode(n, "A\\A1\\A11");
+				dlg.SetNodeImageIndex(n, 0, 1);
+				dlg.GetNodeImageIndex(n, out image, out selected);
+				Assert.Equal(new[] { 0, 1 }, new[] { image, selected });
+				dlg.SelectNode(n, "A\\A1");
 				dlg.SaveTree(n, Temp(n));
 				string saved = File.ReadAllText(Temp(n));
-				Assert.Equal("Z|0|1|-1|-1|\nA|0|1|-1|-1|\nA1|1|7|2|3|data|1\nA11|2|1|-1|-1|\n", saved.Replace("\r", ""));
+				Assert.Equal("Z|0|1|-1|-1|\nA|0|1|-1|-1|\nA1|1|7|2|3|data|1\nA11|2|1|0|1|\n", saved.Replace("\r", ""));
 				// Z moves down and back up, A moves under Z and back out, then A1 is removed.
 				dlg.SelectNode(n, "Z");
 				dlg.MoveNode(n, "Down");
@@ -272,11 +279,11 @@ namespace Quabeto.Tests
 				Assert.Null(((TreeView)dlg.GetControl(n)).SelectedNode);
 				dlg.RemoveNode(n);
 				Assert.Equal(1, Dialog.LastError());
-				// Mono's Nodes.Clear keeps a removed node selected, which LoadTree would build under.
-				dlg.SelectNode(n, "");
+				// The tree loads whatever is selected, here a new node under A.
+				dlg.SelectNode(n, "A");
+				dlg.AppendNode(n, "A2");
 				dlg.LoadTree(n, Temp(n));
 				Assert.Equal(0, Dialog.LastError());
-				int image, selected;
 				dlg.GetNodeImageIndex(n, out image, out selected);
 				Assert.Equal(new[] { 2, 3 }, new[] { image, selected });
 				dlg.SaveTree(n, Temp(n));

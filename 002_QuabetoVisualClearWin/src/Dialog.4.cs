@@ -693,10 +693,10 @@ namespace Quabeto.VisualClearWin
                 if (treeView.GetType().Name == "Tree_View")
                 {
                     Tree_View tree_view = (Tree_View)treeView;
-                    // A Tree_View with ChangeImageOnExpand shows an expanded node one image
-                    // higher. The stored values are lowered by one to give the caller the
+                    // A Tree_View with ChangeImageOnExpand shows an expanded node with children
+                    // one image higher. The stored values are lowered by one to give the caller the
                     // collapsed image. SetNodeImageIndex and SaveNodes apply the same shift.
-                    if (tree_view.ChangeImageOnExpand && tn.IsExpanded)
+                    if (tree_view.ChangeImageOnExpand && tn.IsExpanded && tn.Nodes.Count > 0)
                     {
                         imageIndex--;
                         selectedImageIndex--;
@@ -716,7 +716,7 @@ namespace Quabeto.VisualClearWin
                     Tree_View tree_view = (Tree_View)treeView;
                     // This mirrors the shift in GetNodeImageIndex, so an expanded node keeps
                     // showing the open image.
-                    if (tree_view.ChangeImageOnExpand && tn.IsExpanded)
+                    if (tree_view.ChangeImageOnExpand && tn.IsExpanded && tn.Nodes.Count > 0)
                     {
                         imageIndex++;
                         selectedImageIndex++;
@@ -930,6 +930,7 @@ namespace Quabeto.VisualClearWin
                 // A failure after this point may leave the tree partly built and its updates still
                 // suspended, since EndUpdate is inside the try.
                 treeView.Nodes.Clear();
+                treeView.SelectedNode = null;
                 int level = 0;
                 if (tmpList == null)
                     tmpList = new ArrayList();
@@ -990,7 +991,7 @@ namespace Quabeto.VisualClearWin
                 if (tn.TreeView.GetType().Name == "Tree_View")
                 {
                     Tree_View tree_view = (Tree_View)tn.TreeView;
-                    if (tree_view.ChangeImageOnExpand && tn.IsExpanded)
+                    if (tree_view.ChangeImageOnExpand && tn.IsExpanded && tn.Nodes.Count > 0)
                     {
                         imgIdx--;
                         selImgIdx--;

@@ -52,7 +52,7 @@ namespace TestForms
 			Rich_Box.Font = new Font("DejaVu Sans", 10);
 			List = Add(this, new ListView(), "List", 0, 100, 100, 60);
 			Plain_Tree = Add(this, new TreeView(), "Plain_Tree", 100, 100, 100, 100);
-			Tree = Add(this, new Tree_View { ChangeImageOnExpand = false }, "Tree", 200, 100, 100, 100);
+			Tree = Add(this, new Tree_View(), "Tree", 200, 100, 100, 100);
 			Tree.Pivoting = Pivot.Full;
 			Font_Combo = Add(this, new ComboBox(), "Font_Combo", 450, 100, 120, 20);
 			Tool_Bold = new ToolBarButton { Name = "Tool_Bold", Style = ToolBarButtonStyle.ToggleButton };
