@@ -155,6 +155,11 @@ namespace Quabeto.Tests
 		{
 			Dialog dlg = Open(); Drawing d = dlg.GetDrawing("Draw_Panel"); Control p = dlg.GetControl("Draw_Panel");
 			d.FillRGB(0, 0, 255); d.FillRectangle(0, 0, 60, 60);
+			// With nothing copied there is no bitmap to paste, and no selection.
+			Clipboard.Clear();
+			Assert.False(Dialog.ClipboardGetDataPresent("Bitmap"));
+			dlg.GraphicsSelection("Draw_Panel", "Paste");
+			Assert.Equal(2, p.Controls.Count);
 			Drag(p, 10, 10, 30, 30); dlg.GraphicsSelection("Draw_Panel", "Show");
 			Assert.Equal(new Rectangle(10, 10, 21, 21), p.Controls.Cast<Control>().Single(c => c.GetType().Name == "SelectPanel").Bounds);
 			dlg.GraphicsSelection("Draw_Panel", "Copy");

@@ -326,7 +326,7 @@ namespace Quabeto.VisualClearWin
 			break;
 		case "Paste":
 			// A new selection for Paste is created only when the clipboard holds a bitmap.
-			if (Clipboard.GetDataObject().GetDataPresent(DataFormats.Bitmap))
+			if (ClipboardGetDataPresent(DataFormats.Bitmap))
 			new SelectPanel(ctrl,operation);
 			break;
 		default:
@@ -334,7 +334,8 @@ namespace Quabeto.VisualClearWin
 	  }
 	}//endOfMethod
 	public static bool ClipboardGetDataPresent(string Format)
-	{ return Clipboard.GetDataObject().GetDataPresent(Format);}
+	{ IDataObject	data=Clipboard.GetDataObject();
+	  return data!=null && data.GetDataPresent(Format);}
 //********************************************************************
 	public unsafe void GetDrawingSize(string name, int* pWidth,int* pHeight)
 	{ Control	ctrl=GetControl(name);
