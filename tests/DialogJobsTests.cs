@@ -185,41 +185,46 @@ namespace Quabeto.Tests
 			((TextBoxBase)dlg.GetControl("Plain_Box")).Select(0, 1);
 			dlg.ReplaceText("Plain_Box", "z");
 			Assert.Equal("zbc\r\n", dlg.GetText("Plain_Box"));
-			// Find in a RichText_Box (Mono's RichTextBox.Find does not select the match, so the test does).
-			RichTextBox rich = (RichTextBox)dlg.GetControl("Rich_Box");
-			rich.Select(4, 3);
-			Assert.Equal(8, dlg.FindText("Rich_Box", "two", 0));
-			rich.Select(8, 3);
-			Assert.Equal(4, dlg.FindText("Rich_Box", "two", 0));
+			// Find in a RichText_Box selects the match, which ReplaceText then replaces.
+			dlg.SetText("Rich_Box", "red green red blue");
+			Assert.Equal(0, dlg.FindText("Rich_Box", "red", 0));
+			Assert.Equal(10, dlg.FindText("Rich_Box", "red", 0));
+			Assert.Equal(0, dlg.FindText("Rich_Box", "red", 0));
 			Assert.Equal(1, Dialog.LastError());
-			Assert.Equal(4, dlg.FindText("Rich_Box", "two", (int)RichTextBoxFinds.Reverse));
-			Assert.Equal(0, Dialog.LastError());
-			// Styles on the word at the caret, by name, by standard callback and by toolbar button.
-			// Mono's SelectionFont is the font the text shares, which the library disposes once it
-			// is replaced, so each style is set in a fresh dialog.
-			Func<int, int, Dialog> fresh = (at, length) => {
-				dlg.CloseDialog(); dlg = Open(); rich = (RichTextBox)dlg.GetControl("Rich_Box");
-				rich.Text = "one 2 two one"; rich.Select(at, length); return dlg;
-			};
-			fresh(6, 3).ToggleTextState("Rich_Box", "Italic");
-			Assert.True(dlg.IsTextState("Rich_Box", "Italic"));
-			fresh(6, 3).SetTextSize("Rich_Box", 14);
+			Assert.Equal(10, dlg.FindText("Rich_Box", "red", (int)RichTextBoxFinds.Reverse));
+			Assert.Equal(2, Dialog.LastError());
+			Assert.Equal(0, dlg.FindText("Rich_Box", "red", (int)RichTextBoxFinds.Reverse));
+			dlg.ReplaceText("Rich_Box", "BLUE");
+			Assert.Equal("BLUE green red blue", dlg.GetText("Rich_Box"));
+			// Styles on words in the box's own font, three in a row on one word, then on the word at
+			// the caret by standard callback and by toolbar button; the box still paints.
+			RichTextBox rich = (RichTextBox)dlg.GetControl("Rich_Box");
+			rich.Text = "alpha beta gamma delta";
+			rich.Select(17, 5); dlg.SetTextSize("Rich_Box", 14);
+			rich.Select(11, 5); dlg.SetTextFontFamily("Rich_Box", "DejaVu Serif");
+			rich.Select(6, 4);
+			dlg.ToggleTextState("Rich_Box", "Bold");
+			dlg.SetTextSize("Rich_Box", 14);
+			dlg.SetTextFontFamily("Rich_Box", "DejaVu Serif");
+			Assert.True(dlg.IsTextState("Rich_Box", "Bold"));
 			Assert.Equal(14, dlg.GetTextSize("Rich_Box"));
-			fresh(6, 3).SetTextFontFamily("Rich_Box", "DejaVu Serif");
 			Assert.Equal("DejaVu Serif", dlg.GetTextFontFamily("Rich_Box"));
 			foreach (string style in new[] { "Underline", "Strikeout" })
 			{
-				fresh(1, 0).StandardCallback(style);
-				Assert.Equal(3, rich.SelectionLength);
+				rich.Select(1, 0);
+				dlg.StandardCallback(style);
+				Assert.Equal(5, rich.SelectionLength);
 				Assert.True(dlg.IsTextState("Rich_Box", style));
 			}
-			ToolBar tools = (ToolBar)fresh(7, 0).GetControl("Tools");
+			rich.Select(1, 0);
+			ToolBar tools = (ToolBar)dlg.GetControl("Tools");
 			typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance)
 				.Invoke(tools, new object[] { new ToolBarButtonClickEventArgs(tools.Buttons[0]) });
 			Assert.True(dlg.IsTextState("Rich_Box", "Bold"));
 			Assert.True(dlg.IsPushed("Tool_Bold"));
 			Assert.Equal("IsTextState does not recognise the state Shadow.", Assert.Throws<Exception>(() => dlg.IsTextState("Rich_Box", "Shadow")).Message);
 			dlg.IsTextState("Rich_Box", "Bold");
+			rich.DrawToBitmap(new Bitmap(rich.Width, rich.Height), rich.ClientRectangle);
 			dlg.CloseDialog();
 		}
 
@@ -248,10 +253,17 @@ namespace Quabeto.Tests
 				dlg.SetNodeState(n, "Checked");
 				dlg.ExpandAll(n, true);
 				Assert.True(dlg.IsNodeState(n, "Expanded"));
-				// Mono counts a leaf as expanded after ExpandAll.
+				// Mono counts a leaf as expanded after ExpandAll; Tree shows only a node with
+				// children one image higher.
+				int image, selected;
+				dlg.SelectNode(n, "A\\A1\\A11");
+				dlg.SetNodeImageIndex(n, 0, 1);
+				dlg.GetNodeImageIndex(n, out image, out selected);
+				Assert.Equal(new[] { 0, 1 }, new[] { image, selected });
+				dlg.SelectNode(n, "A\\A1");
 				dlg.SaveTree(n, Temp(n));
 				string saved = File.ReadAllText(Temp(n));
-				Assert.Equal("Z|0|1|-1|-1|\nA|0|1|-1|-1|\nA1|1|7|2|3|data|1\nA11|2|1|-1|-1|\n", saved.Replace("\r", ""));
+				Assert.Equal("Z|0|1|-1|-1|\nA|0|1|-1|-1|\nA1|1|7|2|3|data|1\nA11|2|1|0|1|\n", saved.Replace("\r", ""));
 				// Z moves down and back up, A moves under Z and back out, then A1 is removed.
 				dlg.SelectNode(n, "Z");
 				dlg.MoveNode(n, "Down");
@@ -267,11 +279,11 @@ namespace Quabeto.Tests
 				Assert.Null(((TreeView)dlg.GetControl(n)).SelectedNode);
 				dlg.RemoveNode(n);
 				Assert.Equal(1, Dialog.LastError());
-				// Mono's Nodes.Clear keeps a removed node selected, which LoadTree would build under.
-				dlg.SelectNode(n, "");
+				// The tree loads whatever is selected, here a new node under A.
+				dlg.SelectNode(n, "A");
+				dlg.AppendNode(n, "A2");
 				dlg.LoadTree(n, Temp(n));
 				Assert.Equal(0, Dialog.LastError());
-				int image, selected;
 				dlg.GetNodeImageIndex(n, out image, out selected);
 				Assert.Equal(new[] { 2, 3 }, new[] { image, selected });
 				dlg.SaveTree(n, Temp(n));
@@ -293,6 +305,7 @@ namespace Quabeto.Tests
 		{
 			failure = null;
 			Dialog dlg = Open();
+			int c = Dialog.ARGB(255, 18, 52, 86);
 			dlg.PopulateFontCombo("Font_Combo");
 			Assert.Contains("DejaVu Serif", ((ComboBox)dlg.GetControl("Font_Combo")).Items.Cast<string>());
 			dlg.SetFontName("Plain_Box", "DejaVu Serif");
@@ -306,7 +319,14 @@ namespace Quabeto.Tests
 			Assert.Equal(2, dlg.ShowFontDialog());
 			dlg.SetControlFont("Go_Button");
 			Assert.Equal("DejaVu Sans Mono", dlg.GetFontName("Go_Button"));
-			int c = Dialog.ARGB(255, 18, 52, 86);
+			// Each control keeps its font when the user picks another for the next one.
+			Answer(f => {
+				ListBox family = (ListBox)Find(f, k => k is ListBox && k.Text == "DejaVu Sans Mono");
+				family.SelectedIndex = family.FindStringExact("DejaVu Sans"); Press(f, "OK");
+			});
+			dlg.ChooseFont("Plain_Box");
+			Assert.Equal("DejaVu Sans", dlg.GetFontName("Plain_Box"));
+			dlg.SetProperty("Edit_Box", "ForeColor", c);
 			Assert.Equal(unchecked((int)0xFF123456), c);
 			Assert.Equal(new[] { 0x12, 0x34, 0x56 }, new[] { Dialog.RedValue(c), Dialog.GreenValue(c), Dialog.BlueValue(c) });
 			Answer(f => Press(f, "OK"));

@@ -328,7 +328,7 @@ namespace Quabeto.VisualClearWin
 			break;
 		case "Paste":
 			// A new selection for Paste is created only when the clipboard holds a bitmap.
-			if (Clipboard.GetDataObject().GetDataPresent(DataFormats.Bitmap))
+			if (ClipboardGetDataPresent(DataFormats.Bitmap))
 			new SelectPanel(ctrl,operation);
 			break;
 		default:
@@ -336,7 +336,8 @@ namespace Quabeto.VisualClearWin
 	  }
 	}//endOfMethod
 	public static bool ClipboardGetDataPresent(string Format)
-	{ return Clipboard.GetDataObject().GetDataPresent(Format);}
+	{ IDataObject	data=Clipboard.GetDataObject();
+	  return data!=null && data.GetDataPresent(Format);}
 //********************************************************************
 	public unsafe void GetDrawingSize(string name, int* pWidth,int* pHeight)
 	{ Control	ctrl=GetControl(name);
@@ -718,6 +719,8 @@ namespace Quabeto.VisualClearWin
 		    if (reverse){ me=finish;you=-1;
 		    VCWerror=2;}
 		    res=richTextBox.Find(find,me,you,richOptions);}
+		  if (res!=-1 && (richOptions & RichTextBoxFinds.NoHighlight)==0)
+		  richTextBox.Select(res,find.Length);
 		}
 		form.Cursor=null;//restore the cursor state
 		return res;}//endOfMethod
