@@ -63,14 +63,15 @@ namespace Quabeto.Tests
 			CallbackForm f; Dialog dlg = Open(out f, 103);
 			int answer = 1;
 			RTLibrary1.Register(113, () => { seen += dlg.GetStringData("#Event") + ","; return answer; });
-			dlg.OnEvent("Closing", 113);
+			dlg.OnEvent("Closing", 113); dlg.OnEvent("Resize", 103);
 			dlg.Show();
+			f.Width += 10;
 			dlg.CloseDialog();
 			Assert.True(f.Visible);
 			answer = 0;
 			dlg.CloseDialog();
 			Assert.False(f.Visible);
-			Assert.Equal("Closing,Closing,", seen);
+			Assert.Equal("CallbackForm:Resize,Closing,Closing,", seen);
 		}
 
 		[Fact]

@@ -364,6 +364,21 @@ namespace Quabeto.Tests
 		}
 
 		[Fact]
+		public void StartProcessRunsAProgramByRelativeAndAbsolutePath()
+		{
+			Program.Start();
+			string script = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "i13touch.sh"), ran = Temp("ran");
+			File.Delete(ran);
+			File.WriteAllText(script, "#!/bin/sh\necho >> " + ran + "\n");
+			System.Diagnostics.Process.Start("chmod", "+x " + script).WaitForExit();
+			Dialog.StartProcess("i13touch.sh");
+			Dialog.StartProcess(script);
+			for (int i = 0; i < 100 && (!File.Exists(ran) || File.ReadAllLines(ran).Length < 2); i++) System.Threading.Thread.Sleep(50);
+			File.Delete(script);
+			Assert.Equal(2, File.ReadAllLines(ran).Length);
+		}
+
+		[Fact]
 		public void DataIsKeptByNameAndReservedNamesAreGuarded()
 		{
 			Program.Start(); Dialog dlg = Dialog.CreateDialog("TestForms.DialogJobsSmallForm");

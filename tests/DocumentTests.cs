@@ -188,6 +188,8 @@ namespace Quabeto.Tests
 			dlg.InsertMenuItem("File_Save", "File_Extra", "Extra", 531);
 			file.MenuItems[2].PerformClick();
 			dlg.RemoveMenuItem("File_Extra");
+			dlg.InsertMenuItem("File_Save", "File_Extra", "Extra", 531);
+			dlg.RemoveMenuItem("File_Extra");
 			Assert.Equal("Save", file.MenuItems[2].Text);
 			dlg.SetMenuAccelerator("File_Save", "Ctrl+S");
 			Assert.Equal(Shortcut.CtrlS, F<MenuItem>(dlg, "File_Save").Shortcut);

@@ -73,6 +73,11 @@ namespace Quabeto.Tests
 			for (int i = 0; i < 3; i++) dlg.LinkIntegerArray(names[i], a + 3 * i, true);
 			dlg.LinkDouble("Dec_UpDown", d);
 			dlg.Show();
+			// Single-index links beside the array links
+			Set(b, 0, 0, 0);
+			dlg.LinkInteger("Int_Box", b); dlg.LinkInteger("List1", b + 1); dlg.LinkInteger("View1", b + 2);
+			f.Int_Box.Text = "12"; f.List1.SelectedIndex = 2; f.View1.Items[1].Selected = true;
+			Assert.Equal(new[] { 12, 2, 1 }, Ints(b, 3));
 			Assert.Equal(Ints(a, 9), Picked(f));
 			Assert.Equal(2.5m, f.Dec_UpDown.Value);
 
@@ -178,8 +183,13 @@ namespace Quabeto.Tests
 			dlg.Show();
 			var c = dlg.GetControl("Added");
 			Assert.True(c.Parent == f && c.Visible);
+			dlg.SetInteger("Added", 5);
 			dlg.RemoveControl("Added");
 			Assert.Null(c.Parent);
+			Assert.Throws<Exception>(() => dlg.GetInteger("Added"));
+			dlg.AddControl("Int32_Box", "Added", 200, 10, 50, 20);
+			dlg.SetInteger("Added", 11);
+			Assert.Equal(11, ((Int32_Box)f.Controls["Added"]).Value);
 			dlg.CloseDialog();
 		}
 	}

@@ -1054,6 +1054,7 @@ namespace Quabeto.VisualClearWin
 			if (mip != null) dList.Remove(mip);
 			itemPtr.Parent.MenuItems.Remove(itemPtr);
 			itemPtr.Dispose();
+			hashTable.Remove(name);
 			callingFunction = null;
 		}
 

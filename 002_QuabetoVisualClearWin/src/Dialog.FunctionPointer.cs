@@ -52,7 +52,8 @@ namespace Quabeto.VisualClearWin
 				EventArgs oldArgs = eventArgs;
 				object oldArgs2 = eventArgs2;
 				string oldReason = Reason;
-				Sender = sender; eventArgs = e; eventArgs2 = e2; Reason = reason;
+				// An event of the dialog's own form has the Dialog as its sender.
+				Sender = sender == dlg.form ? dlg : sender; eventArgs = e; eventArgs2 = e2; Reason = reason;
 				try
 				{
 					// A routine given later to a toolbar slot that held a standard callback

@@ -5,6 +5,7 @@ namespace Quabeto.VisualClearWin
 	using System.ComponentModel;
 	using System.Diagnostics;
 	using System.Drawing;
+	using System.IO;
 	using System.Reflection;
 	using System.Threading;
 	using System.Windows.Forms;
@@ -476,15 +477,10 @@ namespace Quabeto.VisualClearWin
 		public static void StartProcess(string fileName)
 		{
 			Process process = new Process();
-			// A second character of ':' marks an absolute path. Anything else is taken as relative
-			// to the executable's folder. The name needs at least two characters.
-			if (fileName[1] != ':')
-			{
-				string codeBase = Assembly.GetEntryAssembly().CodeBase;
-				int startIndex = codeBase.LastIndexOf("/");
-				codeBase = codeBase.Remove(startIndex + 1, codeBase.Length - (startIndex + 1));
-				fileName = codeBase + fileName;
-			}
+			// A rooted path is absolute. Anything else is taken as relative to the executable's
+			// folder.
+			if (!Path.IsPathRooted(fileName))
+				fileName = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), fileName);
 			process.StartInfo.FileName = fileName;
 			process.Start();
 		}

@@ -261,7 +261,7 @@ namespace Quabeto.VisualClearWin
 	public void RemoveControl(string name)
 	{ Control	ctrl=GetControl(name,false);
 	  // Only controls made by AddControl can be removed this way.
-	  if (ctrl!=null) { ctList.Remove(ctrl); form.Controls.Remove(ctrl); }
+	  if (ctrl!=null) { ctList.Remove(ctrl); form.Controls.Remove(ctrl); hashTable.Remove(name); }
 	  else throw new Exception("RemoveControl "+name+
 	  " does not match a previous call to AddControl.");
 	}

@@ -1063,8 +1063,8 @@ namespace Quabeto.VisualClearWin
 						break;
 					case "List_Box":
 						List_Box lb = (List_Box)c;
-						// Any single-index List_Box in cList that is not in SelectionMode One
-						// makes this throw, even when it is linked to a different pointer.
+						// Only the List_Box linked to this pointer must be in SelectionMode One.
+						if (lb.pValue != pVal) break;
 						if (lb.SelectionMode == SelectionMode.One)
 						{
 							if (lb.pValue == pVal)
@@ -1086,6 +1086,7 @@ namespace Quabeto.VisualClearWin
 						break;
 					case "List_View":
 						List_View lv = (List_View)c;
+						if (lv.pValue != pVal) break;
 						if (lv.MultiSelect)
 							throw new Exception("RefreshInteger List_View must have MultiSelect set to false.");
 						else
@@ -1145,6 +1146,7 @@ namespace Quabeto.VisualClearWin
 				{
 					case "List_Box":
 						List_Box lb = (List_Box)c;
+						if (lb.pValue != pVal) break;
 						if (lb.SelectionMode!=SelectionMode.MultiSimple && 
 							lb.SelectionMode!=SelectionMode.MultiExtended)
 							throw new Exception("LinkIntegerArray List_Box must use a multiple SelectionMode.");
@@ -1167,6 +1169,7 @@ namespace Quabeto.VisualClearWin
 						break;
 					case "List_View":
 						List_View lv = (List_View)c;
+						if (lv.pValue != pVal) break;
 						if (!lv.MultiSelect)
 							throw new Exception("LinkIntegerArray List_View must have MultiSelect set to true.");
 						else
