@@ -203,6 +203,8 @@ namespace Quabeto.Tests
 			file.MenuItems[2].PerformClick();
 			file.MenuItems[3].PerformClick();
 			dlg.RemoveMenuItem("File_Extra");
+			dlg.InsertMenuItem("File_Save", "File_Extra", "Extra", 531);
+			dlg.RemoveMenuItem("File_Extra");
 			dlg.RemoveMenuItem("File_Other");
 			Assert.Equal("Save", file.MenuItems[2].Text);
 			dlg.SetMenuAccelerator("File_Save", "Ctrl+S");

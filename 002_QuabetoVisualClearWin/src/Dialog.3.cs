@@ -1055,6 +1055,7 @@ namespace Quabeto.VisualClearWin
 			if (mip != null) dList.Remove(mip);
 			itemPtr.Parent.MenuItems.Remove(itemPtr);
 			itemPtr.Dispose();
+			hashTable.Remove(name);
 			callingFunction = null;
 		}
 
