@@ -210,9 +210,14 @@ namespace Quabeto.Tests
 			dlg.SetMenuAccelerator("File_Save", "Ctrl+S");
 			Assert.Equal(Shortcut.CtrlS, F<MenuItem>(dlg, "File_Save").Shortcut);
 			// The key press as it reaches the form.
-			typeof(Form).GetMethod("ProcessCmdKey", Any).Invoke(form, new object[] { Message.Create(form.Handle, 0x100, (IntPtr)Keys.R, IntPtr.Zero), Keys.Control | Keys.R });
+			MethodInfo key = typeof(Form).GetMethod("ProcessCmdKey", Any);
+			key.Invoke(form, new object[] { Message.Create(form.Handle, 0x100, (IntPtr)Keys.R, IntPtr.Zero), Keys.Control | Keys.R });
+			// An accelerator removed and added again under its name answers its key.
 			dlg.RemoveAccelerator("Reload");
-			Assert.Equal("File_Extra File_Other Reload ", seen);
+			dlg.AddAccelerator("Reload", "Ctrl+R", 531);
+			key.Invoke(form, new object[] { Message.Create(form.Handle, 0x100, (IntPtr)Keys.R, IntPtr.Zero), Keys.Control | Keys.R });
+			dlg.RemoveAccelerator("Reload");
+			Assert.Equal("File_Extra File_Other Reload Reload ", seen);
 			Assert.Empty(form.ContextMenu.MenuItems);
 			Assert.Throws<Exception>(() => dlg.MenuImage("File_Save", 0));
 			dlg.MenuTip("Tip_Panel", "File_Open", "Opens a file");
