@@ -1067,11 +1067,8 @@ namespace Quabeto.VisualClearWin
 						if (lb.pValue != pVal) break;
 						if (lb.SelectionMode == SelectionMode.One)
 						{
-							if (lb.pValue == pVal)
-							{
-								if (lb.SelectedIndex != *pVal) lb.Val = *pVal;
-								success = true;
-							}
+							if (lb.SelectedIndex != *pVal) lb.Val = *pVal;
+							success = true;
 						}
 						else
 							throw new Exception("RefreshInteger accesses a List_Box that is not set to SelectionMode One.");
