@@ -141,9 +141,7 @@ namespace Quabeto.Tests
 			// The user clicks OK in the print dialog; the PDF printer, the default one, writes the pages under ~/PDF.
 			DirectoryInfo dir = Directory.CreateDirectory(Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF"));
 			DateTime start = DateTime.Now.AddSeconds(-1);
-			Timer t = new Timer { Interval = 100 };
-			t.Tick += delegate { foreach (Form m in Application.OpenForms) if (m.Modal) { t.Dispose(); foreach (Control c in m.Controls) if (c.Text == "OK") ((Button)c).PerformClick(); return; } };
-			t.Start();
+			DialogJobsTests.Answer(m => DialogJobsTests.Press(m, "OK"));
 			f.File_Print.PerformClick();
 			dlg.CloseDialog();
 			// CUPS prints in the background: wait for the new PDF to be written to its end.
@@ -164,22 +162,14 @@ namespace Quabeto.Tests
 			Program.Start(); Dialog dlg = Dialog.CreateDialog("TestForms.UnwiredMenuForm");
 			dlg.Show();
 			// The user reads the message box and clicks OK.
-			Timer t = new Timer { Interval = 100 };
-			t.Tick += delegate
+			DialogJobsTests.Answer(f =>
 			{
-				foreach (Form f in Application.OpenForms)
-					if (f.Modal)
-					{
-						t.Dispose();
-						// Mono's message box paints its text, which it keeps in a field.
-						foreach (FieldInfo fi in f.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
-							if (fi.FieldType == typeof(string)) seen += fi.GetValue(f);
-						seen += "|" + f.Text;
-						foreach (Control c in f.Controls) if (c is Button) ((Button)c).PerformClick();
-						return;
-					}
-			};
-			t.Start();
+				// Mono's message box paints its text, which it keeps in a field.
+				foreach (FieldInfo fi in f.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+					if (fi.FieldType == typeof(string)) seen += fi.GetValue(f);
+				seen += "|" + f.Text;
+				foreach (Control c in f.Controls) if (c is Button) ((Button)c).PerformClick();
+			});
 			((UnwiredMenuForm)dlg.GetForm()).Idle.PerformClick();
 			dlg.CloseDialog();
 			Assert.Equal("ERROR:The menu item Idle has no callback.|Visual ClearWin", seen);

@@ -34,10 +34,10 @@ namespace Quabeto.Tests
 			return null;
 		}
 
-		static void Press(Form f, string text) { ((Button)Find(f, k => k is Button && k.Text == text)).PerformClick(); }
+		internal static void Press(Form f, string text) { ((Button)Find(f, k => k is Button && k.Text == text)).PerformClick(); }
 
 		static Exception failure;
-		static void Answer(Action<Form> answer)
+		internal static void Answer(Action<Form> answer)
 		{
 			Timer t = new Timer { Interval = 50 };
 			t.Tick += (s, e) => {

@@ -211,11 +211,12 @@ namespace Quabeto.Tests
 			Assert.Equal(Shortcut.CtrlS, F<MenuItem>(dlg, "File_Save").Shortcut);
 			// The key press as it reaches the form.
 			MethodInfo key = typeof(Form).GetMethod("ProcessCmdKey", Any);
-			key.Invoke(form, new object[] { Message.Create(form.Handle, 0x100, (IntPtr)Keys.R, IntPtr.Zero), Keys.Control | Keys.R });
+			object[] ctrlR = { Message.Create(form.Handle, 0x100, (IntPtr)Keys.R, IntPtr.Zero), Keys.Control | Keys.R };
+			key.Invoke(form, ctrlR);
 			// An accelerator removed and added again under its name answers its key.
 			dlg.RemoveAccelerator("Reload");
 			dlg.AddAccelerator("Reload", "Ctrl+R", 531);
-			key.Invoke(form, new object[] { Message.Create(form.Handle, 0x100, (IntPtr)Keys.R, IntPtr.Zero), Keys.Control | Keys.R });
+			key.Invoke(form, ctrlR);
 			dlg.RemoveAccelerator("Reload");
 			Assert.Equal("File_Extra File_Other Reload Reload ", seen);
 			Assert.Empty(form.ContextMenu.MenuItems);
