@@ -222,6 +222,12 @@ namespace Quabeto.Tests
 				.Invoke(tools, new object[] { new ToolBarButtonClickEventArgs(tools.Buttons[0]) });
 			Assert.True(dlg.IsTextState("Rich_Box", "Bold"));
 			Assert.True(dlg.IsPushed("Tool_Bold"));
+			// The word at the caret on a word-wrapped line.
+			rich.Text = "one two three four five six seven eight nine ten";
+			rich.Select(42, 0);
+			dlg.StandardCallback("Bold");
+			Assert.Equal("nine", rich.SelectedText);
+			Assert.True(dlg.IsTextState("Rich_Box", "Bold"));
 			Assert.Equal("IsTextState does not recognise the state Shadow.", Assert.Throws<Exception>(() => dlg.IsTextState("Rich_Box", "Shadow")).Message);
 			dlg.IsTextState("Rich_Box", "Bold");
 			rich.DrawToBitmap(new Bitmap(rich.Width, rich.Height), rich.ClientRectangle);
@@ -297,6 +303,14 @@ namespace Quabeto.Tests
 			int other = 0;
 			dlg.LinkInteger("Tree", &other);
 			Assert.Equal("Z", dlg.GetText("Tree"));
+			// RemoveNode leaves the link on the tree's selection, none; Clear leaves nothing selected.
+			dlg.SelectNode("Tree", "A\\A1\\A11");
+			dlg.RemoveNode("Tree");
+			Assert.Equal(-1, other);
+			dlg.SelectNode("Tree", "A\\A1");
+			dlg.Clear("Tree");
+			dlg.AppendNode("Tree", "Fresh");
+			Assert.Equal("Fresh", dlg.GetNodeFullPath("Tree"));
 			dlg.CloseDialog();
 		}
 

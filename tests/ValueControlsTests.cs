@@ -190,6 +190,10 @@ namespace Quabeto.Tests
 			dlg.AddControl("Int32_Box", "Added", 200, 10, 50, 20);
 			dlg.SetInteger("Added", 11);
 			Assert.Equal(11, ((Int32_Box)f.Controls["Added"]).Value);
+			// By-name calls that don't go through GetControl find an added control from its first call.
+			dlg.AddControl("Check_Box", "Extra_Check", 300, 270, 60, 20);
+			dlg.SetChecked("Extra_Check", true);
+			Assert.True(((Check_Box)f.Controls["Extra_Check"]).Checked);
 			dlg.CloseDialog();
 		}
 	}

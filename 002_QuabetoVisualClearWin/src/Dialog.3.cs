@@ -357,6 +357,13 @@ namespace Quabeto.VisualClearWin
 					}
 				}
 
+				// Last, the controls that AddControl made.
+				if (obj == null)
+				{
+					Control added = GetControl(name, false);
+					if (added != null) { obj = added; field = added.GetType().Name; }
+				}
+
 				// A null method means "probe": a miss returns null outputs instead of throwing,
 				// which InsertMenuItem relies on to detect duplicate names.
 				if (obj == null && method != null)

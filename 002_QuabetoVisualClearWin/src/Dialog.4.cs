@@ -544,6 +544,9 @@ namespace Quabeto.VisualClearWin
             if (tn != null)
             {
                 tn.Remove();
+                // The link follows the selection that the removal leaves.
+                Tree_View tree_view = treeView as Tree_View;
+                if (tree_view != null) tree_view.Link();
                 VCWerror = 0;
             }
         }
@@ -1210,6 +1213,7 @@ namespace Quabeto.VisualClearWin
                 case "Tree_View":
                     TreeView treeView = (TreeView)control;
                     treeView.Nodes.Clear();
+                    treeView.SelectedNode = null;
                     break;
 
                 default:

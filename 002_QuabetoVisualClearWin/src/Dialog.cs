@@ -560,10 +560,10 @@ namespace Quabeto.VisualClearWin
 			if (textBox.SelectionLength == 0)
 			{
 				int selectionStart = textBox.SelectionStart;
-				int lineFromCharIndex = textBox.GetLineFromCharIndex(selectionStart);
-				string str = textBox.Lines[lineFromCharIndex];
-				int start = textBox.GetFirstCharIndexFromLine(lineFromCharIndex);
-				int num4 = selectionStart - start;
+				// The word is found in the text itself: on a wrapped line the display line numbers
+				// differ from the indexes of Lines.
+				string str = textBox.Text;
+				int num4 = selectionStart;
 				int index = num4;
 				while (index < str.Length)
 				{
@@ -581,7 +581,7 @@ namespace Quabeto.VisualClearWin
 					}
 					num4--;
 				}
-				textBox.Select(start + num4, index - num4);
+				textBox.Select(num4, index - num4);
 			}
 		}
 

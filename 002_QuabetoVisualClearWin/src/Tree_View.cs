@@ -106,7 +106,7 @@ namespace Quabeto.VisualClearWin
         /// a node that was just added (AppendNode, InsertNode, MoveNode, LoadTree) and has no
         /// number yet.
         /// </summary>
-        private unsafe void Link()
+        internal unsafe void Link()
         {
             if (pValue != null)
             {
