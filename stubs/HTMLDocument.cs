@@ -54,14 +54,14 @@ namespace Quabeto.VisualClearWin
 			return 0;
 		}
 
-		int IOleCommandTarget.QueryStatus(ref Guid pguidCmdGroup, uint cCmds2, OLECMD prgCmds, ref OLECMDTEXT pCmdText)
+		int IOleCommandTarget.QueryStatus(ref Guid pguidCmdGroup, uint cCmds2, OLECMD[] prgCmds, ref OLECMDTEXT pCmdText)
 		{ throw new NotImplementedException(); }
 
 		int IPersistStreamInit.IsDirty() { return dirty ? 0 : 1; }
 		void IPersistStreamInit.GetClassID(ref Guid pClassID) { throw new NotImplementedException(); }
 		int IPersistStreamInit.Load(System.Runtime.InteropServices.ComTypes.IStream pstm) { throw new NotImplementedException(); }
 		int IPersistStreamInit.Save(System.Runtime.InteropServices.ComTypes.IStream pstm, bool fClearDirty) { throw new NotImplementedException(); }
-		void IPersistStreamInit.GetSizeMax(long pcbSize) { throw new NotImplementedException(); }
+		void IPersistStreamInit.GetSizeMax(out long pcbSize) { throw new NotImplementedException(); }
 		int IPersistStreamInit.InitNew() { throw new NotImplementedException(); }
 
 		mshtml.IHTMLSelectionObject mshtml.IHTMLDocument2.selection { get { return new Selection(this); } }

@@ -52,6 +52,17 @@ namespace Quabeto.Tests
 			Assert.Equal(new[] { 7.5, 7.5 }, new[] { d[0], dlg.GetDouble("Dbl_UpDown") });
 			f.Dbl_UpDown.Text = "60";
 			Assert.Equal(60, d[0]);
+			// The up button writes the link, and a bad edit then goes back to the stepped value.
+			f.Dbl_UpDown.UpButton();
+			Assert.Equal(61, d[0]);
+			f.Dbl_UpDown.Text = "6x";
+			Assert.Equal("61", f.Dbl_UpDown.Text);
+			// Typed in the culture's own decimal separator.
+			var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			try { f.Dbl_UpDown.Text = "7,5"; }
+			finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
+			Assert.Equal(7.5, d[0]);
 			d[0] = 1000; dlg.RefreshDouble(d);
 			Assert.Equal(new object[] { 100.0, "100" }, new object[] { d[0], f.Dbl_UpDown.Text });
 

@@ -179,12 +179,18 @@ namespace Quabeto.Tests
 			Assert.Equal(8, dlg.FindText("Edit_Box", "two", (int)RichTextBoxFinds.MatchCase));
 			Assert.Equal(4, dlg.FindText("Edit_Box", "two", (int)RichTextBoxFinds.Reverse));
 			Assert.Equal(-1, dlg.FindText("Edit_Box", "on", (int)RichTextBoxFinds.WholeWord));
+			Assert.Equal(-1, dlg.FindText("Edit_Box", "on", (int)(RichTextBoxFinds.WholeWord | RichTextBoxFinds.Reverse)));
 			edit.Select(4, 3);
 			dlg.ReplaceText("Edit_Box", "2");
 			Assert.Equal("one 2 two one", dlg.GetText("Edit_Box"));
 			((TextBoxBase)dlg.GetControl("Plain_Box")).Select(0, 1);
 			dlg.ReplaceText("Plain_Box", "z");
 			Assert.Equal("zbc\r\n", dlg.GetText("Plain_Box"));
+			// Text dropped on a Text_Box that allows it replaces its text.
+			edit.AllowDrop = true;
+			typeof(Control).GetMethod("OnDragDrop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(edit,
+				new object[] { new DragEventArgs(new DataObject(DataFormats.Text, "dropped"), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy) });
+			Assert.Equal("dropped", dlg.GetText("Edit_Box"));
 			// Find in a RichText_Box selects the match, which ReplaceText then replaces.
 			dlg.SetText("Rich_Box", "red green red blue");
 			Assert.Equal(0, dlg.FindText("Rich_Box", "red", 0));
@@ -202,6 +208,12 @@ namespace Quabeto.Tests
 			rich.Text = "alpha beta gamma delta";
 			rich.Select(17, 5); dlg.SetTextSize("Rich_Box", 14);
 			rich.Select(11, 5); dlg.SetTextFontFamily("Rich_Box", "DejaVu Serif");
+			// Styles on selections of several faces and sizes.
+			rich.Select(11, 11); dlg.StandardCallback("Italic");
+			Assert.True(dlg.IsTextState("Rich_Box", "Italic"));
+			rich.Select(0, 5); dlg.SetTextFontFamily("Rich_Box", "DejaVu Serif");
+			rich.Select(0, 10); dlg.ToggleTextState("Rich_Box", "Italic");
+			Assert.True(dlg.IsTextState("Rich_Box", "Italic"));
 			rich.Select(6, 4);
 			dlg.ToggleTextState("Rich_Box", "Bold");
 			dlg.SetTextSize("Rich_Box", 14);
@@ -428,6 +440,7 @@ namespace Quabeto.Tests
 			Assert.Equal(" - Jobs", dlg.GetStringData("#Caption"));
 			Assert.Equal(1, dlg.GetIntegerData("#Modified"));
 			Assert.Null(dlg.GetStringData("Unset"));
+			Assert.Null(dlg.GetStringData("#Sender"));
 			Assert.Throws<Exception>(() => dlg.SetStringData("#FileName", "f"));
 			Assert.Throws<Exception>(() => dlg.SetIntegerData("#Item", 1));
 			Assert.Throws<Exception>(() => dlg.SetDoubleData("#Rate", 1));

@@ -198,12 +198,12 @@ namespace Quabeto.Tests
 			dlg.Show();
 			Form form = dlg.GetForm();
 			MenuItem file = F<MenuItem>(dlg, "File");
-			dlg.InsertMenuItem("File_Save", "File_Extra", "Extra", 531);
-			dlg.InsertMenuItem("File_Save", "File_Other", "Other", 531);
+			dlg.InsertMenuItem("File_Extra", "File_Save", "Extra", 531);
+			dlg.InsertMenuItem("File_Other", "File_Save", "Other", 531);
 			file.MenuItems[2].PerformClick();
 			file.MenuItems[3].PerformClick();
 			dlg.RemoveMenuItem("File_Extra");
-			dlg.InsertMenuItem("File_Save", "File_Extra", "Extra", 531);
+			dlg.InsertMenuItem("File_Extra", "File_Save", "Extra", 531);
 			dlg.RemoveMenuItem("File_Extra");
 			dlg.RemoveMenuItem("File_Other");
 			Assert.Equal("Save", file.MenuItems[2].Text);

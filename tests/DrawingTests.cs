@@ -206,7 +206,10 @@ namespace Quabeto.Tests
 				"public static class Caller { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]" +
 				" public static void Draw(Quabeto.VisualClearWin.Drawing d, string n, int x) { d.DrawResource(n, x, 10); } }");
 			MethodInfo draw = Assembly.LoadFrom(cp.OutputAssembly).GetType("Caller").GetMethod("Draw");
+			Rectangle shown = Rectangle.Empty;
+			dlg.GetControl("Draw_Panel").Invalidated += (s, e) => shown = e.InvalidRect;
 			draw.Invoke(null, new object[] { d, "Square", 10 });
+			Assert.Equal(new Rectangle(10, 10, 8, 8), shown);
 			draw.Invoke(null, new object[] { d, "Nowhere", 30 });
 			Assert.Equal(new[] { White, Blue, Blue, White, White }, Px(d, 9, 12, 10, 12, 17, 17, 18, 12, 32, 12));
 			dlg.CloseDialog();
@@ -217,13 +220,14 @@ namespace Quabeto.Tests
 		{
 			Dialog dlg = Open(); Drawing d = dlg.GetDrawing("Draw_Panel");
 			d.FillRGB(0, 0, 255); d.FillRectangle(0, 0, 10, 10);
-			RTLibrary1.Register(621, () => { dlg.PrintDrawing("Draw_Panel"); return 0; });
+			// The page is filled first, then the drawing printed on it.
+			RTLibrary1.Register(621, () => { Drawing pd = Dialog.GetDrawing(); pd.FillRGB(255, 0, 0); pd.FillDrawing(); dlg.PrintDrawing("Draw_Panel"); return 0; });
 			dlg.OnPrintPage("Print_Document", 621);
 			Bitmap page = new Bitmap(300, 300);
 			PrintPageEventArgs e = new PrintPageEventArgs(Graphics.FromImage(page), new Rectangle(40, 50, 200, 200), new Rectangle(0, 0, 300, 300), null);
 			e.HasMorePages = true;
 			typeof(PrintDocument).GetMethod("OnPrintPage", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(((TestForms.DrawingForm)dlg.GetControl("Draw_Panel").FindForm()).Print_Document, new object[] { e });
-			Assert.Equal(new[] { 0, Blue, Blue, White }, new[] { 39, 40, 49, 50 }.Select(x => page.GetPixel(x, x + 10).ToArgb() & White).ToArray());
+			Assert.Equal(new[] { Red, Blue, Blue, White }, new[] { 39, 40, 49, 50 }.Select(x => page.GetPixel(x, x + 10).ToArgb() & White).ToArray());
 			Assert.False(e.HasMorePages);
 			dlg.CloseDialog();
 		}

@@ -83,8 +83,10 @@ namespace Quabeto.Tests
 			PropertyGrid g; Dialog dlg = Open(out g);
 			byte* m = Low();
 			int* count = (int*)m; double* ratio = (double*)(m + 8); int* shown = (int*)(m + 16); int* shade = (int*)(m + 20);
-			byte* title = Put(m + 32, "Hi", 16), face = Put(m + 48, "Arial,9.5", 32);
+			byte* title = Put(m + 32, "Hi", 16), face = Put(m + 48, "Arial,9.5", 32), note = Put(m + 200, "Note", 8);
 			*count = 3; *ratio = 0.25; *shown = 1; *shade = Color.Green.ToArgb();
+			// A text box linked before the grid, whose text the grid does not hold.
+			Dialog.LinkText(ref dlg, Put(m + 220, "Note", 0), note, 8);
 			dlg.LinkGridInteger("Grid", "Count", count);
 			dlg.LinkGridDouble("Grid", "Ratio", ratio);
 			Dialog.LinkGridText(ref dlg, Put(m + 100, "Grid", 0), Put(m + 110, "Title", 0), title, 16);
@@ -116,6 +118,8 @@ namespace Quabeto.Tests
 			Assert.Equal("42", "" + Item(g, "Count").Value);
 			Assert.Equal("0.5", "" + Item(g, "Ratio").Value);
 			Assert.Equal("Changed", "" + Item(g, "Title").Value);
+			Put(note, "Later", 8); Dialog.RefreshText(ref dlg, note);
+			Assert.Equal("Later", dlg.GetText("Note").TrimEnd());
 			dlg.CloseDialog();
 		}
 

@@ -158,6 +158,26 @@ namespace Quabeto.Tests
 			dlg.Insert("View1", "r1|s1", -1); dlg.Insert("View1", "r0|s0", 0); dlg.Insert("View1", "r2|s2", 2);
 			dlg.Remove("View1", 1);
 			Assert.Equal("r0 s0 r2 s2", string.Join(" ", dlg.GetText("View1", 0), dlg.GetText("View1", 0, 1), dlg.GetText("View1", 1), dlg.GetText("View1", 1, 1)));
+			// A row with fewer cells than columns, and a list view with no columns.
+			dlg.Insert("View1", "r3", -1);
+			Assert.Equal("", dlg.GetText("View1", 2, 1));
+			Assert.Equal(2, Dialog.LastError());
+			Assert.Equal(3, dlg.Insert("ViewN", "d", -1));
+			Assert.Equal("d", dlg.GetText("ViewN", 3));
+			// A case-sensitive insert past two other-case copies, and a sorted list holding a text twice.
+			foreach (string n in new[] { "Combo", "List1" })
+			{
+				dlg.Clear(n);
+				foreach (string s in new[] { "AB", "Ab", "c" }) dlg.Insert(n, s, -1);
+				Assert.Equal(3, dlg.Insert(n, "ab", -1, 1));
+			}
+			f.Combo.Sorted = f.List1.Sorted = f.CList.Sorted = true;
+			foreach (string n in new[] { "Combo", "List1", "CList" })
+			{
+				dlg.Clear(n);
+				foreach (string s in new[] { "a", "b", "b", "c" }) dlg.Insert(n, s, -1);
+				Assert.Equal(3, dlg.Insert(n, "b", -1));
+			}
 			dlg.CloseDialog();
 		}
 

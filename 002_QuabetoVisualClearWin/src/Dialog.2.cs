@@ -63,7 +63,7 @@ namespace Quabeto.VisualClearWin {
                     Property_Grid pg = (Property_Grid)ctrl;
                     // The grid does its own address matching through Refresh, keyed by the same
                     // uint value that the LinkGrid methods passed in.
-                    found = pg.Refresh((uint)pVal, null);
+                    if (pg.Refresh((uint)pVal, null)) found = true;
                     break;
                 }
             }

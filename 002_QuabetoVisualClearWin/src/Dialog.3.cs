@@ -988,9 +988,8 @@ namespace Quabeto.VisualClearWin
 		//////////////////////////////////////////////////////////////////////////////
 		public void InsertMenuItem(string newName, string name, string text, int fptr)
 		{
-			// Argument order is swapped here on purpose to match the five-argument overload, and
-			// the item is inserted before name.
-			InsertMenuItem(name, newName, text, fptr, false);
+			// Both overloads take the new name first; the item is inserted before name.
+			InsertMenuItem(newName, name, text, fptr, false);
 		}
 		public void InsertMenuItem(string newName, string name, string text, int fptr, bool After)
 		{

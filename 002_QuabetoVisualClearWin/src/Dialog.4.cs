@@ -150,7 +150,8 @@ namespace Quabeto.VisualClearWin
 
         /// <summary>
         /// Reads one cell of a ListView. Column 0 is the item text. VCWerror is 1 for a row out of
-        /// range and 2 for a column out of range, and the result is then "".
+        /// range and 2 for a column out of range, of the list or of the row's cells, and the result
+        /// is then "".
         /// </summary>
         public string GetText(string name, int row, int column)
         {
@@ -167,7 +168,7 @@ namespace Quabeto.VisualClearWin
                     {
                         VCWerror = 1;
                     }
-                    else if (column >= listView.Columns.Count)
+                    else if (column >= listView.Columns.Count || column >= listView.Items[row].SubItems.Count)
                     {
                         VCWerror = 2;
                     }
@@ -281,14 +282,15 @@ namespace Quabeto.VisualClearWin
                         index = comboBox.Items.Count;
 
                     // In a sorted list, this walks the entries that already match text;
-                    // FindStringExact searches from after i and wraps. i ends on the last match
-                    // before the insert, so the search after inserting returns the new entry.
+                    // FindStringExact searches from after i and wraps, and the walk stops when it
+                    // wraps back. i ends on the last match before the insert, so the search after
+                    // inserting returns the new entry.
                     if (comboBox.Sorted)
                     {
                         while (found < comboBox.Items.Count - 1)
                         {
                             found = comboBox.FindStringExact(text, i);
-                            if (found == -1 || found == i)
+                            if (found == -1 || found <= i)
                                 break;
                             i = found;
                         }
@@ -311,7 +313,7 @@ namespace Quabeto.VisualClearWin
                         case 1:
                             found = comboBox.FindStringExact(text);
                             // FindStringExact ignores case, so each hit is checked for an exact
-                            // match. The search stops once it wraps or reaches the last item.
+                            // match. The search stops once it wraps back or reaches the last item.
                             while (found >= 0)
                             {
                                 if (comboBox.Items[found].ToString() == text)
@@ -323,7 +325,7 @@ namespace Quabeto.VisualClearWin
                                 if (found == comboBox.Items.Count - 1)
                                     break;
                                 next = comboBox.FindStringExact(text, found);
-                                if (next == found)
+                                if (next <= found)
                                     break;
                                 found = next;
                             }
@@ -350,7 +352,7 @@ namespace Quabeto.VisualClearWin
                         while (found < listBox.Items.Count - 1)
                         {
                             found = listBox.FindStringExact(text, i);
-                            if (found == -1 || found == i)
+                            if (found == -1 || found <= i)
                                 break;
                             i = found;
                         }
@@ -383,7 +385,7 @@ namespace Quabeto.VisualClearWin
                                 if (found == listBox.Items.Count - 1)
                                     break;
                                 next = listBox.FindStringExact(text, found);
-                                if (next == found)
+                                if (next <= found)
                                     break;
                                 found = next;
                             }
@@ -404,13 +406,13 @@ namespace Quabeto.VisualClearWin
                         index = checkedlistBox.Items.Count;
 
                     // The CheckedListBox branch has no duplicate check and always inserts. It
-                    // loops until FindStringExact returns -1 or the same index again.
+                    // loops until FindStringExact returns -1 or wraps back to i or before it.
                     if (checkedlistBox.Sorted)
                     {
                         while (true)
                         {
                             found = checkedlistBox.FindStringExact(text, i);
-                            if (found == -1 || found == i)
+                            if (found == -1 || found <= i)
                                 break;
                             i = found;
                         }
@@ -432,9 +434,10 @@ namespace Quabeto.VisualClearWin
                     string[] ary;
                     ListViewItem lvi;
                     // ListView text is split on '|' into the item text and then one subitem each,
-                    // with at most Columns.Count pieces. Extra '|' characters stay in the last
-                    // piece. Example: "a|b|c" with 2 columns gives "a" and "b|c".
-                    ary = text.Split(new char[1] { '|' }, listView.Columns.Count);
+                    // with at most Columns.Count pieces, or one piece when there are no columns.
+                    // Extra '|' characters stay in the last piece. Example: "a|b|c" with 2
+                    // columns gives "a" and "b|c".
+                    ary = text.Split(new char[1] { '|' }, Math.Max(listView.Columns.Count, 1));
                     if (imageIndex < 0)
                         lvi = listView.Items.Insert(index, ary[0]);
                     else
@@ -925,13 +928,14 @@ namespace Quabeto.VisualClearWin
             TreeNode tn;
             TreeNode selected = null;
             TreeView treeView = GetTreeView("LoadTree", name, true);
+            StreamReader stream = null;
             try
             {
-                StreamReader stream = new StreamReader(fileName);
+                stream = new StreamReader(fileName);
                 treeView.BeginUpdate();
                 // The nodes are cleared inside the try, so an unreadable file leaves VCWerror = 1.
-                // A failure after this point may leave the tree partly built and its updates still
-                // suspended, since EndUpdate is inside the try.
+                // A failure after this point may leave the tree partly built; the catch then ends
+                // the suspended updates and closes the file.
                 treeView.Nodes.Clear();
                 treeView.SelectedNode = null;
                 int level = 0;
@@ -963,6 +967,11 @@ namespace Quabeto.VisualClearWin
             catch
             {
                 VCWerror = 1;
+                if (stream != null)
+                {
+                    treeView.EndUpdate();
+                    stream.Close();
+                }
             }
 
             isLoaded = loading;

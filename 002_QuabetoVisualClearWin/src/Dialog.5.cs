@@ -304,9 +304,9 @@ namespace Quabeto.VisualClearWin
 			if (Name[0] == '#') switch (Name)
 				{
 					case "#Event": return FunctionPointer.Reason;
-					// A leading underscore on the sender name is removed. This throws when
-					// GetSender returns null.
-					case "#Sender": string sendername = GetSender(); if (sendername.StartsWith("_")) sendername = sendername.Remove(0, 1); return sendername;
+					// A leading underscore on the sender name is removed. With no sender, as
+					// outside an event, the answer is null.
+					case "#Sender": string sendername = GetSender(); if (sendername != null && sendername.StartsWith("_")) sendername = sendername.Remove(0, 1); return sendername;
 					case "#NodeFullPath": return GetTreeViewString(Name);
 					case "#NodeLabel": return GetTreeViewString(Name);
 					case "#NodeData": return GetTreeViewString(Name);

@@ -389,12 +389,12 @@ namespace Quabeto.VisualClearWin
 				// #FileName and #FileType are visible only while the Creating handlers run, and
 				// are cleared before Opening.
 				this.setStringData("#FileName", fileName);
-				// The extension comes from the last dot anywhere in the path. "C:\runs\model.DAT"
-				// gives "dat". "notes" and ".cfg" both give "[None]", because a dot at position 0
-				// does not count.
+				// The extension comes from the last dot of the file's own name. "C:\runs\model.DAT"
+				// gives "dat". "notes", "C:\v1.2\notes" and ".cfg" all give "[None]", because a
+				// dot at the start of the name does not count.
 				int num2 = fileName.LastIndexOf(".");
 				string data = "[None]";
-				if (num2 > 0)
+				if (num2 > fileName.LastIndexOfAny(new char[] { '\\', '/' }) + 1)
 				{
 					data = fileName.Remove(0, num2 + 1).ToLower();
 				}
@@ -483,6 +483,7 @@ namespace Quabeto.VisualClearWin
 				fileName = Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), fileName);
 			process.StartInfo.FileName = fileName;
 			process.Start();
+			process.Dispose();
 		}
 
 		private void TextOp(string op)
@@ -594,7 +595,8 @@ namespace Quabeto.VisualClearWin
 			}
 			RichTextBox textBox = (RichTextBox)obj2;
 			SelectWord(textBox);
-			Font selectionFont = textBox.SelectionFont;
+			// A selection of several faces or sizes has no SelectionFont; it takes the box's font.
+			Font selectionFont = textBox.SelectionFont ?? textBox.Font;
 			FontStyle regular = selectionFont.Style;
 			string str2 = op;
 			if (str2 != null)
@@ -691,7 +693,7 @@ namespace Quabeto.VisualClearWin
 		public void ToggleTextState(string name, string attribute)
 		{
 			RichTextBox richTextBox = this.GetRichTextBox("SetTextState", name);
-			Font selectionFont = richTextBox.SelectionFont;
+			Font selectionFont = richTextBox.SelectionFont ?? richTextBox.Font;
 			FontStyle regular = selectionFont.Style;
 			switch (attribute)
 			{

@@ -45,6 +45,8 @@ namespace Quabeto.VisualClearWin
                 {
                     components.Dispose();
                 }
+                errorProvider.Dispose();
+                warningProvider.Dispose();
             }
             base.Dispose(disposing);
         }
@@ -333,7 +335,8 @@ namespace Quabeto.VisualClearWin
                     else rs = true;
                     break;
                 case 2:	// after sign
-                    if (c == '.') mode = 3;
+                    // The decimal point is the culture's own, as TryParse below reads it.
+                    if (c == System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator[0]) mode = 3;
                     else if (expFigs > 0 && (c == 'e' || c == 'E')) mode = 4;
                     else if (!d) rs = true;
                     else if (sc < sigFigs) {
@@ -516,6 +519,8 @@ namespace Quabeto.VisualClearWin
                 this.Text = res.ToString();
                 textChange = true;
                 val = (double)res;
+                last = this.Text;
+                Link();
             }
         }
 
@@ -536,6 +541,8 @@ namespace Quabeto.VisualClearWin
                 this.Text = res.ToString();
                 textChange = true;
                 val = (double)res;
+                last = this.Text;
+                Link();
             }
         }
 

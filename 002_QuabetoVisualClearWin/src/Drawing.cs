@@ -135,7 +135,8 @@ namespace Quabeto.VisualClearWin
         bitmap = new Bitmap(control.BitmapSize.Width, control.BitmapSize.Height);
         graphics = Graphics.FromImage(bitmap); 
       }
-      graphics.FillRectangle(new SolidBrush(control.BackColor), 0, 0, bitmap.Width, bitmap.Height);
+      using (SolidBrush brush = new SolidBrush(control.BackColor))
+        graphics.FillRectangle(brush, 0, 0, bitmap.Width, bitmap.Height);
       started = true;
     }
 
@@ -231,15 +232,14 @@ namespace Quabeto.VisualClearWin
                          xmax - xmin + w, ymax - ymin + w));
     }
 
-    private void Invalidate(Image image)
+    private void Invalidate(Image image, float x, float y)
     {
       GraphicsUnit g = GraphicsUnit.Pixel;
-      // The image bounds start at its own origin, not at where it was drawn, so the invalidated
-      // area starts at (-scrollX,-scrollY) whatever x and y were.
+      // The image bounds start at its own origin, so they are moved to where it was drawn.
       RectangleF r = image.GetBounds(ref g);
-      r.X -= scrollX;
-      r.Y -= scrollY;
-      control.Invalidate(new Region(r));
+      r.X += x - scrollX;
+      r.Y += y - scrollY;
+      using (Region region = new Region(r)) control.Invalidate(region);
     }
 
     public void DrawEllipse(int x, int y, int width, int height)
@@ -343,7 +343,7 @@ namespace Quabeto.VisualClearWin
         if (op == "Cut" || op == "Delete")
         {
           // Cut and Delete always clear to white, not to the panel's back colour.
-          graphics.FillRectangle(new SolidBrush(Color.White), x + scrollX, y + scrollY, w, h);
+          graphics.FillRectangle(Brushes.White, x + scrollX, y + scrollY, w, h);
           control.Invalidate(new Rectangle(x, y, w + 1, h + 1));
         }
       }
@@ -354,7 +354,7 @@ namespace Quabeto.VisualClearWin
 	{
           img = panel.BackgroundImage;
           graphics.DrawImage(img, x + scrollX, y + scrollY);  
-          Invalidate(img);
+          Invalidate(img, x + scrollX, y + scrollY);
 	}
       }
       return null;
@@ -363,7 +363,8 @@ namespace Quabeto.VisualClearWin
     public void FillDrawing()
     {
       TestGraphics();
-      graphics.FillRectangle(fillBrush, 0, 0, bitmap.Width, bitmap.Height);
+      // An unbuffered drawing has no bitmap of its own, so the area its Graphics shows is filled.
+      graphics.FillRectangle(fillBrush, buffered ? new RectangleF(0, 0, bitmap.Width, bitmap.Height) : graphics.VisibleClipBounds);
       if (buffered) control.Invalidate();
     }
 
@@ -372,7 +373,8 @@ namespace Quabeto.VisualClearWin
       TestGraphics();
       if (buffered)
       {
-        graphics.FillRectangle(new SolidBrush(control.BackColor), 0, 0, bitmap.Width, bitmap.Height);
+        using (SolidBrush brush = new SolidBrush(control.BackColor))
+          graphics.FillRectangle(brush, 0, 0, bitmap.Width, bitmap.Height);
         control.Invalidate();
       }
     }
@@ -483,7 +485,7 @@ namespace Quabeto.VisualClearWin
         res = 2;
         graphics.DrawImage(image, x, y);
         res = 0;
-        if (buffered) Invalidate(image);
+        if (buffered) Invalidate(image, x, y);
         image.Dispose();
       }
       catch { }
@@ -497,10 +499,13 @@ namespace Quabeto.VisualClearWin
       try
       {
         Image image = Image.FromFile(fileName);
-        // Resizes the drawing to the image and forces a reload, which clears it, before drawing
-        // the image at the origin.
-        control.BitmapSize = image.Size;
-        control.LoadControl(true);
+        // A buffered drawing is resized to the image and reloaded, which clears it, before the
+        // image is drawn at the origin.
+        if (buffered)
+        {
+          control.BitmapSize = image.Size;
+          control.LoadControl(true);
+        }
         res = 2;
         graphics.DrawImage(image, 0,0);
         res = 0;
@@ -542,7 +547,7 @@ namespace Quabeto.VisualClearWin
           if (image != null)
           {
             graphics.DrawImage(image,x,y);
-            if (buffered) Invalidate(image);
+            if (buffered) Invalidate(image, x, y);
             image.Dispose();
             return true;
           }
@@ -563,7 +568,8 @@ namespace Quabeto.VisualClearWin
         {
           Image image = Image.FromHbitmap((IntPtr)hrs);
           graphics.DrawImage(image, x, y);
-          if (buffered) Invalidate(image);
+          if (buffered) Invalidate(image, x, y);
+          image.Dispose();
           DeleteObject(hrs);
           return true;
         }
@@ -583,6 +589,7 @@ namespace Quabeto.VisualClearWin
             MemoryStream str = new MemoryStream(imgdata);
             Image image = Image.FromStream(str);
             graphics.DrawImage(image, x, y);
+            if (buffered) Invalidate(image, x, y);
             image.Dispose();
             return true;
           }
@@ -675,7 +682,7 @@ namespace Quabeto.VisualClearWin
         {
           r.X -= scrollX; 
           r.Y -= scrollY;
-          control.Invalidate(new Region(r));
+          using (Region region = new Region(r)) control.Invalidate(region);
         }
       }
       else
@@ -686,7 +693,7 @@ namespace Quabeto.VisualClearWin
           float w; float h;
           MeasureString(s, x, y, out w, out h);
           r = new RectangleF(x - scrollX, y - scrollY, w, h);
-          control.Invalidate(new Region(r));
+          using (Region region = new Region(r)) control.Invalidate(region);
 	}
       }
     }

@@ -19,7 +19,7 @@ namespace Quabeto.VisualClearWin
         int QueryStatus(
             [In, MarshalAs(UnmanagedType.Struct)] ref Guid pguidCmdGroup,
             uint cCmds2,
-            [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 1)] OLECMD prgCmds,
+            [In, Out, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 1)] OLECMD[] prgCmds,
             ref OLECMDTEXT pCmdText);
         [PreserveSig]
         [return: MarshalAs(UnmanagedType.I4)]

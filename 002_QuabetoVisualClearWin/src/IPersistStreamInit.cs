@@ -25,7 +25,7 @@ namespace Quabeto.VisualClearWin
         [PreserveSig]
         [return: MarshalAs(UnmanagedType.I4)]
         int Save([In] IStream pstm, [In, MarshalAs(UnmanagedType.Bool)] bool fClearDirty);
-        void GetSizeMax([Out] long pcbSize);
+        void GetSizeMax(out long pcbSize);
         [PreserveSig]
         [return: MarshalAs(UnmanagedType.I4)]
         int InitNew();

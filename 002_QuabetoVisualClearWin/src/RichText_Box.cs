@@ -49,8 +49,8 @@ namespace Quabeto.VisualClearWin
 		private void InitializeComponent()
 		{
 			this.TextChanged += new System.EventHandler(this.ControlTextChanged);
-			if(this.AllowDrop)
-				DragDrop += new System.Windows.Forms.DragEventHandler(this.ControlDragDrop);
+			// AllowDrop is still false here; DragDrop is only raised once it is set.
+			DragDrop += new System.Windows.Forms.DragEventHandler(this.ControlDragDrop);
 		}
 		#endregion
 

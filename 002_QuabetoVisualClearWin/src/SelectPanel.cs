@@ -66,6 +66,7 @@ namespace Quabeto.VisualClearWin
 				BackgroundImage = System.Drawing.Image.FromHbitmap(hBmp);
 				// GetHbitmap returns a GDI handle that the caller must free.
 				VisualClearWin.Drawing.DeleteObject((int) hBmp);
+				tmp.Dispose();
 
 				// The pixels are copied into BackgroundImage before GraphicsSelection is called
 				// with "Delete", so this order must stay.
@@ -165,6 +166,7 @@ namespace Quabeto.VisualClearWin
 			System.Windows.Forms.ControlPaint.DrawGrabHandle(g, new Rectangle(width, 0, del, del), true, state);
 			System.Windows.Forms.ControlPaint.DrawGrabHandle(g, new Rectangle(width, height, del, del), true, state);
 
+			penDot.Dispose();
 			g.Dispose();
 		}
 
@@ -371,6 +373,7 @@ namespace Quabeto.VisualClearWin
 				IntPtr hBmp = tmp.GetHbitmap();
 				BackgroundImage = System.Drawing.Image.FromHbitmap(hBmp);
 				VisualClearWin.Drawing.DeleteObject((int) hBmp);
+				tmp.Dispose();
 
 				drawing.GraphicsSelection(this, "Delete");
 				paste = true;

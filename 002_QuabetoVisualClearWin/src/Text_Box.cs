@@ -40,8 +40,8 @@ unsafe internal byte* pValue = null;
 		{
 			this.TextChanged += new System.EventHandler(this.ControlTextChanged);
   
-			if (this.AllowDrop) 
-			    this.DragDrop += new System.Windows.Forms.DragEventHandler(this.ControlDragDrop);
+			// AllowDrop is still false here; DragDrop is only raised once it is set.
+			this.DragDrop += new System.Windows.Forms.DragEventHandler(this.ControlDragDrop);
 		}
 
 		private unsafe void ControlTextChanged(object sender, System.EventArgs e)
@@ -106,7 +106,7 @@ unsafe internal byte* pValue = null;
 					if (! reverse)
 						start = txt.IndexOf(str, start + 1);
 					else
-						start = txt.LastIndexOf(str, start - 1);
+						start = start > 0 ? txt.LastIndexOf(str, start - 1) : -1;
 
 					if (start < 0) break;
 					if (wholeWord)

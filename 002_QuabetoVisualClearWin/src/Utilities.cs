@@ -23,6 +23,7 @@ namespace Quabeto.VisualClearWin
         /// </summary>
         [MarshalAs(UnmanagedType.FunctionPtr)] public BrowseCallBackProc callback;
         public IntPtr lparam;
+        public int image;
     };
     internal delegate int BrowseCallBackProc(IntPtr hwnd, int msg, IntPtr lp, IntPtr wp);
     /// <summary>

@@ -7,6 +7,7 @@ namespace TestForms
 	{
 		public Property_Grid Grid;
 		public Color_Picker Picker;
+		public Text_Box Note;
 
 		public PropertyGridForm()
 		{
@@ -28,6 +29,10 @@ namespace TestForms
 			Picker.Top = 310;
 			Controls.Add(Grid);
 			Controls.Add(Picker);
+			Note = new Text_Box();
+			Note.Name = "Note";
+			Note.Left = 260;
+			Controls.Add(Note);
 			Name = "PropertyGridForm";
 			Text = "Property grid";
 			Height = 400;
