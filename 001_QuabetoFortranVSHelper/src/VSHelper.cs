@@ -177,13 +177,13 @@ namespace Quabeto.Fortran.VSHelper
 		private bool ProcessAssembly()
 		{
 			Type[] types = ass.GetTypes();
-			foreach( Type types1 in types ) //processes all types in assembly loaded
+			foreach( Type type in types ) //processes all types in assembly loaded
 			{
 				ClassMethodInfo cmi = new ClassMethodInfo();
 
-				if ( types1.Namespace != null )
+				if ( type.Namespace != null )
 				{
-					string strNamespace = types1.Namespace.ToString();
+					string strNamespace = type.Namespace;
 					if ( !InNamespaceList(strNamespace) )
 					{
 						// A namespace with no dot, or one starting with a dot, is a top-level
@@ -204,10 +204,10 @@ namespace Quabeto.Fortran.VSHelper
 						}
 					}
 				}
-				cmi.strClassName = types1.Name.ToString();
-				if ( types1.Namespace != null )
+				cmi.strClassName = type.Name;
+				if ( type.Namespace != null )
 				{
-					cmi.strNamespace = types1.Namespace.ToString();
+					cmi.strNamespace = type.Namespace;
 				}
 				else
 				{
@@ -217,18 +217,18 @@ namespace Quabeto.Fortran.VSHelper
 				// Types with these two names are left out even when they are public.
 				if ( (cmi.strClassName != "ThisAssembly") &&
 					(cmi.strClassName != "AssemblyRef") &&
-					(types1.IsPublic) )
+					(type.IsPublic) )
 				{
-					if ( (types1.IsClass) )
+					if ( (type.IsClass) )
 					{
-						cmi.listMethods = GetImplementations(types1);
+						cmi.listMethods = GetImplementations(type);
 
-						if ( (types1.BaseType) != null )
+						if ( (type.BaseType) != null )
 						{
 							// Delegates are classes, so the full name of the base type is what
 							// sets them apart.
-							if (	(types1.BaseType.ToString() == STR_DELEGATE) 
-								 || (types1.BaseType.ToString() == STR_MULTICASTDELEGATE) 
+							if (	(type.BaseType.ToString() == STR_DELEGATE) 
+								 || (type.BaseType.ToString() == STR_MULTICASTDELEGATE) 
 								)
 							{
 								cmi.nType = ENTITYTYPE_DELEGATE;
@@ -243,10 +243,10 @@ namespace Quabeto.Fortran.VSHelper
 							cmi.nType = ENTITYTYPE_CLASS;
 						}
 					}
-					else if ( types1.IsEnum )
+					else if ( type.IsEnum )
 					{
 						cmi.nType = ENTITYTYPE_ENUM;
-						FieldInfo[] fieldInfos = types1.GetFields(binding);
+						FieldInfo[] fieldInfos = type.GetFields(binding);
 						ArrayList listEnumMembers = new ArrayList();
 						string strName = null;
 						foreach( FieldInfo fieldInfo in fieldInfos )
@@ -267,15 +267,15 @@ namespace Quabeto.Fortran.VSHelper
 						listEnumMembers.Sort();
 						cmi.listMethods = listEnumMembers;
 					}
-					else if ( types1.IsInterface )
+					else if ( type.IsInterface )
 					{
 						cmi.nType = ENTITYTYPE_INTERFACE;
-						cmi.listMethods = GetImplementations(types1);
+						cmi.listMethods = GetImplementations(type);
 					}
-					else if ( types1.IsValueType )
+					else if ( type.IsValueType )
 					{
 						cmi.nType = ENTITYTYPE_VALUETYPE;
-						cmi.listMethods = GetImplementations(types1);
+						cmi.listMethods = GetImplementations(type);
 					}
 					else
 					{
