@@ -60,27 +60,27 @@ namespace Quabeto.VisualClearWin
 		{
 			add
 			{
-				CancelEventHandler handler2;
+				CancelEventHandler original;
 				CancelEventHandler creating = this.creatingHandler;
 				do
 				{
-					handler2 = creating;
-					CancelEventHandler handler3 = (CancelEventHandler) Delegate.Combine(handler2, value);
-					creating = Interlocked.CompareExchange<CancelEventHandler>(ref this.creatingHandler, handler3, handler2);
+					original = creating;
+					CancelEventHandler updated = (CancelEventHandler) Delegate.Combine(original, value);
+					creating = Interlocked.CompareExchange<CancelEventHandler>(ref this.creatingHandler, updated, original);
 				}
-				while (creating != handler2);
+				while (creating != original);
 			}
 			remove
 			{
-				CancelEventHandler handler2;
+				CancelEventHandler original;
 				CancelEventHandler creating = this.creatingHandler;
 				do
 				{
-					handler2 = creating;
-					CancelEventHandler handler3 = (CancelEventHandler) Delegate.Remove(handler2, value);
-					creating = Interlocked.CompareExchange<CancelEventHandler>(ref this.creatingHandler, handler3, handler2);
+					original = creating;
+					CancelEventHandler updated = (CancelEventHandler) Delegate.Remove(original, value);
+					creating = Interlocked.CompareExchange<CancelEventHandler>(ref this.creatingHandler, updated, original);
 				}
-				while (creating != handler2);
+				while (creating != original);
 			}
 		}
 
@@ -88,27 +88,27 @@ namespace Quabeto.VisualClearWin
 		{
 			add
 			{
-				CancelEventHandler handler2;
+				CancelEventHandler original;
 				CancelEventHandler opening = this.openingHandler;
 				do
 				{
-					handler2 = opening;
-					CancelEventHandler handler3 = (CancelEventHandler) Delegate.Combine(handler2, value);
-					opening = Interlocked.CompareExchange<CancelEventHandler>(ref this.openingHandler, handler3, handler2);
+					original = opening;
+					CancelEventHandler updated = (CancelEventHandler) Delegate.Combine(original, value);
+					opening = Interlocked.CompareExchange<CancelEventHandler>(ref this.openingHandler, updated, original);
 				}
-				while (opening != handler2);
+				while (opening != original);
 			}
 			remove
 			{
-				CancelEventHandler handler2;
+				CancelEventHandler original;
 				CancelEventHandler opening = this.openingHandler;
 				do
 				{
-					handler2 = opening;
-					CancelEventHandler handler3 = (CancelEventHandler) Delegate.Remove(handler2, value);
-					opening = Interlocked.CompareExchange<CancelEventHandler>(ref this.openingHandler, handler3, handler2);
+					original = opening;
+					CancelEventHandler updated = (CancelEventHandler) Delegate.Remove(original, value);
+					opening = Interlocked.CompareExchange<CancelEventHandler>(ref this.openingHandler, updated, original);
 				}
-				while (opening != handler2);
+				while (opening != original);
 			}
 		}
 
@@ -116,27 +116,27 @@ namespace Quabeto.VisualClearWin
 		{
 			add
 			{
-				CancelEventHandler handler2;
+				CancelEventHandler original;
 				CancelEventHandler saving = this.savingHandler;
 				do
 				{
-					handler2 = saving;
-					CancelEventHandler handler3 = (CancelEventHandler) Delegate.Combine(handler2, value);
-					saving = Interlocked.CompareExchange<CancelEventHandler>(ref this.savingHandler, handler3, handler2);
+					original = saving;
+					CancelEventHandler updated = (CancelEventHandler) Delegate.Combine(original, value);
+					saving = Interlocked.CompareExchange<CancelEventHandler>(ref this.savingHandler, updated, original);
 				}
-				while (saving != handler2);
+				while (saving != original);
 			}
 			remove
 			{
-				CancelEventHandler handler2;
+				CancelEventHandler original;
 				CancelEventHandler saving = this.savingHandler;
 				do
 				{
-					handler2 = saving;
-					CancelEventHandler handler3 = (CancelEventHandler) Delegate.Remove(handler2, value);
-					saving = Interlocked.CompareExchange<CancelEventHandler>(ref this.savingHandler, handler3, handler2);
+					original = saving;
+					CancelEventHandler updated = (CancelEventHandler) Delegate.Remove(original, value);
+					saving = Interlocked.CompareExchange<CancelEventHandler>(ref this.savingHandler, updated, original);
 				}
-				while (saving != handler2);
+				while (saving != original);
 			}
 		}
 
@@ -235,22 +235,22 @@ namespace Quabeto.VisualClearWin
 		{
 			callingFunction = "CreateMdiChild";
 			Dialog dialog = CreateDialog(className);
-			dialog.GetFirstComponent("Tab_Control", "<NoFail>", out string str, out object obj2);
-			if (obj2 != null)
+			dialog.GetFirstComponent("Tab_Control", "<NoFail>", out string field, out object obj);
+			if (obj != null)
 			{
-				Tab_Control control_ = (Tab_Control)obj2;
-				if (control_.TabCount == 0)
+				Tab_Control tabControl = (Tab_Control)obj;
+				if (tabControl.TabCount == 0)
 				{
 					throw new Exception("CreateMdiChild:Child form Tab_Control does not have  a TabPage.");
 				}
 				// Only the child's first tab page is taken, and it is held in a static field
 				// shared by all instances.
-				TabPageToAdd = control_.TabPages[0];
+				TabPageToAdd = tabControl.TabPages[0];
 			}
 			else
 			{
-				dialog.GetFirstComponent("TabControl", "CreateMdiChild", out str, out obj2);
-				TabControl control = (TabControl)obj2;
+				dialog.GetFirstComponent("TabControl", "CreateMdiChild", out field, out obj);
+				TabControl control = (TabControl)obj;
 				if (control.TabCount == 0)
 				{
 					throw new Exception("CreateMdiChild:Child form TabControl does not have a TabPage.");
@@ -330,13 +330,13 @@ namespace Quabeto.VisualClearWin
 		/// </summary>
 		internal unsafe int handleCallback(int n)
 		{
-			int num = 0;
+			int result = 0;
 			if (this.isLoaded && (n != 0))
 			{
-				num = Quabeto.Fortran.RTLibrary1.CALL_CALLBACK(&n);
+				result = Quabeto.Fortran.RTLibrary1.CALL_CALLBACK(&n);
 				this.RefreshAll();
 			}
-			return num;
+			return result;
 		}
 
 		private void DoMdiOpen(string fileName)
@@ -345,8 +345,8 @@ namespace Quabeto.VisualClearWin
 			// creation always happen at the top level.
 			if (this.form.IsMdiChild)
 			{
-				Dialog tag = (Dialog)this.form.MdiParent.Tag;
-				tag.DoMdiOpen(fileName);
+				Dialog parent = (Dialog)this.form.MdiParent.Tag;
+				parent.DoMdiOpen(fileName);
 			}
 			else if (this.isTabMdiChild)
 			{
@@ -359,13 +359,13 @@ namespace Quabeto.VisualClearWin
 					int length = this.form.MdiChildren.Length;
 					for (int i = 0; i < length; i++)
 					{
-						Dialog dialog2 = (Dialog)this.form.MdiChildren[i].Tag;
-						string stringData = dialog2.GetStringData("#FileName");
+						Dialog child = (Dialog)this.form.MdiChildren[i].Tag;
+						string childFileName = child.GetStringData("#FileName");
 						// The name comparison ignores case, so reopening a file that is already
 						// open activates its window instead of creating a second one.
-						if ((stringData != null) && (fileName.ToLower() == stringData.ToLower()))
+						if ((childFileName != null) && (fileName.ToLower() == childFileName.ToLower()))
 						{
-							dialog2.form.Activate();
+							child.form.Activate();
 							return;
 						}
 					}
@@ -374,11 +374,11 @@ namespace Quabeto.VisualClearWin
 				{
 					foreach (TabPage page in this.tabMdiControl.TabPages)
 					{
-						Dialog tag = page.Tag as Dialog;
-						if (tag != null)
+						Dialog child = page.Tag as Dialog;
+						if (child != null)
 						{
-							string str2 = tag.GetStringData("#FileName");
-							if ((str2 != null) && (fileName.ToLower() == str2.ToLower()))
+							string childFileName = child.GetStringData("#FileName");
+							if ((childFileName != null) && (fileName.ToLower() == childFileName.ToLower()))
 							{
 								this.tabMdiControl.SelectedTab = page;
 								return;
@@ -392,11 +392,11 @@ namespace Quabeto.VisualClearWin
 				// The extension comes from the last dot of the file's own name. "C:\runs\model.DAT"
 				// gives "dat". "notes", "C:\v1.2\notes" and ".cfg" all give "[None]", because a
 				// dot at the start of the name does not count.
-				int num2 = fileName.LastIndexOf(".");
+				int dotIndex = fileName.LastIndexOf(".");
 				string data = "[None]";
-				if (num2 > fileName.LastIndexOfAny(new char[] { '\\', '/' }) + 1)
+				if (dotIndex > fileName.LastIndexOfAny(new char[] { '\\', '/' }) + 1)
 				{
-					data = fileName.Remove(0, num2 + 1).ToLower();
+					data = fileName.Remove(0, dotIndex + 1).ToLower();
 				}
 				this.setStringData("#FileType", data);
 				CancelEventArgs e = new CancelEventArgs();
@@ -408,7 +408,7 @@ namespace Quabeto.VisualClearWin
 				// itself, and it is not closed if Opening cancels.
 				if (!e.Cancel)
 				{
-					bool flag = true;
+					bool isNewChild = true;
 					if (mdiChild == null)
 					{
 						if (this.form.IsMdiContainer || this.isTabMdiContainer)
@@ -416,7 +416,7 @@ namespace Quabeto.VisualClearWin
 							throw new Exception("You must call CreateMdiChild in a CreateChild callback");
 						}
 						mdiChild = this;
-						flag = false;
+						isNewChild = false;
 					}
 					mdiChild.setStringData("#FileName", fileName);
 					mdiChild.OnOpening(e);
@@ -424,7 +424,7 @@ namespace Quabeto.VisualClearWin
 					// newly created child is closed in that case.
 					mdiChild.setIntegerData("#Modified", 0);
 					mdiChild.SetShortCaption(fileName);
-					if (flag && e.Cancel)
+					if (isNewChild && e.Cancel)
 					{
 						mdiChild.CloseDialog();
 					}
@@ -490,14 +490,14 @@ namespace Quabeto.VisualClearWin
 		{
 			// A plain text box takes priority, and rich text boxes are searched only if none
 			// exists.
-			this.GetFirstComponent("TextBox", "<NoFail>", out string str, out object obj2);
-			if (obj2 == null)
+			this.GetFirstComponent("TextBox", "<NoFail>", out string field, out object obj);
+			if (obj == null)
 			{
-				this.GetFirstComponent("Text_Box", "<NoFail>", out str, out obj2);
+				this.GetFirstComponent("Text_Box", "<NoFail>", out field, out obj);
 			}
-			if (obj2 != null)
+			if (obj != null)
 			{
-				TextBox textBox = (TextBox)obj2;
+				TextBox textBox = (TextBox)obj;
 				switch (op)
 				{
 					case "Delete":
@@ -510,34 +510,34 @@ namespace Quabeto.VisualClearWin
 						textBox.WordWrap = !textBox.WordWrap;
 						break;
 					case "Font":
-						this.ChooseFont(str);
+						this.ChooseFont(field);
 						break;
 				}
 				return;
 			}
-			this.GetFirstComponent("RichTextBox", "<NoFail>", out str, out obj2);
-			if (obj2 == null)
+			this.GetFirstComponent("RichTextBox", "<NoFail>", out field, out obj);
+			if (obj == null)
 			{
-				this.GetFirstComponent("RichText_Box", "<NoFail>", out str, out obj2);
+				this.GetFirstComponent("RichText_Box", "<NoFail>", out field, out obj);
 			}
-			if (obj2 == null)
+			if (obj == null)
 			{
 				throw new Exception(op + " could not find a TextBox or RichTextBox.");
 			}
-			RichTextBox box2 = (RichTextBox)obj2;
+			RichTextBox richTextBox = (RichTextBox)obj;
 			switch (op)
 			{
 				case "Delete":
-					box2.SelectedText = "";
+					richTextBox.SelectedText = "";
 					break;
 				case "SelectAll":
-					box2.SelectAll();
+					richTextBox.SelectAll();
 					break;
 				case "WordWrap":
-					box2.WordWrap = !box2.WordWrap;
+					richTextBox.WordWrap = !richTextBox.WordWrap;
 					break;
 				case "Font":
-					this.ChooseFont(str);
+					this.ChooseFont(field);
 					break;
 			}
 		}
@@ -563,75 +563,74 @@ namespace Quabeto.VisualClearWin
 				int selectionStart = textBox.SelectionStart;
 				// The word is found in the text itself: on a wrapped line the display line numbers
 				// differ from the indexes of Lines.
-				string str = textBox.Text;
-				int num4 = selectionStart;
-				int index = num4;
-				while (index < str.Length)
+				string text = textBox.Text;
+				int wordStart = selectionStart;
+				int wordEnd = wordStart;
+				while (wordEnd < text.Length)
 				{
-					if (!IsWordChar(str[index]))
+					if (!IsWordChar(text[wordEnd]))
 					{
 						break;
 					}
-					index++;
+					wordEnd++;
 				}
-				while (num4 > 0)
+				while (wordStart > 0)
 				{
-					if (!IsWordChar(str[num4 - 1]))
+					if (!IsWordChar(text[wordStart - 1]))
 					{
 						break;
 					}
-					num4--;
+					wordStart--;
 				}
-				textBox.Select(num4, index - num4);
+				textBox.Select(wordStart, wordEnd - wordStart);
 			}
 		}
 
 		private void RichTextOp(string sender, string op)
 		{
-			this.GetFirstComponent("RichTextBox", "<NoFail>", out string str, out object obj2);
-			if (obj2 == null)
+			this.GetFirstComponent("RichTextBox", "<NoFail>", out string field, out object obj);
+			if (obj == null)
 			{
-				this.GetFirstComponent("RichText_Box", op, out str, out obj2);
+				this.GetFirstComponent("RichText_Box", op, out field, out obj);
 			}
-			RichTextBox textBox = (RichTextBox)obj2;
+			RichTextBox textBox = (RichTextBox)obj;
 			SelectWord(textBox);
 			// A selection of several faces or sizes has no SelectionFont; it takes the box's font.
 			Font selectionFont = textBox.SelectionFont ?? textBox.Font;
-			FontStyle regular = selectionFont.Style;
-			string str2 = op;
-			if (str2 != null)
+			FontStyle style = selectionFont.Style;
+			if (op != null)
 			{
-				if (str2 != "Bold")
+				if (op != "Bold")
 				{
-					if (str2 != "Italic")
+					if (op != "Italic")
 					{
-						if (str2 == "Underline")
+						if (op == "Underline")
 						{
 							// XOR toggles the style, so applying the same operation twice restores
 							// the original.
-							regular ^= FontStyle.Underline;
+							style ^= FontStyle.Underline;
 						}
-						else if (str2 == "Strikeout")
+						else if (op == "Strikeout")
 						{
-							regular ^= FontStyle.Strikeout;
+							style ^= FontStyle.Strikeout;
 						}
 					}
 					else
 					{
-						regular ^= FontStyle.Italic;
+						style ^= FontStyle.Italic;
 					}
 				}
 				else
 				{
-					regular ^= FontStyle.Bold;
+					style ^= FontStyle.Bold;
 				}
 			}
-			textBox.SelectionFont = new Font(selectionFont.FontFamily, selectionFont.Size, regular);
-			this.GetObject(sender, null, out string str3, out object obj3);
+			textBox.SelectionFont = new Font(selectionFont.FontFamily, selectionFont.Size, style);
+			this.GetObject(sender, null, out string senderType, out object senderObj);
 			// Pushed state is synced only when the command came from a toolbar button.
-			if ((obj3 != null) && (str3 == "ToolBarButton"))
+			if ((senderObj != null) && (senderType == "ToolBarButton"))
 			{
-				this.SetPushed(sender, this.GetObjectName(obj2), op);
+				this.SetPushed(sender, this.GetObjectName(obj), op);
 			}
 		}
 
@@ -639,8 +638,7 @@ namespace Quabeto.VisualClearWin
 		{
 			Control control = this.GetControl(name);
 			string typeName = control.GetType().Name;
-			string str2 = typeName;
-			if ((str2 != "RichTextBox") && (str2 != "RichText_Box"))
+			if ((typeName != "RichTextBox") && (typeName != "RichText_Box"))
 			{
 				throw new Exception("The class " + typeName + " is not supported in " + method);
 			}
@@ -656,26 +654,26 @@ namespace Quabeto.VisualClearWin
 				callingFunction = "IsTextState";
 			}
 			RichTextBox richTextBox = this.GetRichTextBox(callingFunction, name);
-			bool bold;
+			bool state;
 			switch (attribute)
 			{
 				case "Bold":
-					bold = richTextBox.SelectionFont.Bold;
+					state = richTextBox.SelectionFont.Bold;
 					break;
 				case "Italic":
-					bold = richTextBox.SelectionFont.Italic;
+					state = richTextBox.SelectionFont.Italic;
 					break;
 				case "Underline":
-					bold = richTextBox.SelectionFont.Underline;
+					state = richTextBox.SelectionFont.Underline;
 					break;
 				case "Strikeout":
-					bold = richTextBox.SelectionFont.Strikeout;
+					state = richTextBox.SelectionFont.Strikeout;
 					break;
 				default:
 					throw new Exception(callingFunction + " does not recognise the state " + attribute + ".");
 			}
 			callingFunction = null;
-			return bold;
+			return state;
 		}
 
 		public float GetTextSize(string name)
@@ -694,25 +692,25 @@ namespace Quabeto.VisualClearWin
 		{
 			RichTextBox richTextBox = this.GetRichTextBox("SetTextState", name);
 			Font selectionFont = richTextBox.SelectionFont ?? richTextBox.Font;
-			FontStyle regular = selectionFont.Style;
+			FontStyle style = selectionFont.Style;
 			switch (attribute)
 			{
 				case "Bold":
-					regular ^= FontStyle.Bold;
+					style ^= FontStyle.Bold;
 					break;
 				case "Italic":
-					regular ^= FontStyle.Italic;
+					style ^= FontStyle.Italic;
 					break;
 				case "Underline":
-					regular ^= FontStyle.Underline;
+					style ^= FontStyle.Underline;
 					break;
 				case "Strikeout":
-					regular ^= FontStyle.Strikeout;
+					style ^= FontStyle.Strikeout;
 					break;
 				default:
 					throw new Exception("SetTextState does not recognise the state " + attribute + ".");
 			}
-			richTextBox.SelectionFont = new Font(selectionFont.FontFamily, selectionFont.Size, regular);
+			richTextBox.SelectionFont = new Font(selectionFont.FontFamily, selectionFont.Size, style);
 		}
 
 		public void SetTextSize(string name, float size)
@@ -731,23 +729,23 @@ namespace Quabeto.VisualClearWin
 
 		private void ListViewOp(System.Windows.Forms.View view)
 		{
-			this.GetFirstComponent("ListView", "<NoFail>", out string str, out object obj2);
-			if (obj2 == null)
+			this.GetFirstComponent("ListView", "<NoFail>", out string field, out object obj);
+			if (obj == null)
 			{
-				this.GetFirstComponent("List_View", "StandardCallback", out str, out obj2);
+				this.GetFirstComponent("List_View", "StandardCallback", out field, out obj);
 			}
-			ListView listView = (ListView)obj2;
+			ListView listView = (ListView)obj;
 			listView.View = view;
 		}
 
 		private void TreeViewOp(string Event)
 		{
-			this.GetFirstComponent("TreeView", "<NoFail>", out string str, out object obj2);
-			if (obj2 == null)
+			this.GetFirstComponent("TreeView", "<NoFail>", out string field, out object obj);
+			if (obj == null)
 			{
-				this.GetFirstComponent("Tree_View", "StandardCallback", out str, out obj2);
+				this.GetFirstComponent("Tree_View", "StandardCallback", out field, out obj);
 			}
-			TreeView view = (TreeView)obj2;
+			TreeView view = (TreeView)obj;
 			switch (Event)
 			{
 				case "ExpandAll":
@@ -757,23 +755,23 @@ namespace Quabeto.VisualClearWin
 					view.CollapseAll();
 					break;
 				default:
-					this.MoveNode(str, Event);
+					this.MoveNode(field, Event);
 					break;
 			}
 		}
 
 		private void DrawingOp(string Event)
 		{
-			this.GetFirstComponent("Drawing_Panel", "StandardCallback", out string str, out object obj2);
+			this.GetFirstComponent("Drawing_Panel", "StandardCallback", out string field, out object obj);
 			// The first seven characters of Event are dropped, so Event must be at least seven
 			// characters long.
-			this.GraphicsSelection(str, Event.Remove(0, 7));
+			this.GraphicsSelection(field, Event.Remove(0, 7));
 		}
 
 		private void BrowserOp(string Event)
 		{
-			this.GetFirstComponent("Explorer_Box", "StandardCallback", out string str, out object obj2);
-			this.WebCommand(str, Event);
+			this.GetFirstComponent("Explorer_Box", "StandardCallback", out string field, out object obj);
+			this.WebCommand(field, Event);
 		}
 
 		public static int MessageBoxShow(object obj, int style)
@@ -800,36 +798,34 @@ namespace Quabeto.VisualClearWin
 		{
 			Control control = this.GetControl(name);
 			string typeName = control.GetType().Name;
-			string str2 = typeName;
-			if ((str2 != "ListView") && (str2 != "List_View"))
+			if ((typeName != "ListView") && (typeName != "List_View"))
 			{
 				throw new Exception("The class " + typeName + " is not supported in SetState.");
 			}
 			ListView listView = (ListView)control;
-			string str3 = state;
-			if (str3 == null)
+			if (state == null)
 			{
 				throw new Exception("SetState does not recognise the state " + state + ".");
 			}
 			// The names are matched exactly, including case.
-			System.Windows.Forms.View details = System.Windows.Forms.View.Details;
-			if (str3 != "Details")
+			System.Windows.Forms.View view = System.Windows.Forms.View.Details;
+			if (state != "Details")
 			{
-				details = System.Windows.Forms.View.LargeIcon;
-				if (str3 != "LargeIcon")
+				view = System.Windows.Forms.View.LargeIcon;
+				if (state != "LargeIcon")
 				{
-					details = System.Windows.Forms.View.List;
-					if (str3 != "List")
+					view = System.Windows.Forms.View.List;
+					if (state != "List")
 					{
-						details = System.Windows.Forms.View.SmallIcon;
-						if (str3 != "SmallIcon")
+						view = System.Windows.Forms.View.SmallIcon;
+						if (state != "SmallIcon")
 						{
 							throw new Exception("SetState does not recognise the state " + state + ".");
 						}
 					}
 				}
 			}
-			listView.View = details;
+			listView.View = view;
 		}
 
 		public void StandardCallback(string Event)
@@ -839,8 +835,8 @@ namespace Quabeto.VisualClearWin
 
 		private ToolBar GetToolBar()
 		{
-			this.GetFirstComponent("ToolBar", "<NoFail>", out string str, out object obj2);
-			return (ToolBar)obj2;
+			this.GetFirstComponent("ToolBar", "<NoFail>", out string field, out object obj);
+			return (ToolBar)obj;
 		}
 	}
 }
