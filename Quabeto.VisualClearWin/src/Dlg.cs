@@ -14,15 +14,15 @@ namespace Quabeto.VisualClearWin
 	public void SetMenuAccelerator(string name,string accel)
 	{ if (callingFunction==null)
 	  callingFunction="SetMenuAccelerator";//nested call
-	  string	methodName;
-	  object	methodParam;
+	  string	field;
+	  object	obj;
 	  //get the menu item
-	  GetObject(name,callingFunction,out methodName,out methodParam);
+	  GetObject(name,callingFunction,out field,out obj);
 	  // Any other object kind found under this name is rejected, so accelerators only attach to
 	  // menu items.
-	  if (methodName!="MenuItem")
+	  if (field!="MenuItem")
 	  throw new Exception(callingFunction+" could not find "+name+".");
-	  MenuItem	mItem=(MenuItem)methodParam;
+	  MenuItem	mItem=(MenuItem)obj;
 	  //analyse the accelerator string
 	  string	aString=accel.ToUpper();
 	  // The defaults make an unparsed string fall through to the alphanumeric search rather than
@@ -81,12 +81,12 @@ namespace Quabeto.VisualClearWin
 	public void MenuTip(string menuItemName, string tip)
 	{MenuTip(null,menuItemName,tip); }
 	public void MenuTip(string panelName,string menuItemName, string tip)
-	{	string	methodName;
-		object	methodParam;
-		GetObject(menuItemName,"MenuTip",out methodName,out methodParam);
-		if (methodName!="MenuItem")
+	{	string	field;
+		object	obj;
+		GetObject(menuItemName,"MenuTip",out field,out obj);
+		if (field!="MenuItem")
 		throw new Exception("MenuTip could not find "+menuItemName+".");
-		MenuItem	mItem=(MenuItem)methodParam;
+		MenuItem	mItem=(MenuItem)obj;
 		//then find a status bar
 		Dialog	dlg=this;
 		// With no panel given, the tip goes to the first panel of the first status bar, taken from
@@ -95,11 +95,11 @@ namespace Quabeto.VisualClearWin
 		{	if (form.IsMdiChild)
 			dlg=(Dialog)form.MdiParent.Tag;
 			if (isTabMdiChild) dlg=tabMdiParent;
-			dlg.GetFirstComponent("StatusBar","MenuTip",out methodName,out methodParam);
-			panelName=dlg.GetFirstPanel((StatusBar)methodParam);
-			// When the status bar has no panels, methodName still holds the status bar name from
+			dlg.GetFirstComponent("StatusBar","MenuTip",out field,out obj);
+			panelName=dlg.GetFirstPanel((StatusBar)obj);
+			// When the status bar has no panels, field still holds the status bar name from
 			// the lookup, so the tip is shown on the bar itself.
-			if (panelName==null) panelName=methodName;
+			if (panelName==null) panelName=field;
 		}
 		// The item is stored so the tip entry can be matched to its menu item later.
 		mnData	mndata=new mnData(dlg,panelName,tip,mItem);
@@ -124,12 +124,12 @@ namespace Quabeto.VisualClearWin
 	}
 //********************************************************************
 	public void MenuImage(string menuItemName, int indexValue)
-	{	string	methodName;
-		object	methodParam;
-		GetObject(menuItemName,"MenuImage",out methodName,out methodParam);
-		if (methodName!="MenuItem")
+	{	string	field;
+		object	obj;
+		GetObject(menuItemName,"MenuImage",out field,out obj);
+		if (field!="MenuItem")
 		throw new Exception("MenuImage could not find "+menuItemName+".");
-		MenuItem	mItem=(MenuItem)methodParam;
+		MenuItem	mItem=(MenuItem)obj;
 		Menu	parentMenu=mItem.GetMainMenu();
 		if (parentMenu==null) parentMenu=mItem.GetContextMenu();
 		string	imageIndex=indexValue.ToString();
@@ -145,13 +145,13 @@ namespace Quabeto.VisualClearWin
 	}
 //********************************************************************
 	public void Progress(bool step)
-	{	string	methodName;
-		object	methodParam;
+	{	string	field;
+		object	obj;
 		// An MDI or tabbed child shows progress in its parent's status bar, as MenuTip does.
 		Dialog	dlg=form.IsMdiChild?(Dialog)form.MdiParent.Tag:this;
 		if (isTabMdiChild) dlg=tabMdiParent;
-		dlg.GetFirstComponent("StatusBar","ProgressBar",out methodName,out methodParam);
-		StatusBar	statusBar=(StatusBar)methodParam;
+		dlg.GetFirstComponent("StatusBar","ProgressBar",out field,out obj);
+		StatusBar	statusBar=(StatusBar)obj;
 		ProgressBar	progressBar=null;
 		if (statusBar.Controls.Count>0)
 		progressBar=(ProgressBar)statusBar.Controls[0];
@@ -172,8 +172,8 @@ namespace Quabeto.VisualClearWin
 				}
 				else
 				{	//resize the width
-					dlg.GetObject(panelName,"ProgressBar",out methodName,out methodParam);
-					StatusBarPanel	statusBarPanel=(StatusBarPanel)methodParam;
+					dlg.GetObject(panelName,"ProgressBar",out field,out obj);
+					StatusBarPanel	statusBarPanel=(StatusBarPanel)obj;
 					w=statusBarPanel.Width;
 				}
 				w-=4;//subtract borders
@@ -291,10 +291,10 @@ namespace Quabeto.VisualClearWin
 		  case "Copy": panel.Drawing.GraphicsSelection(panel.selectPanel,operation);break;
 		  case "Delete": panel.Drawing.GraphicsSelection(panel.selectPanel,operation);break;
 		  case "CopyTo":
-			string	methodName;
-			object	methodParam;
-			GetFirstComponent("SaveFileDialog","GraphicsSelection",out methodName,out methodParam);
-			SaveFileDialog sfdlg=(SaveFileDialog)methodParam;
+			string	field;
+			object	obj;
+			GetFirstComponent("SaveFileDialog","GraphicsSelection",out field,out obj);
+			SaveFileDialog sfdlg=(SaveFileDialog)obj;
 			if (sfdlg.ShowDialog(form)==DialogResult.OK)
 			{ Image	image=panel.Drawing.GraphicsSelection(panel.selectPanel,operation);
 				image.Save(sfdlg.FileName);
@@ -315,10 +315,10 @@ namespace Quabeto.VisualClearWin
 		case "Show": new SelectPanel(ctrl,operation);break;
 		case "SelectAll":new SelectPanel(ctrl,operation);break;
 		case "PasteFrom":
-			string	methodName;
-			object	methodParam;
-			GetFirstComponent("OpenFileDialog","GraphicsSelection",out methodName,out methodParam);
-			OpenFileDialog ofdlg=(OpenFileDialog)methodParam;
+			string	field;
+			object	obj;
+			GetFirstComponent("OpenFileDialog","GraphicsSelection",out field,out obj);
+			OpenFileDialog ofdlg=(OpenFileDialog)obj;
 			if (ofdlg.ShowDialog(form)==DialogResult.OK)
 			{ Image	image=Image.FromFile(ofdlg.FileName);
 				SelectPanel	selectPanel=new SelectPanel(ctrl,operation);
@@ -405,16 +405,16 @@ namespace Quabeto.VisualClearWin
 	    }//endOfSwitch
 	  }
 	  else
-	  {	string	methodName;
-		object	methodParam;
+	  {	string	field;
+		object	obj;
 		// Names that are not controls may be status bar panels or menu items.
-		GetObject(name,"SetText",out methodName,out methodParam);
-		switch (methodName)
+		GetObject(name,"SetText",out field,out obj);
+		switch (field)
 		{ case "StatusBarPanel" :
-			StatusBarPanel statusBarPanel=(StatusBarPanel)methodParam;
+			StatusBarPanel statusBarPanel=(StatusBarPanel)obj;
 			statusBarPanel.Text=text;break;
 		  case "MenuItem" :
-			MenuItem	menuItem=(MenuItem)methodParam;
+			MenuItem	menuItem=(MenuItem)obj;
 			menuItem.Text=text;break;
 		  default: throw new Exception("SetText cannot find "+name+".");
 		}//endOfSwitch
@@ -497,7 +497,7 @@ namespace Quabeto.VisualClearWin
 	public void WebNavigate(string name,string url)
 	{ GetExplorerBox("WebNavigate",name).URL=url;}
 	private int WebCommand(string name,string command)
-	{	int result=-2147467259;//OLECMDERR_E_NOTSUPPORTED;
+	{	int result=HRESULT.E_FAIL;
 		AxWebBrowser	browser=GetBrowser("WebCommand",name);
 		if (browser==null) return result;
       bool	supported=true;
@@ -540,7 +540,7 @@ namespace Quabeto.VisualClearWin
 	  return WebCommand(name,command,null);
 	}//endOfMethod
 	public int WebCommand(string name, int id, object pvaIn)
-	{	int result=-2147467259;//OLECMDERR_E_NOTSUPPORTED;
+	{	int result=HRESULT.E_FAIL;
 		AxWebBrowser	browser=GetBrowser("WebCommand",name);
 	try
 	{ object NULL=null;
@@ -564,7 +564,7 @@ namespace Quabeto.VisualClearWin
 	return result;
 	}//endOfMethod
 	public int WebQueryString(string name,int id,ref string result)
-	{	int retVal=-2147467259;//OLECMDERR_E_NOTSUPPORTED;
+	{	int retVal=HRESULT.E_FAIL;
 		AxWebBrowser	browser=GetBrowser("WebCommand",name);
 		result=string.Empty;
 	try
@@ -596,12 +596,12 @@ namespace Quabeto.VisualClearWin
 		oleCmd.cmdID = id;
 		// One OLECMD is passed by address, so its cmdf field holds the status after the call.
 		target.QueryStatus(ref guid,1u,(IntPtr)(&oleCmd),0u);
-		return (int)oleCmd.cmdf;
+		return oleCmd.cmdf;
 	}//endOfMethod
 	public int WebQueryStatusWB(string name,int id)
 	{	AxWebBrowser	browser=GetBrowser("WebQueryStatusWB",name);
-		// Command 23 is answered from Busy rather than from the browser's query.
-		if (id==23) return browser.Busy?3:1;
+		// The Stop command is answered from Busy rather than from the browser's query.
+		if (id==(int)SHDocVw.OLECMDID.OLECMDID_STOP) return browser.Busy?3:1;
 		return (int)browser.QueryStatusWB((SHDocVw.OLECMDID)id);
 	}//endOfMethod
 	public bool IsDocumentDirty(string name)
@@ -708,17 +708,17 @@ namespace Quabeto.VisualClearWin
 		  int	start=richTextBox.SelectionStart;
 		  int	finish=start+richTextBox.SelectionLength;
 		  bool	reverse=(richOptions & RichTextBoxFinds.Reverse)!=0;
-		  int	me=finish,you=-1;
-		  if (reverse){ me=0;you=start;}
-		  res=richTextBox.Find(find,me,you,richOptions);
+		  int	findStart=finish,findEnd=-1;
+		  if (reverse){ findStart=0;findEnd=start;}
+		  res=richTextBox.Find(find,findStart,findEnd,richOptions);
 		  // On a miss the search wraps to the other part of the text; VCWerror 1 marks a forward
 		  // wrap and 2 a reverse one.
 		  if (res==-1)
-		  { me=0;you=start;
+		  { findStart=0;findEnd=start;
 			VCWerror=1;
-		    if (reverse){ me=finish;you=-1;
+		    if (reverse){ findStart=finish;findEnd=-1;
 		    VCWerror=2;}
-		    res=richTextBox.Find(find,me,you,richOptions);}
+		    res=richTextBox.Find(find,findStart,findEnd,richOptions);}
 		  if (res!=-1 && (richOptions & RichTextBoxFinds.NoHighlight)==0)
 		  richTextBox.Select(res,find.Length);
 		}
