@@ -36,18 +36,18 @@ namespace Quabeto.VisualClearWin
 			{
 				case "OpenFileDialog":
 
-					OpenFileDialog fileName = (OpenFileDialog)obj;
-					if (fileName.ShowDialog(dlg.form) != DialogResult.OK) return;
+					OpenFileDialog openDialog = (OpenFileDialog)obj;
+					if (openDialog.ShowDialog(dlg.form) != DialogResult.OK) return;
 
-					if (fileName.Multiselect)
+					if (openDialog.Multiselect)
 					{
 						// Multiselect results are clamped to the caller's slot count, so at most
 						// *pSize strings of valLen bytes each are written into pVal.
-						filecount = fileName.FileNames.GetLength(0);
+						filecount = openDialog.FileNames.GetLength(0);
 						if (filecount > in_maxCount) filecount = in_maxCount;
 						for (i = 0; i < filecount; i++)
 						{
-							CopyStringBack(fileName.FileNames[i], pVal, valLen);
+							CopyStringBack(openDialog.FileNames[i], pVal, valLen);
 							pVal += valLen;
 						}
 					}
@@ -57,7 +57,7 @@ namespace Quabeto.VisualClearWin
 						// Setting i to 1 makes the blanking loop below start after the single
 						// filled slot, so slots 1 to in_maxCount-1 are blanked.
 						i = 1;
-						CopyStringBack(fileName.FileName, pVal, valLen);
+						CopyStringBack(openDialog.FileName, pVal, valLen);
 						pVal += valLen;
 					}
 
@@ -71,12 +71,12 @@ namespace Quabeto.VisualClearWin
 
 				case "SaveFileDialog":
 
-					SaveFileDialog fileName1 = (SaveFileDialog)obj;
-					if (fileName1.ShowDialog(dlg.form) != DialogResult.OK) return;
+					SaveFileDialog saveDialog = (SaveFileDialog)obj;
+					if (saveDialog.ShowDialog(dlg.form) != DialogResult.OK) return;
 					// Only the first slot is written for a save dialog; the remaining slots are
 					// not blanked here.
 					filecount = 1;
-					CopyStringBack(fileName1.FileName, pVal, valLen);
+					CopyStringBack(saveDialog.FileName, pVal, valLen);
 					break;
 
 				default:
@@ -115,29 +115,29 @@ namespace Quabeto.VisualClearWin
 			{
 				case "OpenFileDialog":
 
-					OpenFileDialog fileName = (OpenFileDialog)obj;
-					if (fileName.ShowDialog(form) == DialogResult.OK)
+					OpenFileDialog openDialog = (OpenFileDialog)obj;
+					if (openDialog.ShowDialog(form) == DialogResult.OK)
 					{
-						if (fileName.Multiselect)
+						if (openDialog.Multiselect)
 						{
-							count = fileName.FileNames.Length;
+							count = openDialog.FileNames.Length;
 
 							// Files are handed to the callback one at a time in the order the
 							// dialog returns them, and the loop stops at the first non-zero
 							// callback result.
 							for (i = 0; i < count; i++)
-								if (!DoFile(fileName.FileNames[i], fptr)) break;
+								if (!DoFile(openDialog.FileNames[i], fptr)) break;
 						}
-						else DoFile(fileName.FileName, fptr);
+						else DoFile(openDialog.FileName, fptr);
 					}
 
 					break;
 
 				case "SaveFileDialog":
 
-					SaveFileDialog fileName1 = (SaveFileDialog)obj;
-					if (fileName1.ShowDialog(form) == DialogResult.OK)
-						DoFile(fileName1.FileName, fptr);
+					SaveFileDialog saveDialog = (SaveFileDialog)obj;
+					if (saveDialog.ShowDialog(form) == DialogResult.OK)
+						DoFile(saveDialog.FileName, fptr);
 					break;
 
 				default:
@@ -463,13 +463,13 @@ namespace Quabeto.VisualClearWin
 					return;
 
 				case "ToolBarButton":
-					ToolBarButton item1 = (ToolBarButton)fi.GetValue(form);
-					ToolBar parent = item1.Parent;
+					ToolBarButton toolButton = (ToolBarButton)fi.GetValue(form);
+					ToolBar parent = toolButton.Parent;
 					int index = 0;
 
-					foreach (ToolBarButton item2 in parent.Buttons)
+					foreach (ToolBarButton candidate in parent.Buttons)
 					{
-						if (item2.Equals(item1))
+						if (candidate.Equals(toolButton))
 						{
 							OnToolbarClick(parent, index, fp);
 							return;
@@ -489,8 +489,8 @@ namespace Quabeto.VisualClearWin
 					return;
 
 				case "Check_Box":
-					Quabeto.VisualClearWin.Check_Box savCheck_Box = (Quabeto.VisualClearWin.Check_Box)obj;
-					savCheck_Box.Click += new EventHandler(fp.Event);
+					Quabeto.VisualClearWin.Check_Box check_box = (Quabeto.VisualClearWin.Check_Box)obj;
+					check_box.Click += new EventHandler(fp.Event);
 
 					fpList.Add(fp);
 					return;
@@ -503,9 +503,9 @@ namespace Quabeto.VisualClearWin
 					return;
 
 				case "Radio_Button":
-					Quabeto.VisualClearWin.Radio_Button savRadio_Button
+					Quabeto.VisualClearWin.Radio_Button radio_button
 						= (Quabeto.VisualClearWin.Radio_Button)obj;
-					savRadio_Button.Click += new EventHandler(fp.Event);
+					radio_button.Click += new EventHandler(fp.Event);
 
 					fpList.Add(fp);
 					return;
@@ -845,8 +845,8 @@ namespace Quabeto.VisualClearWin
 
 				// Items that are already in mList have a callback, so they skip the
 				// default Shortcut or error handlers.
-				foreach (MenuItem hItem in mList)
-					if (item == hItem)
+				foreach (MenuItem listedItem in mList)
+					if (item == listedItem)
 					{
 						if (!extMode) AddBlankTip(item);
 						return;

@@ -113,17 +113,17 @@ namespace Quabeto.VisualClearWin {
                 break;
 
             case "List_Box": {
-                List_Box gtb = (List_Box)ctrl;
+                List_Box listBox = (List_Box)ctrl;
                 // A single index only makes sense with single selection; multi-select list boxes
                 // go through SetIntegerArray instead.
-                if(gtb.SelectionMode != SelectionMode.One) throw new Exception("SetInteger "+ name+" must use SelectionMode One.");
-                gtb.SelectedIndex = val;
+                if(listBox.SelectionMode != SelectionMode.One) throw new Exception("SetInteger "+ name+" must use SelectionMode One.");
+                listBox.SelectedIndex = val;
                 break;
             }
             case "ListBox": {
-                System.Windows.Forms.ListBox gtb = (System.Windows.Forms.ListBox)ctrl;
-                if(gtb.SelectionMode != SelectionMode.One) throw new Exception("SetInteger " + name + " must use SelectionMode One.");
-                gtb.SelectedIndex = val;
+                System.Windows.Forms.ListBox listBox = (System.Windows.Forms.ListBox)ctrl;
+                if(listBox.SelectionMode != SelectionMode.One) throw new Exception("SetInteger " + name + " must use SelectionMode One.");
+                listBox.SelectedIndex = val;
                 break;
             }
             case "Combo_Box":
@@ -233,12 +233,12 @@ namespace Quabeto.VisualClearWin {
             Control ctrl = GetControl(name);
             switch(ctrl.GetType().Name) {
             case "List_Box": {
-                List_Box gtb = (List_Box)ctrl;
+                List_Box listBox = (List_Box)ctrl;
                 // Integer arrays need a multi-selection mode; a single-selection list box goes
                 // through SetInteger instead.
-                if(gtb.SelectionMode != SelectionMode.MultiSimple && gtb.SelectionMode != SelectionMode.MultiExtended)
+                if(listBox.SelectionMode != SelectionMode.MultiSimple && listBox.SelectionMode != SelectionMode.MultiExtended)
                     throw new Exception("SetIntegerArray "+name+" must use a multiple SelectionMode.");
-                gtb.SetArray(pVal);
+                listBox.SetArray(pVal);
                 break;
             }
 
@@ -490,16 +490,16 @@ namespace Quabeto.VisualClearWin {
                 break;
 
             case "List_Box": {
-                List_Box gtb = (List_Box)ctrl;
+                List_Box listBox = (List_Box)ctrl;
                 // This message says SetInteger even though it is raised from GetInteger.
-                if(gtb.SelectionMode != SelectionMode.One) throw new Exception("SetInteger "+ name+" must use SelectionMode One.");
-                val = gtb.SelectedIndex;
+                if(listBox.SelectionMode != SelectionMode.One) throw new Exception("SetInteger "+ name+" must use SelectionMode One.");
+                val = listBox.SelectedIndex;
                 break;
             }
             case "ListBox": {
-                System.Windows.Forms.ListBox gtb = (System.Windows.Forms.ListBox)ctrl;
-                if(gtb.SelectionMode != SelectionMode.One) throw new Exception("SetInteger " + name + " must use SelectionMode One.");
-                val = gtb.SelectedIndex;
+                System.Windows.Forms.ListBox listBox = (System.Windows.Forms.ListBox)ctrl;
+                if(listBox.SelectionMode != SelectionMode.One) throw new Exception("SetInteger " + name + " must use SelectionMode One.");
+                val = listBox.SelectedIndex;
                 break;
             }
             case "Combo_Box":
@@ -551,10 +551,10 @@ namespace Quabeto.VisualClearWin {
             Control ctrl = GetControl(name);
             switch(ctrl.GetType().Name) {
             case "List_Box": {
-                List_Box gtb = (List_Box)ctrl;
-                if(gtb.SelectionMode != SelectionMode.MultiSimple && gtb.SelectionMode != SelectionMode.MultiExtended)
+                List_Box listBox = (List_Box)ctrl;
+                if(listBox.SelectionMode != SelectionMode.MultiSimple && listBox.SelectionMode != SelectionMode.MultiExtended)
                     throw new Exception("GetIntegerArray List_Box must use a multiple SelectionMode.");
-                gtb.GetArray(pVal);
+                listBox.GetArray(pVal);
                 break;
             }
 
@@ -1087,10 +1087,10 @@ namespace Quabeto.VisualClearWin {
             Control ctrl = GetControl(name);
             // A local variable is passed by address so that the pointer-based overload can be
             // reused for the control's colour.
-            int shortColor = ctrl.ForeColor.ToArgb();
+            int color = ctrl.ForeColor.ToArgb();
             callingFunction = "ChooseColour";
-            if (ShowColourDialog(colorDlgName, &shortColor) == (int)DialogResult.OK)
-                ctrl.ForeColor = Color.FromArgb(shortColor);
+            if (ShowColourDialog(colorDlgName, &color) == (int)DialogResult.OK)
+                ctrl.ForeColor = Color.FromArgb(color);
         }
         public void ChooseColour(string name) {
             string type;
