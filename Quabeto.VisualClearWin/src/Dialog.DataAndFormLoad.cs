@@ -570,7 +570,7 @@ namespace Quabeto.VisualClearWin
 					case "SetChecked": SetChecked(ia.controlName, ia.Bool); break;
 					case "SetEnabled": SetEnabled(ia.controlName, ia.Bool); break;
 					case "SetPushed": SetPushed(ia.controlName, ia.Bool); break;
-					case "LoadTreeView": Control tcn = GetControl(ia.controlName); Tree_View trc = (Tree_View)tcn; trc.Load(); break;
+					case "LoadTreeView": ((Tree_View)GetControl(ia.controlName)).Load(); break;
 				}
 			}
 			iaList.Clear();
@@ -677,7 +677,7 @@ namespace Quabeto.VisualClearWin
 			// and are not caught up when they become visible again.
 			foreach (PivotData pv in pList)
 			{
-				Control c = (Control)pv.control;
+				Control c = pv.control;
 				if (c.Visible)
 				{
 					// Example: parent width 500, control at X 20, right margin 30 gives width 450.

@@ -65,7 +65,7 @@ namespace Quabeto.VisualClearWin
                     // Zero selected items falls through to VCWerror = 1 and "".
                     if (listView.SelectedIndices.Count == 1)
                     {
-                        int n = (int)listView.SelectedIndices[0];
+                        int n = listView.SelectedIndices[0];
                         ListViewItem listViewItem = listView.Items[n];
                         return listViewItem.Text;
                     }
@@ -857,39 +857,39 @@ namespace Quabeto.VisualClearWin
         {
             TreeNode tn = treeView.SelectedNode;            
             string[] ary;
-            int previousLevel;
+            int nodeLevel;
             int flags;
-            int last;
+            int pieces;
             TreeNode newTn;
             
             ary = line.Split(new char[1] {'|'}, 6);
-            last = ary.Length;
-            int expanded = -1;
-            int selected = -1;
-            if (last > 4)
-                selected = ToInteger(ary[4]);
-            if (last > 3)
-                expanded = ToInteger(ary[3]);
+            pieces = ary.Length;
+            int imgIdx = -1;
+            int selImgIdx = -1;
+            if (pieces > 4)
+                selImgIdx = ToInteger(ary[4]);
+            if (pieces > 3)
+                imgIdx = ToInteger(ary[3]);
             // When only the image index is present, it also serves as the selected image.
-            if (selected < 0)
-                selected = expanded;
+            if (selImgIdx < 0)
+                selImgIdx = imgIdx;
 
-            previousLevel = ToInteger(ary[1]);
+            nodeLevel = ToInteger(ary[1]);
             // level holds the depth of the node read before. The walk climbs from the last node,
             // which is still selected, until it is one level above the new depth. Example: going
             // from depth 2 to depth 1 climbs twice, to the depth-0 ancestor.
-            while (level >= previousLevel)
+            while (level >= nodeLevel)
             {
                 if (tn != null)
                     tn = tn.Parent;
                 level--;
             }
-            level = previousLevel;
-            if (expanded < 0)
+            level = nodeLevel;
+            if (imgIdx < 0)
                 newTn = new TreeNode(ary[0]);
             else
-                newTn = new TreeNode(ary[0], expanded, selected);
-            if (last > 5)
+                newTn = new TreeNode(ary[0], imgIdx, selImgIdx);
+            if (pieces > 5)
                 SetNodeData(newTn, ary[5]);
             if (tn == null)
                 treeView.Nodes.Add(newTn);
@@ -897,7 +897,7 @@ namespace Quabeto.VisualClearWin
                 tn.Nodes.Add(newTn);
             treeView.SelectedNode = newTn;
             flags = 0;
-            if (last > 2)
+            if (pieces > 2)
                 flags = ToInteger(ary[2]);
             if ((flags & 1) != 0)
                 tmpList.Add(newTn);
@@ -922,7 +922,7 @@ namespace Quabeto.VisualClearWin
 
             // isLoaded is cleared while loading and restored afterwards. This appears to let event
             // handlers tell a reload apart from user changes.
-            bool loading = isLoaded;
+            bool wasLoaded = isLoaded;
             isLoaded = false;
             string line;
             TreeNode tn;
@@ -974,7 +974,7 @@ namespace Quabeto.VisualClearWin
                 }
             }
 
-            isLoaded = loading;
+            isLoaded = wasLoaded;
         }
         
         /// <summary>
