@@ -57,7 +57,7 @@ namespace Quabeto.VisualClearWin
 		int IOleCommandTarget.QueryStatus(ref Guid pguidCmdGroup, uint cCmds2, OLECMD[] prgCmds, ref OLECMDTEXT pCmdText)
 		{ throw new NotImplementedException(); }
 
-		int IPersistStreamInit.IsDirty() { return dirty ? 0 : 1; }
+		int IPersistStreamInit.IsDirty() { return dirty ? HRESULT.S_OK : HRESULT.S_FALSE; }
 		void IPersistStreamInit.GetClassID(ref Guid pClassID) { throw new NotImplementedException(); }
 		int IPersistStreamInit.Load(System.Runtime.InteropServices.ComTypes.IStream pstm) { throw new NotImplementedException(); }
 		int IPersistStreamInit.Save(System.Runtime.InteropServices.ComTypes.IStream pstm, bool fClearDirty) { throw new NotImplementedException(); }
@@ -69,7 +69,7 @@ namespace Quabeto.VisualClearWin
 		int IServiceProvider.QueryService(ref Guid guidService, ref Guid riid, out IntPtr ppvObject)
 		{
 			ppvObject = IntPtr.Zero;
-			if (guidService != new Guid("3050f7f9-98b5-11cf-bb82-00aa00bdce0b")) return -2147467262;// E_NOINTERFACE
+			if (guidService != new Guid("3050f7f9-98b5-11cf-bb82-00aa00bdce0b")) return HRESULT.E_NOINTERFACE;
 			ppvObject = Marshal.GetIUnknownForObject(new EditServices(this));
 			return 0;
 		}

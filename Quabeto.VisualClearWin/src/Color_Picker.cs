@@ -137,8 +137,7 @@ namespace Quabeto.VisualClearWin
 		private unsafe void Link()
 		{
 			// A null pointer means no linked variable; the colour then only updates the controls.
-			bool TestAssignment = (pValue == (int *)0);
-			if (TestAssignment == false)
+			if (pValue != (int *)0)
 			{
 				*pValue = this.Value;
 				Dlg.RefreshInteger(pValue);

@@ -423,8 +423,7 @@ namespace Quabeto.VisualClearWin
         {
             // A zero pointer means no host value is linked. Otherwise the value is written through
             // the pointer and the dialog is told to refresh it.
-            bool rp = (IntPtr)pValue == IntPtr.Zero;
-            if (!rp) {
+            if ((IntPtr)pValue != IntPtr.Zero) {
                 *pValue = val;
                 Dlg.RefreshDouble(pValue);
             }

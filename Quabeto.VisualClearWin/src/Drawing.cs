@@ -763,7 +763,7 @@ namespace Quabeto.VisualClearWin
     public void LineRGB(int r, int g, int b) 
     {
       // Each channel is masked to 0 to 255, so out-of-range values wrap instead of throwing.
-      linePen.Color = Color.FromArgb((int)(r & 0xff), (int)(g & 0xff), (int)(b & 0xff));
+      linePen.Color = Color.FromArgb(r & 0xff, g & 0xff, b & 0xff);
     }
 
     public void LineARGB(int argb)
@@ -775,7 +775,7 @@ namespace Quabeto.VisualClearWin
     {
       int a = linePen.Color.A;
       // Replaces only the alpha and keeps the current RGB. The previous alpha is returned.
-      linePen.Color = Color.FromArgb((int)(alpha & 0xff), linePen.Color);
+      linePen.Color = Color.FromArgb(alpha & 0xff, linePen.Color);
       return a;
     }
 
@@ -813,7 +813,7 @@ namespace Quabeto.VisualClearWin
 
     public void FillRGB(int r, int g, int b) 
     {
-      fillBrush.Color = Color.FromArgb((int)(r & 0xff), (int)(g & 0xff), (int)(b & 0xff));
+      fillBrush.Color = Color.FromArgb(r & 0xff, g & 0xff, b & 0xff);
     }
 
     public void FillARGB(int argb)
@@ -823,7 +823,7 @@ namespace Quabeto.VisualClearWin
 
     public void StringRGB(int r, int g, int b) 
     {
-      stringBrush.Color = Color.FromArgb((int)(r & 0xff), (int)(g & 0xff), (int)(b & 0xff));
+      stringBrush.Color = Color.FromArgb(r & 0xff, g & 0xff, b & 0xff);
     }
 
     public void StringARGB(int argb)

@@ -34,10 +34,8 @@ namespace Quabeto.VisualClearWin
 			///////////////////////////////////////////
 			// check pValue
 			///////////////////////////////////////////
-			bool invalidPointer = (pValue == null);
-
 			// Dlg must be set whenever pValue is non-null, because RefreshInteger is called on it.
-			if(!invalidPointer)
+			if(pValue != null)
 			{
 				*pValue = Checked?1:0;
 				Dlg.RefreshInteger(pValue);

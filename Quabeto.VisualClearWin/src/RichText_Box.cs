@@ -24,8 +24,6 @@ namespace Quabeto.VisualClearWin
 
 		public unsafe RichText_Box()
 		{
-			// The DragDrop handler is hooked only if AllowDrop is already true during
-			// construction. Setting it later adds no handler.
 			InitializeComponent();	
 		}
 
@@ -128,9 +126,7 @@ namespace Quabeto.VisualClearWin
 			// check pValue
 			///////////////////////////////////////////
 			
-			bool invalidPointer = (pValue == null);
-
-			if(!invalidPointer)
+			if(pValue != null)
 			{
 				// Every text change is written back, including text set by a registry load or a
 				// drop.

@@ -1258,24 +1258,21 @@ namespace Quabeto.VisualClearWin
 							Text_Box tb = (Text_Box)c;
 							if (tb.pValue == pVal)
 							{
-								bool p = tb.Text == sender.Text;
-								if (!p) tb.Text = sender.Text;
+								if (tb.Text != sender.Text) tb.Text = sender.Text;
 							}
 							break;
 						case "Combo_Box":
 							Combo_Box cb = (Combo_Box)c;
 							if (cb.pText == pVal)
 							{
-								bool p = cb.Text == sender.Text;
-								if (!p) cb.Text = sender.Text;
+								if (cb.Text != sender.Text) cb.Text = sender.Text;
 							}
 							break;
 						case "RichText_Box":
 							RichText_Box rb = (RichText_Box)c;
 							if (rb.pValue == pVal)
 							{
-								bool p = rb.Text == sender.Text;
-								if (!p) rb.Text = sender.Text;
+								if (rb.Text != sender.Text) rb.Text = sender.Text;
 							}
 							break;
 						case "Property_Grid":
