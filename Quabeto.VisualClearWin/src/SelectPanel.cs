@@ -225,16 +225,16 @@ namespace Quabeto.VisualClearWin
 			{
 				if (mouseDown == 0) // Move control
 				{
-					int g = Location.X + e.X - pos.X;
-					int h = Location.Y + e.Y - pos.Y;
+					int x = Location.X + e.X - pos.X;
+					int y = Location.Y + e.Y - pos.Y;
 
 					// The clamps keep a few pixels of the panel inside the parent on every side,
 					// so it can still be grabbed.
-					if (g < 3 - Width) g = 3 - Width;
-					if (h < 3 - Height) h = 3 - Height;
-					if (g > Parent.Width - SelectPanel.del - 2) g = Parent.Width - SelectPanel.del - 2;
-					if (h > Parent.Height - SelectPanel.del - 2) h = Parent.Height - SelectPanel.del - 2;
-					Location = new Point(g, h);
+					if (x < 3 - Width) x = 3 - Width;
+					if (y < 3 - Height) y = 3 - Height;
+					if (x > Parent.Width - SelectPanel.del - 2) x = Parent.Width - SelectPanel.del - 2;
+					if (y > Parent.Height - SelectPanel.del - 2) y = Parent.Height - SelectPanel.del - 2;
+					Location = new Point(x, y);
 				}
 				else // Drag selection
 				{
@@ -299,19 +299,19 @@ namespace Quabeto.VisualClearWin
 						
 					}; // end switch
 
-					int a = Parent.Width - 1;
-					int b = Parent.Height - 1;
+					int right = Parent.Width - 1;
+					int bottom = Parent.Height - 1;
 					Drawing_Panel panel = (Drawing_Panel) Parent;
 												   
-					if (panel.vScrollBar.Visible) a = a - panel.vScrollBar.Width - 2;
-					if (panel.hScrollBar.Visible) b = b - panel.hScrollBar.Height - 2;
+					if (panel.vScrollBar.Visible) right = right - panel.vScrollBar.Width - 2;
+					if (panel.hScrollBar.Visible) bottom = bottom - panel.hScrollBar.Height - 2;
 
 					// New corners are kept only if the selection stays over 8 pixels each way and
 					// inside the parent, less any visible scroll bars. Otherwise the previous
 					// corners remain.
 					if ((p2.X - p1.X > 8) && (p2.Y - p1.Y > 8) &&
 						((Location.X + p1.X) >= 0) && ((Location.Y + p1.Y) >= 0) &&
-						((Location.X + p2.X) < a) && ((Location.Y + p2.Y) < b))
+						((Location.X + p2.X) < right) && ((Location.Y + p2.Y) < bottom))
 					{
 						start = p1;
 						end = p2;

@@ -16,7 +16,7 @@ namespace Quabeto.VisualClearWin
         private Container components = null;
         internal Dialog Dlg = null;
         private Pivot pivoted=Pivot.None;
-        private bool autoExpand=true;
+        private bool changeImageOnExpand=true;
         private int count=-1;
         /// <summary>
         /// Points into native memory owned by the host program; every selection change writes
@@ -117,7 +117,7 @@ namespace Quabeto.VisualClearWin
         }
         private void ControlAfterCollapse(object sender, TreeViewEventArgs e)
         {
-            if (autoExpand)
+            if (changeImageOnExpand)
             {
                 // Expanding raises both image indexes by one and collapsing lowers them, so each
                 // node's image list needs the open image straight after the closed one.
@@ -127,7 +127,7 @@ namespace Quabeto.VisualClearWin
         }
         private void ControlAfterExpand(object sender, TreeViewEventArgs e)
         {
-            if (autoExpand)
+            if (changeImageOnExpand)
             {
                 e.Node.ImageIndex++;
                 e.Node.SelectedImageIndex++;
@@ -166,11 +166,11 @@ namespace Quabeto.VisualClearWin
         {
             get
             {
-                return autoExpand;
+                return changeImageOnExpand;
             }
             set
             {
-                autoExpand = value;
+                changeImageOnExpand = value;
             }
         }
     }

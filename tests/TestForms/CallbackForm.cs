@@ -27,7 +27,7 @@ namespace TestForms
 			Name_Box = new Text_Box { Name = "Name_Box", Top = 70, Multiline = true, Font = new Font("Microsoft Sans Serif", 20) };
 			Tick_Timer = new Timer { Interval = 10 };
 			Go_Item = new MenuItem("Go");
-			// Not attached to the form: the final menu pass gives attached items tips (mnData, menus issue).
+			// Not attached to the form: the final menu pass gives attached items tips (mnData).
 			Pop_Menu = new ContextMenu(new MenuItem[] { Go_Item });
 			Pick_Radio = new Radio_Button { Name = "Pick_Radio", Top = 100 };
 			Level_Track = new Track_Bar { Name = "Level_Track", Top = 130 };
